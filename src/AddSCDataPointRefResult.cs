@@ -1,0 +1,122 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Grants the participant DataPointRef amount of soft currency
+/// </summary>
+[PropertyFlagsAttribute(PropertyFlags.PF_SAVE)]
+public class AddSCDataPointRefResult : Result, IRewardResult
+{
+    public DataPointRef             m_nMinSoftCurrency = 1;
+    public DataPointRef             m_nMaxSoftCurrency = 1;
+    public LocalizationText          m_name = new LocalizationText("SpaceCats", "SoftCurrency");
+    public LocalizationText          m_desc = new LocalizationText("SpaceCats", "SoftCurrencyDesc");
+
+
+    public string GetAnalyticsName()
+    {
+        return "softCur";
+    }
+
+    public RarityTier GetRarity() { return RarityTier.INVALID; }
+
+
+    public Sprite GetIcon()
+    {
+        return GlobalRules.Instance().m_SoftCurrencyIcon;
+    }
+
+    public int GetQuantity()
+    {
+        return (int)(float)m_nMinSoftCurrency;
+    }
+
+    public string GetDesc()
+    {
+        return m_desc.Text;
+    }
+
+    public string GetName()
+    {
+        return m_name.Text;
+    }
+
+    public string GetLoggingName()
+    {
+        return "SCDataPointRef";
+    }
+
+    //Does the actual granting of the soft currency
+    public override bool RunResult(EventParticipant a_participant)
+    {
+        PersistManager.PlayerData pPlayerData = PersistManager.Instance().GetPlayerData();
+
+        if (pPlayerData == null)
+        {
+            Platform.Logging.Logger.LogWarning("AddSCResult", "pPlayerData is null.");
+            return false;
+        }
+
+        SpaceCatsAnalytics.AnalyticsParticipantData ourAnalytics = a_participant.GetDataByType<SpaceCatsAnalytics.AnalyticsParticipantData>();
+        Accounting.Ledger.Reason pLedgerReason = Accounting.Ledger.Reason.Unknown;
+        string strTransactionRef = null;
+        int nGeneratingTID = 0;
+
+        if (ourAnalytics != null)
+        {
+            pLedgerReason = ourAnalytics.LedgerReason;
+            strTransactionRef = ourAnalytics.TransactionRefNum;
+            nGeneratingTID = ourAnalytics.GeneratingTID;
+        }
+        else
+        {
+            Platform.Logging.Logger.LogError("AddSCResult", "AddSCResult: failed to find AnalyticParticipantData! Analytics logging may be incorrect");
+        }
+
+        Accounting.PurchaseInfo pInfo = CatsCurrencyHelper.CreatePurchaseInfo(pLedgerReason, strTransactionRef, nGeneratingTID);
+        pInfo.gameDetails = "AddSCResult";
+
+        //Calculate how much soft currency to give them
+        int nAmount = (int)(float)m_nMinSoftCurrency;
+
+        nAmount = UnityEngine.Random.Range((int)(float)m_nMinSoftCurrency, (int)((float)m_nMaxSoftCurrency + 1f));
+
+        if (Wallet.Instance().IsReady)
+        {
+            Wallet.Instance().SpaceBucks.Add(nAmount, pInfo);
+        }
+        else
+        {
+            Platform.Logging.Logger.LogWarning("AddSCResult", "Wallet isn't ready.");
+        }
+
+        //Make loot aware
+        LootResultData lootData = a_participant.GetDataByType<LootResultData>();
+        if (lootData != null)
+        {
+            lootData.m_pResult.m_nQuanity = nAmount;
+        }
+
+        //Update RewardData if it exists
+        RewardData rewardData = a_participant.GetDataByType<RewardData>();
+        if (rewardData != null)
+        {
+            rewardData.AddReward(this, nAmount);
+        }
+
+
+        return true;
+    }
+
+    public object GetLootData(int a_generatingTid)
+    {
+        CurrencyData pCurrency = new CurrencyData(GetQuantity(), GetIcon(), Wallet.Instance().SpaceBucks, false);
+
+        return pCurrency;
+    }
+
+    public LootReward.CARD_TYPE GetCardType()
+    {
+        return LootReward.CARD_TYPE.CURRENCY;
+    }
+}

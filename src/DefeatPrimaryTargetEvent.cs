@@ -1,0 +1,14 @@
+using UnityEngine;
+using Platform.MissionSystem;
+
+public class DefeatPrimaryTargetEvent : IMissionEvent
+{
+    public DefeatPrimaryTargetEvent()
+    {
+    }
+
+    public string GetEventName()
+    {
+        return "DefeatPrimaryTarget";
+    }
+}

@@ -1,0 +1,35 @@
+public class HealthRequirement : ReqNumeric
+{
+	public bool m_bPercent = true;
+	
+	public HealthRequirement()
+	{
+	}
+	
+	override protected float GetNumericArgument(EventParticipant a_participant, ref bool a_valid)
+	{
+		UserData pUserData = a_participant.GetDataByType<UserData>();
+		if (null != pUserData && null != pUserData.m_pUser)
+		{
+			Character pCharacter = pUserData.m_pUser.GetComponent<Character>();
+			if (null != pCharacter)
+			{
+				a_valid = true;
+
+				if (m_bPercent == true)
+				{
+					return (pCharacter.CurrentHealth / pCharacter.GetAttribute(AttributeType.HEALTH, true)) * 100.0f;
+				}
+
+				else
+				{
+					return pCharacter.CurrentHealth;
+				}
+
+			}	
+		}
+		
+		a_valid = false;
+		return (0);
+	}
+}

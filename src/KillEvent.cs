@@ -1,0 +1,14 @@
+using UnityEngine;
+using Platform.MissionSystem;
+
+public class KillEvent : IMissionEvent
+{
+    public KillEvent()
+    {
+    }
+
+    public string GetEventName()
+    {
+        return "Kill";
+    }
+}

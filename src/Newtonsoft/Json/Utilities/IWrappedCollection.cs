@@ -1,0 +1,12 @@
+using System.Collections;
+
+namespace Newtonsoft.Json.Utilities
+{
+	internal interface IWrappedCollection : IEnumerable, IList, ICollection
+	{
+		object UnderlyingCollection
+		{
+			get;
+		}
+	}
+}

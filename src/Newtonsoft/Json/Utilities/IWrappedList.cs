@@ -1,0 +1,12 @@
+using System.Collections;
+
+namespace Newtonsoft.Json.Utilities
+{
+	internal interface IWrappedList : IEnumerable, IList, ICollection
+	{
+		object UnderlyingList
+		{
+			get;
+		}
+	}
+}

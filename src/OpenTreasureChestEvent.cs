@@ -1,0 +1,14 @@
+using UnityEngine;
+using Platform.MissionSystem;
+
+public class OpenTreasureChestEvent : IMissionEvent
+{
+    public OpenTreasureChestEvent()
+    {
+    }
+
+    public string GetEventName()
+    {
+        return "OpenTreasureChest";
+    }
+}

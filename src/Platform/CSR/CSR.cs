@@ -1,0 +1,7 @@
+namespace Platform.CSR
+{
+	public static class CSR
+	{
+		public const string SUBSYSTEM = "CSR";
+	}
+}

@@ -1,0 +1,7 @@
+namespace Platform.CSR
+{
+	public interface IStringConvertible
+	{
+		object ConvertFromString(string a_string);
+	}
+}

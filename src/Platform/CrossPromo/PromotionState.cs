@@ -1,0 +1,10 @@
+namespace Platform.CrossPromo
+{
+    public enum PromotionState
+    {
+        None,
+        Active,
+        Disabled
+    }
+
+}

@@ -1,0 +1,7 @@
+namespace Platform.MissionSystem
+{
+    public interface IMissionEvent
+    {
+        string GetEventName();
+    }
+}

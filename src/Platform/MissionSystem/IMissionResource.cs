@@ -1,0 +1,7 @@
+namespace Platform.MissionSystem
+{
+    public interface IMissionResource
+	{
+		string GetResourceName();
+	}
+}

@@ -1,0 +1,8 @@
+namespace Platform.MissionSystem
+{
+    public enum RepeatType
+    {
+        NEVER,
+        DAILY,
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using Platform.MissionSystem;
+
+public class QuestItemEvent : IMissionEvent
+{
+
+    public QuestItemEvent()
+    {
+    }
+
+    public string GetEventName()
+    {
+        return "QuestItem";
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SnackPreferenceCacheData : MonoBehaviour 
+{
+	public SnackPreferenceData m_snackData;
+}

@@ -1,0 +1,7 @@
+namespace UI.InfoPopups {
+	public enum POINTER_STATE {
+		DOWN,
+		DRAG,
+		UP
+	}
+}
