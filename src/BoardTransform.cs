@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using PropertyFlags = SerializedAbleProperty.PropertyFlags;
 
 /// <summary>
 /// Description: This will be the base class that helps shape the outcome of our boards! 

@@ -1,0 +1,17 @@
+// The objects of the game's first scene, as the scene file would hold them: the persistent
+// _GlobalScripts object from its prefab, when the prefab is there.
+using UnityEngine;
+
+public static class FirstScene
+{
+	public static void Build()
+	{
+		GameObject globalScriptsPrefab = Resources.Load<GameObject>("GlobalScripts");
+		if (globalScriptsPrefab != null)
+		{
+			GameObject globalScripts = (GameObject)Object.Instantiate(globalScriptsPrefab);
+			globalScripts.name = "_GlobalScripts";
+			Object.DontDestroyOnLoad(globalScripts);
+		}
+	}
+}

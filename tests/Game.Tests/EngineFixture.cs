@@ -1,0 +1,29 @@
+// Every test drives the one engine stand-in, so tests run one at a time, each on a fresh scene.
+using System;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class SceneTest : IDisposable
+{
+	protected SceneTest()
+	{
+		Engine.Reset();
+		UnityEngine.Random.seed = 1234;
+		PlayerPrefs.DeleteAll();
+		TimerWheel.sm_Instance = null;
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+	}
+
+	/// <summary>Runs a_count frames and fails on any exception the game code threw in them.</summary>
+	protected static void Frames(int a_count)
+	{
+		Engine.Run(a_count);
+		Assert.Empty(Engine.Exceptions);
+	}
+}
