@@ -1,6 +1,6 @@
 using UnityEngine;
 using Platform.Logging;
-using SpaceCatsAnalytics;
+using static SpaceCatsAnalytics;
 
 [PropertyFlags(PropertyFlags.PF_SAVE)]
 public class AddBeaconResult : Result, IRewardResult

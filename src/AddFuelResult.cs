@@ -1,6 +1,6 @@
 using UnityEngine;
 using Platform.Logging;
-using SpaceCatsAnalytics;
+using static SpaceCatsAnalytics;
 using Accounting;
 
 [PropertyFlags(PropertyFlags.PF_SAVE)]

@@ -514,6 +514,11 @@ public class CompanionCharacter : Character
 		return false;
 	}
 	#region Attribute Modifier Getters
+	protected override float GetAttributeModifier(AttributeType a_type)
+	{
+		return GetAttributeMod(a_type, EvolutionLevel);
+	}
+
 	public static float GetAttributeMod(AttributeType a_type, int a_evolutionLevel)
 	{
 		switch(a_type)

@@ -5,31 +5,31 @@
 /// Accounting.Ledger.ItemType.GetItemType, so the bookkeeping category of each kind follows from
 /// its string alone.
 /// </summary>
-public class SpaceCatsItemType
+public class CatsItemType
 {
 	private string m_str;
 
-	public SpaceCatsItemType(string a_str)
+	public CatsItemType(string a_str)
 	{
 		m_str = a_str;
 	}
 
-	public static readonly SpaceCatsItemType Unknown = new SpaceCatsItemType("Unknown");
-	public static readonly SpaceCatsItemType CompanionEvolve = new SpaceCatsItemType("CompanionEvolve");
-	public static readonly SpaceCatsItemType UpgradeSkill = new SpaceCatsItemType("UpgradeSkill");
-	public static readonly SpaceCatsItemType LaunchLevel = new SpaceCatsItemType("LaunchLevel");
-	public static readonly SpaceCatsItemType RetryLevel = new SpaceCatsItemType("RetryLevel");
-	public static readonly SpaceCatsItemType FuelAutoRecharge = new SpaceCatsItemType("FuelAutoRecharge");
-	public static readonly SpaceCatsItemType MakeStardust = new SpaceCatsItemType("MakeStardust");
-	public static readonly SpaceCatsItemType SpinWheel = new SpaceCatsItemType("SpinWheel");
-	public static readonly SpaceCatsItemType Gem = new SpaceCatsItemType("Gem");
+	public static readonly CatsItemType Unknown = new CatsItemType("Unknown");
+	public static readonly CatsItemType CompanionEvolve = new CatsItemType("CompanionEvolve");
+	public static readonly CatsItemType UpgradeSkill = new CatsItemType("UpgradeSkill");
+	public static readonly CatsItemType LaunchLevel = new CatsItemType("LaunchLevel");
+	public static readonly CatsItemType RetryLevel = new CatsItemType("RetryLevel");
+	public static readonly CatsItemType FuelAutoRecharge = new CatsItemType("FuelAutoRecharge");
+	public static readonly CatsItemType MakeStardust = new CatsItemType("MakeStardust");
+	public static readonly CatsItemType SpinWheel = new CatsItemType("SpinWheel");
+	public static readonly CatsItemType Gem = new CatsItemType("Gem");
 
 	public Accounting.Ledger.ItemType GetAccountingItemType()
 	{
 		return Accounting.Ledger.ItemType.GetItemType(m_str);
 	}
 
-	public static implicit operator string(SpaceCatsItemType rhs)
+	public static implicit operator string(CatsItemType rhs)
 	{
 		return rhs.m_str;
 	}

@@ -152,6 +152,20 @@ namespace UnityEngine
 			return ctor != null ? ctor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(a_type);
 		}
 
+		/// <summary>[Serializable] on the class or a base: the game's polymorphic data (results,
+		/// requirements in a SerializedList) carries it on the base class alone.</summary>
+		static bool IsSerializable(Type a_type)
+		{
+			for (Type type = a_type; type != null; type = type.BaseType)
+			{
+				if (type.IsDefined(typeof(SerializableAttribute), false))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
 		static void CopyFields(object a_source, object a_target, Dictionary<object, object> a_map)
 		{
 			foreach (FieldInfo field in SerializedFields(a_source.GetType()))
@@ -225,7 +239,7 @@ namespace UnityEngine
 				a_result = a_value;
 				return true;
 			}
-			if (!type.IsDefined(typeof(SerializableAttribute), false))
+			if (!IsSerializable(type))
 			{
 				return false;
 			}

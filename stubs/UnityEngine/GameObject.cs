@@ -123,6 +123,7 @@ namespace UnityEngine
 		internal void ReplaceTransform(Transform a_transform)
 		{
 			a_transform.CopyFrom(m_transform);
+			a_transform.Attach(this);
 			m_components[m_components.IndexOf(m_transform)] = a_transform;
 			m_transform = a_transform;
 		}

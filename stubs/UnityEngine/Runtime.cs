@@ -223,6 +223,15 @@ namespace UnityEngine
 		High = 4
 	}
 
+	public static class SystemInfo
+	{
+		/// <summary>The memory of this machine in megabytes.</summary>
+		public static int systemMemorySize
+		{
+			get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); }
+		}
+	}
+
 	public static class Screen
 	{
 		public static int width = 640;

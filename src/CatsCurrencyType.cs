@@ -1,0 +1,10 @@
+public enum CatsCurrencyType
+{
+	SpaceBucks,
+	Social,
+	Gems,
+	Fuel,
+	HealthVial,
+	RocketBoots,
+	PawCoins
+}
