@@ -60,10 +60,11 @@ public abstract class AbilityAction
           GameObject[] pTargets = TurnManager.sm_Instance.GetAbilityTargets(pUser, m_overrideTargetCriterion, m_overrideTargetRequirements, a_pContext.m_pAbility, true);
 
           // Check valid targets
-          if (a_pContext.m_pTargets == null || a_pContext.m_pTargets.Length == 0)
+          if (pTargets == null || pTargets.Length == 0)
           {
             Platform.Logging.Logger.LogStatus("AbilityAction", string.Format("no valid targets found for ability: {0} for {1}, resetting animation to idle", a_pContext.m_pAbility, pUser.gameObject));
             pUser.PlayIdle();
+            pTargets = new GameObject[0];
           }
 
           foreach (GameObject goTarget in pTargets)
@@ -132,6 +133,7 @@ public abstract class AbilityAction
     {
       Platform.Logging.Logger.LogStatus("AbilityAction", string.Format("no valid targets found for ability: {0} for {1}, resetting animation to idle", a_pContext.m_pAbility, pUser.gameObject));
       pUser.PlayIdle();
+      a_pContext.m_pTargets = new GameObject[0];
     }
   }
 

@@ -74,7 +74,7 @@ public class AddSocialCurrencyResult : Result, IRewardResult
         }
 
         Accounting.PurchaseInfo pInfo = CatsCurrencyHelper.CreatePurchaseInfo(pLedgerReason, strTransactionRef, nGeneratingTID);
-        pInfo.gameDetails = "AddSCResult";
+        pInfo.gameDetails = "AddSocialCurrencyResult";
 
         //Calculate how much social currency to give them
         int nAmount = m_nMinSocialCurrency;

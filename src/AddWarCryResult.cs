@@ -20,7 +20,7 @@ public class AddWarCryResult : Result, IRewardResult
 
     public Sprite GetIcon()
     {
-        return GlobalRules.Instance().m_HardCurrencyIcon;
+        return GlobalRules.Instance().m_WarCryIcon;
     }
 
     public int GetQuantity()
@@ -71,7 +71,7 @@ public class AddWarCryResult : Result, IRewardResult
         }
 
         Accounting.PurchaseInfo pInfo = CatsCurrencyHelper.CreatePurchaseInfo(pLedgerReason, strTransactionRef, nGeneratingTID);
-        pInfo.gameDetails = "AddPCResult";
+        pInfo.gameDetails = "AddWarCryResult";
 
         if (Wallet.Instance().IsReady)
         {

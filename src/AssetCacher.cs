@@ -29,6 +29,7 @@ public class AssetCacher : Singleton<AssetCacher>
 	{
 		public GameObject	m_asset;
 		public FlushMethod	m_flushMethod;
+		public bool			m_bStay;
 	}
 
 	private const string TID_PREFIX = "TID:";
@@ -50,6 +51,24 @@ public class AssetCacher : Singleton<AssetCacher>
 	public GameObject CacheAsset(int a_tid, ItemType a_itemType, FlushMethod a_flushMethod)
 	{
 		return CacheAsset(a_tid, 1, a_flushMethod);
+	}
+
+	/// <summary>
+	/// As CacheAsset(int, int, FlushMethod); with CACHE_STAY the entry is never flushed.
+	/// </summary>
+	public GameObject CacheAsset(int a_tid, AdvAssetTracker.CacheState a_cacheState, FlushMethod a_flushMethod)
+	{
+		GameObject asset = CacheAsset(a_tid, 1, a_flushMethod);
+		if (asset != null)
+		{
+			m_entries[a_tid].m_bStay = a_cacheState == AdvAssetTracker.CacheState.CACHE_STAY;
+		}
+		return asset;
+	}
+
+	public GameObject CacheAsset(int a_tid, Template.CacheContext a_cacheContext, FlushMethod a_flushMethod)
+	{
+		return CacheAsset(a_tid, (int)a_cacheContext, a_flushMethod);
 	}
 
 	/// <summary>
@@ -120,14 +139,14 @@ public class AssetCacher : Singleton<AssetCacher>
 	}
 
 	/// <summary>
-	/// Flushes every entry by its FlushMethod.
+	/// Flushes every entry by its FlushMethod, but for those cached with CACHE_STAY.
 	/// </summary>
 	public void ClearCache()
 	{
 		List<int> removed = new List<int>();
 		foreach (KeyValuePair<int, Entry> entry in m_entries)
 		{
-			if (entry.Value.m_flushMethod == FlushMethod.Remove)
+			if (entry.Value.m_flushMethod == FlushMethod.Remove && !entry.Value.m_bStay)
 			{
 				removed.Add(entry.Key);
 			}

@@ -8,7 +8,7 @@ using UnityEngine;
 /// path. One lives at a time (Instance()); it starts, loading the manifest, on first use.
 /// AssetFactoryPatcher derives from it to load from patched asset bundles first.
 /// </summary>
-public class AssetFactory : MonoBehaviour
+public partial class AssetFactory : MonoBehaviour
 {
 	private const string SUBSYSTEM = "AssetFactory";
 
@@ -26,7 +26,7 @@ public class AssetFactory : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The factory in the scene, or a new one on an object that survives scene loads.
+	/// The factory in the scene, or a new patcher on an object that survives scene loads.
 	/// </summary>
 	public static AssetFactory Instance()
 	{
@@ -37,7 +37,7 @@ public class AssetFactory : MonoBehaviour
 			{
 				GameObject owner = new GameObject(SUBSYSTEM);
 				DontDestroyOnLoad(owner);
-				sm_instance = owner.AddComponent<AssetFactory>();
+				sm_instance = owner.AddComponent<AssetFactoryPatcher>();
 			}
 			sm_instance.Start();
 		}

@@ -154,9 +154,12 @@ public class AssetFactoryPatcher : AssetFactory
     {
         try
         {
-            foreach (object o in Process(ProcessState))
+            while (ProcessState != PatcherProcessState.ReturnToReady && ProcessState != PatcherProcessState.Dead)
             {
-                yield return o;
+                foreach (object o in Process(ProcessState))
+                {
+                    yield return o;
+                }
             }
         }
         finally
@@ -237,7 +240,10 @@ public class AssetFactoryPatcher : AssetFactory
         // Unload any existing bundles
         if (Bundles != null)
         {
-            yield return Bundles.UnloadAsync();
+            foreach (object o in Bundles.UnloadAsync())
+            {
+                yield return o;
+            }
         }
         
         // Load the player bundle
@@ -472,33 +478,10 @@ public class AssetFactoryPatcher : AssetFactory
                     // Yield cycle
                     yield return null;
 
-                    // Load the asset
-                    TextAsset assetRefList = bundle.Load(BundleManifest.REF_MANIFEST_FILES[(int) type]) as TextAsset;
-                    if (assetRefList == null)
-                    {
-                        string errtext = string.Format(FAILED_TO_LOAD, BundleManifest.REF_MANIFEST_FILES[(int) type], a_request.AssetName);
-                        AssetFactory.LogError(errtext);
-                        throw new Exception(errtext);
-                    }
-
-                    // Yield cycle
-                    yield return null;
-
-                    // Error if its empty
-                    if (assetRefList.bytes.IsNullOrEmpty())
-                    {
-                        string errtext = string.Format(NO_TEXT, BundleManifest.REF_MANIFEST_FILES[(int) type]);
-                        AssetFactory.LogError(errtext);
-                        throw new Exception(errtext);
-                    }
-
-                    // Yield cycle
-                    yield return null;
-
                     // Load the manifest
                     try
                     {
-                        a_bundleManifest.Load(assetList, assetRefList, type, a_version);
+                        a_bundleManifest.Load(assetList, type, a_version);
                     }
                     catch (System.Xml.XmlException e)
                     {
@@ -765,9 +748,10 @@ public class AssetFactoryPatcher : AssetFactory
             string bundle = Bundles.GetBundleName(a_assetPath.FileName);
             if (!string.IsNullOrEmpty(bundle))
             {
-                foreach(object ret in Bundles.LoadBundle(bundle, false, false))
+                IEnumerator load = Bundles.LoadBundle(bundle, false, false);
+                while (load.MoveNext())
                 {
-                    yield return ret;
+                    yield return load.Current;
                 }
             }
         }
@@ -778,7 +762,7 @@ public class AssetFactoryPatcher : AssetFactory
 
         // Validate the bundle being loaded hasn't been unloaded
         T obj = null;
-        if (Bundles != null && !Bundles.IsBundleLoaded(Bundles.GetBundleName(a_assetPath.FileName)))
+        if (Bundles != null && Bundles.GetBundleName(a_assetPath.FileName) != string.Empty && !Bundles.IsBundleLoaded(Bundles.GetBundleName(a_assetPath.FileName)))
         {
             LogStatus("Bundle has been unloaded; aborting AsyncLoadAsset request for {0}", a_assetPath);
         }
@@ -805,7 +789,7 @@ public class AssetFactoryPatcher : AssetFactory
         }
 
         // Fetch our bundles first
-        if (Bundles != null)
+        if (Bundles != null && Bundles.GetBundleName(a_assetPath.FileName) != string.Empty)
         {
             return Bundles.AsyncLoadAsset<T>(a_assetPath.FileName);
         }

@@ -18,12 +18,18 @@ public class AssetManifest
 	private HashSet<string> m_fileNames = new HashSet<string>();
 
 	/// <summary>
+	/// The CRC-32 of the asset list loaded, to tell whether another list differs.
+	/// </summary>
+	public uint AssetCrc { get; private set; }
+
+	/// <summary>
 	/// Reads the asset list and the reference list (which may be null) in the form a_type.
 	/// </summary>
 	public void Load(TextAsset a_assetList, TextAsset a_refList, ManifestType a_type)
 	{
 		Dictionary<int, string> paths;
 		m_refIDs = new Dictionary<int, int>();
+		AssetCrc = (uint)new Ionic.Crc.CRC32().GetCrc32(new MemoryStream(a_assetList.bytes));
 		if (a_type == ManifestType.JSON)
 		{
 			paths = JsonConvert.DeserializeObject<Dictionary<int, string>>(a_assetList.text);

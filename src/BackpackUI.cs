@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UI.ResWrapper;
 using UI.Window;
 using UnityEngine;
 using UnityEngine.UI;

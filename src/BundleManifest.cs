@@ -200,7 +200,7 @@ public class BundleManifest
             var timer = System.Diagnostics.Stopwatch.StartNew();
             // Crc and Version are set before parsing, so they keep these values even if parsing
             // later throws and IsValid is not set.
-            Crc = a_text.bytes.GetHashCode();
+            Crc = new Ionic.Crc.CRC32().GetCrc32(new System.IO.MemoryStream(a_text.bytes));
             Version = a_version;
 
             BMList bundleList = null;
@@ -707,7 +707,7 @@ public class BundleManifest
     {
         // A fresh downloader is used for each batch, and the callback below is the only place
         // where results reach the bundle entries.
-        AssetDownloader downloader = new AssetDownloader();
+        AssetDownloader downloader = new AssetDownloader(m_statusCallback);
 
         // create a list of download requests to be submitted by the downloader
         var todo = new List<AssetDownloader.Request>();

@@ -19,4 +19,36 @@ public static class CharacterHelper
 		}
 		return 1.0f;
 	}
+
+	/// <summary>
+	/// What a selection card shows of a companion before its prefab is loaded, and sorts by:
+	/// rarest first, then by name.
+	/// </summary>
+	[System.Serializable]
+	public class FixedDescription : System.IComparable<FixedDescription>
+	{
+		public RarityTier m_rarity;
+		public string m_name;
+		public CharacterType m_type;
+
+		public FixedDescription()
+		{
+		}
+
+		public FixedDescription(PersistManager.Companion a_companion)
+		{
+			m_rarity = a_companion.m_eRarity;
+			m_name = a_companion.m_sDisplayName;
+			m_type = a_companion.m_eCharacterType;
+		}
+
+		public int CompareTo(FixedDescription a_other)
+		{
+			if (m_rarity != a_other.m_rarity)
+			{
+				return a_other.m_rarity.CompareTo(m_rarity);
+			}
+			return string.CompareOrdinal(m_name, a_other.m_name);
+		}
+	}
 }

@@ -137,7 +137,6 @@ public class CinematicUI : MonoBehaviour, IPointerDownHandler
             PersistManager.Instance().GetPlayerData().m_seenCinematic = true;
             try
             {
-                LevelLoader.Instance.LoadLevel( GlobalRules.CHARACTER_SELECT, true, true );
                 PersistManager.PlayerData pData = PersistManager.Instance().GetPlayerData();
                 if( pData.m_chosenCharacter == false )
                 {

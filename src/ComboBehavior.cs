@@ -11,8 +11,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Completionist;
-using Metrics;
 using Platform.Logging;
 using UnityEngine.UI;
 
@@ -221,7 +219,7 @@ public class ComboBehavior : MonoBehaviour
     public Sprite m_pinkBurst;
 
     /// <summary>
-    /// Per-colour switches indexed by the ETileColor value. EnableChains writes four slots; any
+    /// Per-colour switches indexed by the TileAlignment value. EnableChains writes four slots; any
     /// slot it never touches keeps its initial true.
     /// </summary>
     private bool[] m_bChainColorEnabled = new bool[] { true, true, true, true, true };
@@ -1015,15 +1013,15 @@ public class ComboBehavior : MonoBehaviour
     }
 
     /// <summary>
-    /// Writes four colours by their ETileColor index; any array slot not named here keeps its
+    /// Writes four colours by their TileAlignment index; any array slot not named here keeps its
     /// previous value.
     /// </summary>
     public void EnableChains(bool a_red, bool a_blue, bool a_green, bool a_purple)
     {
-        m_bChainColorEnabled[(int)TileBehavior.ETileColor.eTileRed] = a_red;
-        m_bChainColorEnabled[(int)TileBehavior.ETileColor.eTileBlue] = a_blue;
-        m_bChainColorEnabled[(int)TileBehavior.ETileColor.eTileGreen] = a_green;
-        m_bChainColorEnabled[(int)TileBehavior.ETileColor.eTilePurple] = a_purple;
+        m_bChainColorEnabled[(int)TileAlignment.RED] = a_red;
+        m_bChainColorEnabled[(int)TileAlignment.BLUE] = a_blue;
+        m_bChainColorEnabled[(int)TileAlignment.GREEN] = a_green;
+        m_bChainColorEnabled[(int)TileAlignment.PURPLE] = a_purple;
     }
 
     /// <summary>

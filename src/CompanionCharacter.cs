@@ -648,7 +648,7 @@ public class CompanionCharacter : Character
 		}
 		else
 		{
-		    Platform.Logging.Logger.LogError("HeroCharacter", "No runtime controller set!");
+		    Platform.Logging.Logger.LogError("CompanionCharacter", "No runtime controller set!");
 		}
 	}
 	#endregion

@@ -22,10 +22,10 @@ public class ElapsedRoundCondition : PopupCondition
 
 	public override bool IsSatisfied()
 	{
-		return m_roundsElapsed >= m_numberOfRounds;	
+		return m_NOT ^ (m_roundsElapsed >= m_numberOfRounds);	
 	}
 
-    private void PlayerTurnOver()
+    private void PlayerTurnOver(int a_encounterID)
     {
       ++m_roundsElapsed;
     }

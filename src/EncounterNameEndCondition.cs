@@ -30,9 +30,9 @@ public class EncounterNameEndCondition : PopupCondition
 		return m_NOT ^ m_encounterMatch;
 	}
 
-	public void OnEncounterEndWon(Encounter a_encounter, BattleLeaveReason a_leaveReason)
+	public void OnEncounterEndWon(string a_encounterName, int a_encounterID, bool a_withCap, int a_wave)
 	{
-		if (a_encounter != null && a_encounter.name == m_encounterName)
+		if (a_encounterName == m_encounterName)
 		{
 			m_encounterMatch = true;
 		}

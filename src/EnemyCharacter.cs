@@ -25,6 +25,11 @@ public class EnemyCharacter : Character
 	/// </summary>
 	private bool m_XPWillBeRewarded = true;
 
+	public bool ExperienceWillBeRewarded
+	{
+		get { return m_XPWillBeRewarded; }
+	}
+
 	#region Character Overrides
 	#region Turn Overrides
 	/// <summary>
@@ -354,6 +359,10 @@ public class EnemyCharacter : Character
 						}
 					}
 				}
+				else
+				{
+				  Platform.Logging.Logger.LogError("EnemyCharacter", "Spawn action has no spawn point IDs set!");
+				}
 				
 				if (validSpawnPoints.Count == 0)
 				{
@@ -366,10 +375,6 @@ public class EnemyCharacter : Character
 					string spawnPointID = validSpawnPoints[spawnPointIndex];
 					encounter.SpawnEnemyManager.AddAbilityOccupiedSpawnPoints(this, spawnPointID);
 				}
-			}
-			else
-			{
-			  Platform.Logging.Logger.LogError("EnemyCharacter", "Spawn action has no spawn point IDs set!");
 			}
 		}
 	}

@@ -29,6 +29,8 @@ public class ForceAttack : AbilityAction
 			List <Character> allies = a_pContext.GetAlliesAsList(a_pContext.m_pUserOfAbility);
 
 			Character character = GetSingleTarget(a_pContext);
+			if (character == null)
+				return;
 
 			GameObject[] targets = {character.gameObject};
 
@@ -69,7 +71,7 @@ public class ForceAttack : AbilityAction
 				{
 					target.ForceDefaultAttack(basicActionTargets, bAddedByAbility, m_retargetOnKill);
 				}
-				else
+				else if (character != null)
 				{
 					target.ForceDefaultAttack(new GameObject[] {character.gameObject}, bAddedByAbility, m_retargetOnKill);
 				}
@@ -122,6 +124,7 @@ public class ForceAttack : AbilityAction
 		if (characters.Count == 0) 
 		{
 			Platform.Logging.Logger.LogError("ForceAttack", "No valid targets to attack!");
+			return null;
 		}
 
 

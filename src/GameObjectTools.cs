@@ -112,4 +112,13 @@ public static class GameObjectTools
 			Object.DontDestroyOnLoad(transform.gameObject);
 		}
 	}
+
+	/// <summary>
+	/// The template ID of what the store SKU a_sku makes, or tid.NULL when no creator has it.
+	/// </summary>
+	public static uint GetTemplateIDFromSKU(string a_sku)
+	{
+		Store.Creator creator = Store.Manager.ItemFactory.GetCreator<Store.Creator>(a_sku);
+		return creator != null ? creator.ID : (uint)tid.NULL;
+	}
 }

@@ -115,6 +115,7 @@ public class HealOverTimeBuff : Buff
 				num *= num2;
 			}
 		}
+		num *= a_Instance != null ? a_Instance.m_fScale : 1f;
 		AddToDict(ref a_dict, num);
 	}
 

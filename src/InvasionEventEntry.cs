@@ -148,7 +148,7 @@ public class InvasionEventEntry : MonoBehaviour
       if (m_eventTimer != null)
       {
         m_eventTimer.enabled = true;
-        if (PelletixServerTime.Instance.TimeUpdatedAtLeastOnce)
+        if (CGSServerTime.Instance.TimeUpdatedAtLeastOnce)
         {
           UIUtils.SetMadlibArgs(m_eventTimer, "Timer", UIUtils.GenerateTimeTextForSeconds((float)( m_invasion.EventExpireTime - serverTime).TotalSeconds), true);
         }

@@ -33,6 +33,7 @@ public class InvasionTeleporterView : MonoBehaviour
 			return;
 		}
 		m_invasion = invasion;
+		Runnable.Run(WaitForCatalogCR(), WAIT_FOR_CATALOG_RUNNABLE_NAME);
 		RegisterEvents();
 		Refresh();
 	}
@@ -53,7 +54,7 @@ public class InvasionTeleporterView : MonoBehaviour
 	}
 
 	private void OnDestroy() {
-		Runnable.Cancel(WAIT_FOR_CATALOG_RUNNABLE_NAME);
+		Runnable.Stop(WAIT_FOR_CATALOG_RUNNABLE_NAME);
 		UnregisterEvents();
 	}
 
@@ -171,7 +172,7 @@ public class InvasionTeleporterView : MonoBehaviour
 		SetTeleportPurchaseEnabled(true);
 		LocalizationText text = null;
 		switch (status) {
-		case CatsData.InvasionOperationStatus.IOS_OK:
+		case CatsData.InvasionOperationStatus.IOS_SUCCESS:
 			Refresh();
 
 			// Remove war cries from wallet

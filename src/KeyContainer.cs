@@ -55,7 +55,7 @@ public class KeyContainer : MonoBehaviour
 	#region private functions
 	void Collect()
 	{
-		if (m_CollectSound != null && m_CollectSound.m_soundBank != SoundManager.SoundBank.INVALID_SOUND_BANK
+		if (m_CollectSound != null && m_CollectSound.m_soundBank != PlatformAudioManager.SoundBank.kNone
 		    && !string.IsNullOrEmpty(m_CollectSound.m_soundGroup))
 		{
 			m_CollectSound.Play();

@@ -65,7 +65,7 @@ public class Leech : AbilityAction
 		float fLeechHealthAttribute = m_fLeechHealthAmount + user.GetAttribute(AttributeType.LEECH_LIFE, true);
 		if (fLeechHealthAttribute != 0)
 		{
-			LeechDonee howToLeech = m_bTeamLeech ? LeechDonee.TEAM : (m_bSmartLeech ? LeechDonee.QUEUE : LeechDonee.USER);
+			LeechDonee howToLeech = m_bTeamLeech ? LeechDonee.Team : (m_bSmartLeech ? LeechDonee.LeastHealth : LeechDonee.Self);
 			List<Character> targets = a_pContext.GetLeechTargets(user, howToLeech, LeechType.Health);
 			foreach (Character target in targets)
 			{
@@ -84,7 +84,7 @@ public class Leech : AbilityAction
 		float fLeechShieldAttribute = m_fLeechShieldAmount + user.GetAttribute(AttributeType.LEECH_SHIELD, true);
 		if (fLeechShieldAttribute != 0)
 		{
-			LeechDonee howToLeech = m_bTeamLeech ? LeechDonee.TEAM : (m_bSmartLeech ? LeechDonee.QUEUE : LeechDonee.USER);
+			LeechDonee howToLeech = m_bTeamLeech ? LeechDonee.Team : (m_bSmartLeech ? LeechDonee.LeastHealth : LeechDonee.Self);
 			List<Character> targets = a_pContext.GetLeechTargets(user, howToLeech, LeechType.Shield);
 			foreach (Character target in targets)
 			{		

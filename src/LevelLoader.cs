@@ -4,6 +4,7 @@ using Platform.Logging;
 using Platform.Utility;
 using System.Diagnostics;
 using System.Collections.Generic;
+using DarkTonic.MasterAudio;
 
 
 public class LevelLoader : MonoBehaviour

@@ -62,14 +62,14 @@ public class LoginButton : MonoBehaviour
 
 	public IEnumerator UpdateLoginState()
 	{
-		// Only a Facebook login that reports LR_OK counts as logged in; any other provider or
+		// Only a Facebook login that reports LR_SUCCESS counts as logged in; any other provider or
 		// state shows the free-gems offer instead of the glow.
 		while (m_alive)
 		{
 			// This login button is only for facebook right now
 			bool authProvIsFacebook = LoginClient.Instance().GetAuthenProvider() == AuthenProvider.AP_FACEBOOK;
 			// This login button is only shown if we are not anonymous (and the login button exists)
-			bool isLoggedIn = authProvIsFacebook && LoginClient.Instance().GetLoginState() == LoginResult.LR_OK;
+			bool isLoggedIn = authProvIsFacebook && LoginClient.Instance().GetLoginState() == LoginResult.LR_SUCCESS;
 
 
 			// Update the UI

@@ -221,6 +221,7 @@ public class LoginManager : MonoSingleton
 
 		yield return null;
 		InitializeMailbox();
+		FriendManager.Instance.Initialize();
 
 		yield return null;
 		
@@ -335,7 +336,7 @@ public class LoginManager : MonoSingleton
 		
 		Stopwatch stopwatch = Stopwatch.StartNew();
 		
-		string authenProvider = login.GetAuthenProvider().GetDescription();
+		string authenProvider = login.GetAuthenProvider().GetWebName();
 		Platform.Mailbox.Client.Instance().Initialize(GlobalMethods.GetCID(), authenProvider);
 		
 		stopwatch.Stop();
@@ -486,12 +487,9 @@ public class LoginManager : MonoSingleton
 	    UserHasBeenBanned = true;
 		if (OnDeviceBanned != null)
 		{
-            if (OnDeviceBanned != null)
-            {
-                OnDeviceBanned();
-            }
-			UIUtils.CreateNotificationWindow(m_userBanned, OpenCustomerSupportPage, ForceQuitApplication, false, true, false);
+			OnDeviceBanned();
 		}
+		UIUtils.CreateNotificationWindow(m_userBanned, OpenCustomerSupportPage, ForceQuitApplication, false, true, false);
 	}
 
 	void OnClientOutOfDateEvent()

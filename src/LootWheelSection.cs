@@ -1,12 +1,8 @@
 using UI;
 
-using Platform.Library.ClientDataModel;
-using Platform.Library.ClientProtocol;
 using Platform.Logging;
-using Platform.Components.AssetBundle;
 using Platform.Utility;
 using Platform;
-using Platform.Runtime;
 
 using System.Linq;
 

@@ -108,6 +108,7 @@ public class LootWheelUI : MonoBehaviour {
     public void Update() {
         LootWheelState oldState;
         do { 
+            oldState = m_currState;
             switch (m_currState) {
                 case LootWheelState.Initializing:
                     DoInitializingState();
@@ -140,8 +141,6 @@ public class LootWheelUI : MonoBehaviour {
                     DoWaitingForUserState();
                     break;
             }
-
-            oldState = m_currState;
         } while (oldState != m_currState);
     }
 

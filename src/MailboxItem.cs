@@ -589,7 +589,10 @@ public class MailboxItem : MonoBehaviour
             }
         }
 
-        m_giftIcon = GetIconFromSKUs();
+        if (m_mailboxGift != null)
+        {
+            m_giftIcon = GetIconFromSKUs();
+        }
     }
 
     private Sprite GetIconFromSKUs()

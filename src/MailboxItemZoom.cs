@@ -351,7 +351,7 @@ public class MailboxItemZoom : MonoBehaviour
 				
 				// The card is initialised with whatever currencyData holds after the chain of ID
 				// checks.
-				knownLootReward.Init(currencyData, LootReward.CARD_TYPE.CURRENCY);
+				knownLootReward.Init(currencyData, LootReward.CARD_TYPE.CURRENCY, false);
 				m_rewards.Add(knownLootReward);
 			}
 		}

@@ -212,7 +212,6 @@ public class MissionNotificationUI : MonoBehaviour
 				SetText(m_localText, goodState);
 				
 				Platform.Logging.Logger.LogStatus("MissionNotificationUI", "Dequeueing, showing notification " + goodState);
-				MissionNotificationManager.Instance().Enqueue(goodState);
 				
 				Show();
 			}

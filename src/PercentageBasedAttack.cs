@@ -224,7 +224,7 @@ public class PercentageBasedAttack : AbilityAction
 			eReflectAttType = AttributeType.REFLECT_PHYSICAL;
 			break;
 		case AttackType.SHIELD:
-			eReflectAttType = AttributeType.REFLECT_PHYSICAL;
+			eReflectAttType = AttributeType.REFLECT_SHIELD;
 			break;
 		}
 		

@@ -7,7 +7,7 @@ public partial class PersistManager
 	/// </summary>
 	[System.Serializable]
 	[PropertyFlags(PropertyFlags.PF_SAVE)]
-	public class EncounterMap
+	public partial class EncounterMap
 	{
 		public int m_nEncounterMapID;
 		public bool m_mapCompleteRewardsGiven;

@@ -94,7 +94,7 @@ public class PersistenceLoginManager
 	{
 		bool useRemoteStorage = false;
 		
-		if( LoginClient.Instance().GetAuthenProvider() != LoginClient.Authen.ANONYMOUS )
+		if( LoginClient.Instance().GetAuthenProvider() != AuthenProvider.AP_ANON )
 		{
 			Logger.LogStatus("PersistenceLoginManager", "enabling remote storage due to non anon user");
 			useRemoteStorage = true;

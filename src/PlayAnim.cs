@@ -33,7 +33,7 @@ public class PlayAnim : AbilityAction
 				{
 					string		sTrigger		= m_sAnimation;
 					
-					if(a_pContext.m_pUserOfAbility.m_eFaction != Faction.PLAYER)
+					if(a_pContext.m_pUserOfAbility.m_eFaction != FactionType.PLAYER)
 					{
 						if(a_pContext.m_pUserOfAbility.IsCounterAttacking)	sTrigger += sDEFAULT_COUNTER_SUFFIX;
 						else if(a_pContext.m_pUserOfAbility.IsForceAttacking) 	sTrigger += sDEFAULT_FORCE_SUFFIX;
@@ -45,7 +45,7 @@ public class PlayAnim : AbilityAction
 				{
 					string		sAnim			= m_sAnimation;
 					
-					if(a_pContext.m_pUserOfAbility.m_eFaction != Faction.PLAYER)
+					if(a_pContext.m_pUserOfAbility.m_eFaction != FactionType.PLAYER)
 					{
 						if(a_pContext.m_pUserOfAbility.IsCounterAttacking)	sAnim += sDEFAULT_COUNTER_SUFFIX;
 						else if(a_pContext.m_pUserOfAbility.IsForceAttacking) 	sAnim += sDEFAULT_FORCE_SUFFIX;

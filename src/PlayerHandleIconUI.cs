@@ -77,7 +77,7 @@ public class PlayerHandleIconUI : MonoBehaviour
         {
             //  Check if this is the default avatar
             var social = (UnityEngine.Social.Active as KIWrapSocial);
-            if(AvatarKey == social.ProviderID.GetDescription())
+            if(AvatarKey == social.ProviderID.GetWebName())
             {
                 var user = (UnityEngine.Social.localUser as KIWrapLocalUser);
                 if(user.image == null)

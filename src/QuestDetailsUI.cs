@@ -74,6 +74,7 @@ public class QuestDetailsUI : MonoBehaviour
 		if( m_StoryMission != null )
 		{
 			MissionProgress[] missions = m_StoryMission.MissionProgress;
+			m_mission = null;
 			
 			for( int i = 0; i < missions.Length; ++i )
 			{

@@ -37,7 +37,7 @@ public class QuestRewardSlotUI : MonoBehaviour
 		}
 		if(m_popupContentSetter != null)
 		{
-			LootContainer reward = m_pReward as LootContainer;
+			LootContainer reward = m_pReward is AddContainerResult ? (m_pReward as AddContainerResult).LootContainerObj : null;
 			
 			if( reward != null )
 			{

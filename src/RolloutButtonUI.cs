@@ -50,6 +50,7 @@ public class RolloutButtonUI : MonoBehaviour
 	
 	public void Enable() 
     {
+		m_rolloutState = RolloutState.ROLLED_IN;
 		RollIn();
 		m_button.interactable = true;
 		CheckForAlerts();

@@ -193,7 +193,7 @@ public class SendMailUI : MonoBehaviour
 		if (IsLoggedIn() && LocalUser != null && LocalUser.areFriendsLoaded)
 		{
 			Logger.LogStatus("SendMailUI", "Loading friends...");
-			// Registered on every successful load; the handler takes itself off once on logout.
+			LoginWindow.sm_OnLogout -= OnFacebookLogout;
 			LoginWindow.sm_OnLogout += OnFacebookLogout;
 			// Saved cooldowns are loaded before the merge, so friends already stored keep their
 			// start times, and only new friends start as ready to send.

@@ -435,10 +435,7 @@ public class SerializerArray : Serializer
 				cacheList.Add(array.Length.ToString());
 				foreach (object obj in array)
 				{
-					if (obj != null)
-					{
-						SaveProperty(obj, cacheList, obj.GetType());
-					}
+					SaveProperty(obj, cacheList, obj != null ? obj.GetType() : typeof(object));
 				}
 			}
 			else if (data is IList)
@@ -448,10 +445,7 @@ public class SerializerArray : Serializer
 				cacheList.Add(list.Count.ToString());
 				foreach (object item in list)
 				{
-					if (item != null)
-					{
-						SaveProperty(item, cacheList, item.GetType());
-					}
+					SaveProperty(item, cacheList, item != null ? item.GetType() : typeof(object));
 				}
 			}
 			else if (type == typeof(Transform))

@@ -117,6 +117,7 @@ public class SerializerBinary : Serializer
             a_Data = SecureFile.Decode(a_Data);
         }
         this.m_Buffer = new BinaryBuffer(a_Data, this.m_pDictionary);
+        this.m_Buffer.SetCompressedIndex((this.m_nOptions & 2) != 0);
     }
 
     public override void Save(object a_pObject, PropertyFlags a_nFlags)
@@ -312,10 +313,10 @@ public class SerializerBinary : Serializer
                         this.m_Buffer.WriteContainerSize((uint)array.Length);
                         foreach (object element in array)
                         {
-                            // Each element is saved using its runtime type, not the array's
-                            // element type. LoadProperty reads using the declared element type, so
+                            // Each element is saved using its runtime type (a null one as the array's
+                            // element type). LoadProperty reads using the declared element type, so
                             // the two must match.
-                            this.SaveProperty(a_pObject, a_sPropertyName, element.GetType(), element, a_nFlags);
+                            this.SaveProperty(a_pObject, a_sPropertyName, element != null ? element.GetType() : a_pType.GetElementType(), element, a_nFlags);
                         }
                     }
                     else
@@ -332,9 +333,9 @@ public class SerializerBinary : Serializer
                     {
                         if (item == null)
                         {
-                            // A null list item is passed as object, which falls into the
-                            // default-instance path above.
-                            this.SaveProperty(a_pObject, a_sPropertyName, typeof(object), item, a_nFlags);
+                            // A null list item is passed as the list's item type, which falls into
+                            // the default-instance path above.
+                            this.SaveProperty(a_pObject, a_sPropertyName, Serializer.GetContainedType(a_pType), item, a_nFlags);
                         }
                         else
                         {
@@ -637,7 +638,7 @@ public class SerializerBinary : Serializer
         if (a_pType == typeof(UnityEngine.Bounds))
         {
             return new Bounds(new Vector3(this.m_Buffer.ReadFloat(), this.m_Buffer.ReadFloat(), this.m_Buffer.ReadFloat()),
-                new Vector3(this.m_Buffer.ReadFloat(), this.m_Buffer.ReadFloat(), this.m_Buffer.ReadFloat()));
+                2f * new Vector3(this.m_Buffer.ReadFloat(), this.m_Buffer.ReadFloat(), this.m_Buffer.ReadFloat()));
         }
         if (a_pType == typeof(DateTime))
         {

@@ -116,7 +116,7 @@ public class ShieldOverTimeBuff : Buff
                 average *= power;
             }
         }
-        
+        average *= a_Instance != null ? a_Instance.m_fScale : 1f;
         average = Mathf.Round(average);
         AddToDict(ref a_dict, average);
     }

@@ -382,20 +382,14 @@ public class SpaceCatsAnalytics : MonoBehaviour{
         }
 
         // Check if everyone finished
-        int completed = 0;
+        int completed = 1;
         int numRemaining = 0;
-        // numRemaining counts mobs that have a killer handle set. completed becomes 1 as soon as
-        // any mob has none. The comment above this block speaks of everyone finishing, but the
-        // test is on each mob's killer handle.
         foreach (var mobData in a_invasion.InstanceData.m_battleData.m_mobData)
         {
-            if (!String.IsNullOrEmpty(mobData.m_killedByHandleId))
+            if (String.IsNullOrEmpty(mobData.m_killedByHandleId))
             {
                 numRemaining ++;
-            }
-            else
-            {
-                completed = 1;
+                completed = 0;
             }
         }
 
@@ -449,7 +443,7 @@ public class SpaceCatsAnalytics : MonoBehaviour{
 
         // Unlike the other invasion events, the timestamp comes from the server clock at send
         // time, not from the invasion's start. It is in epoch milliseconds with no decimals.
-        TimeSpan diffTime = MoserServerTime.Instance.GetServerTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        TimeSpan diffTime = CGSServerTime.Instance.GetServerTime() - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         string eventStartTime = diffTime.TotalMilliseconds.ToString("F0");
 
         LogStatus("Logging INVASIONINVITE message");

@@ -218,7 +218,7 @@ public class SpaceCatsMissionContainer
             foreach (Platform.MissionSystem.MissionProgress missionProgress in arc.MissionProgress)
             {
                 {
-                    foreach (Platform.MissionSystem.Result missionResult in missionProgress.mission.CompletionResults.m_results)
+                    foreach (Result missionResult in missionProgress.mission.CompletionResults.m_results)
                     {
                         LootTableResult lootTable = missionResult as LootTableResult;
                         if (lootTable != null)
@@ -233,7 +233,7 @@ public class SpaceCatsMissionContainer
                         }
                     }
 
-                    foreach (Platform.MissionSystem.Result missionResult in missionProgress.mission.FinishResults.m_results)
+                    foreach (Result missionResult in missionProgress.mission.FinishResults.m_results)
                     {
                         LootTableResult lootTable = missionResult as LootTableResult;
                         if (lootTable != null)

@@ -163,7 +163,7 @@ public class StarMapInitStateManager : MonoBehaviour
     private IEnumerator AwardStoryRewards()
     {
         yield return new WaitForSeconds(0.5f);
-        RewardManager.Instance().DisplayRewardDialog(RewardWindowClosed);
+        RewardManager.Instance().DisplayRewardDialog(RewardWindowClosed, false, Accounting.Ledger.Reason.Reward, null, 0);
     }
     
     private void RewardWindowClosed()

@@ -721,7 +721,7 @@ public class StarMapUI : MonoBehaviour, IStartup
 
     private void OpenInvasionLaunchUI(InvasionInstance a_instance, CatsData.InvasionOperationStatus a_status)
     {
-        if (a_status != CatsData.InvasionOperationStatus.Success)
+        if (a_status != CatsData.InvasionOperationStatus.IOS_SUCCESS)
         {
             Logger.LogError("StarMapUI", "CreateInvasion returned status " + a_status);
             return;

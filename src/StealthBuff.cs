@@ -16,7 +16,7 @@ public class StealthBuff : Buff
             a_pInstance.m_pTarget.IncrementStealthField();
             //if we stealth ourself and are the current target then choose a new one
             EnemyCharacter curTarget = TurnManager.sm_Instance.EnemyTarget;
-            if (curTarget != null && curTarget == a_pInstance.m_pOrigin)
+            if (curTarget != null && curTarget == a_pInstance.m_pTarget)
             {
 
                 List<EnemyCharacter> enemies = TurnManager.sm_Instance.EnemiesList;

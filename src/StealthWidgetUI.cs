@@ -37,7 +37,7 @@ public class StealthWidgetUI: MonoBehaviour
 	{
 		// m_nLastCount starts at -1, so the first Update always counts as a change, even when the
 		// count is 0.
-		int nCurCount = TurnManager.sm_Instance.m_nActiveStealthFields;
+		int nCurCount = TurnManager.sm_Instance.ActiveStealthFields;
 		if ( nCurCount != m_nLastCount )
         {
 			m_nLastCount = nCurCount;

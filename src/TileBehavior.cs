@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using Game.UI;
+using SpaceCat.Sound;
 
 public class TileBehavior : MonoBehaviour
 {
@@ -26,7 +26,7 @@ public class TileBehavior : MonoBehaviour
 	private string m_sTileID;
 
 	[SerializeField]
-	private TileAlignment m_TileAlignemnt = TileAlignment.Red;
+	private TileAlignment m_TileAlignemnt = TileAlignment.RED;
 
 	[SerializeField]
 	private bool m_bAutoDestroy = true;	// Destroy the game object on onDestroyed()

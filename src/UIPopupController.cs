@@ -196,7 +196,7 @@ public class UIPopupController : MonoBehaviour
 		
 		// let's see whether we are ready to start the tutorial
 		m_startConditionsMet = true;
-		if(m_startConditions.Count < 0)
+		if(m_startConditions.Count <= 0)
 		{
 			Platform.Logging.Logger.LogError("UIPopupController", "Must have at least 1 start condition!");
 		}
@@ -241,6 +241,10 @@ public class UIPopupController : MonoBehaviour
 	/// </summary>
 	public void InitStartConditions()
 	{
+		if(m_waitingToStart)
+		{
+			return;
+		}
 		m_waitingToStart = true;
 		foreach(PopupCondition startCond in m_startConditions)
 		{

@@ -2,9 +2,9 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The vending machine menu.
+/// The vending machine menu (its loot wheel side is in VendingMachineWindow.LootWheel.cs).
 /// </summary>
-public class VendingMachineWindow : MonoBehaviour
+public partial class VendingMachineWindow : MonoBehaviour
 {
 	/// <summary>
 	/// What one vending machine keeps between openings of the window for the session;
@@ -13,5 +13,8 @@ public class VendingMachineWindow : MonoBehaviour
 	[Serializable]
 	public class VendingMachineSoftPersistData
 	{
+		/// <summary>The rewards of the wheel's sections; picked again at the next opening once spun.</summary>
+		public Result[] m_sectionRewards;
+		public bool m_userSpun;
 	}
 }

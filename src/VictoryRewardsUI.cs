@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UI;
-using Data;
 using Platform.Utility;
 using Platform.Logging;
 
@@ -485,7 +484,7 @@ public class VictoryRewardsUI : MonoBehaviour
         pScaleHelper.Scale(m_LootContainerStartScale, pLootPrefabInstance.transform.localScale, m_fMoveDuration);
 
         m_noActionTimer = 0f;
-        if (a_popSound && m_ContainerPopSound != null && m_ContainerPopSound.m_soundBank != SoundBank.None && !string.IsNullOrEmpty(m_ContainerPopSound.m_soundGroup))
+        if (a_popSound && m_ContainerPopSound != null && m_ContainerPopSound.m_soundBank != PlatformAudioManager.SoundBank.kNone && !string.IsNullOrEmpty(m_ContainerPopSound.m_soundGroup))
         {
             m_ContainerPopSound.Play();
         }
@@ -559,7 +558,7 @@ public class VictoryRewardsUI : MonoBehaviour
         pScaleHelper.Scale(m_LootContainerStartScale, pLootPrefabInstance.transform.localScale, m_fMoveDuration);
 
         m_noActionTimer = 0f;
-        if (m_ContainerPopSound != null && m_ContainerPopSound.m_soundBank != SoundBank.None && !string.IsNullOrEmpty(m_ContainerPopSound.m_soundGroup))
+        if (m_ContainerPopSound != null && m_ContainerPopSound.m_soundBank != PlatformAudioManager.SoundBank.kNone && !string.IsNullOrEmpty(m_ContainerPopSound.m_soundGroup))
         {
             m_ContainerPopSound.Play();
         }
@@ -652,7 +651,7 @@ public class VictoryRewardsUI : MonoBehaviour
 
     private void AddMapBonusReward()
     {
-        if (TurnManager.sm_Instance.MapWinSC > 0 && Wallet.Instance().IsReady)
+        if (m_Mode == RewardUIMode.GiveSC && TurnManager.sm_Instance.MapWinSC > 0 && Wallet.Instance().IsReady)
         {
             Accounting.Ledger.Reason reason = Accounting.Ledger.Reason.Reward;
 
@@ -671,7 +670,7 @@ public class VictoryRewardsUI : MonoBehaviour
             }
         }
 
-        if (TurnManager.sm_Instance.MapWinHC > 0 && Wallet.Instance().IsReady)
+        if (m_Mode == RewardUIMode.GiveHC && TurnManager.sm_Instance.MapWinHC > 0 && Wallet.Instance().IsReady)
         {
             Accounting.Ledger.Reason reason = Accounting.Ledger.Reason.Reward;
 

@@ -109,7 +109,7 @@ public class WaveIndicator : MonoBehaviour
     public void ResetWaveCount()
     {
         CurrentWave = 1;
-        Pips[CurrentWave].SetActive(true);
+        foreach (GameObject pip in Pips) pip.SetActive(true);
         MoveSpaceCat();
         DoXAnimation(0, MoveSpaceCat);
     }

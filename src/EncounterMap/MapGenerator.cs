@@ -277,8 +277,8 @@ namespace EncounterMap
 						//Trim to bounds
 						if (lastLevel.ExitChunkPoints.Count == 1)
 						{
-							start.x = Mathf.Clamp(exitChunkPoint.x / sampleChunkDescriptor.TileCount, 0, a_levelInfo.width - 1);
-							start.y = Mathf.Clamp(exitChunkPoint.y / sampleChunkDescriptor.TileCount, 0, a_levelInfo.height - 1);
+							start.x = Mathf.Clamp(exitChunkPoint.x, 0, a_levelInfo.width - 1);
+							start.y = Mathf.Clamp(exitChunkPoint.y, 0, a_levelInfo.height - 1);
 						}
 						else
 						{

@@ -282,22 +282,28 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Remembers which bundle versions have been downloaded into the cache.</summary>
+	/// <summary>Remembers which bundle versions have been downloaded into the cache, by file name:
+	/// domain and path are stripped from the URL, as Unity does.</summary>
 	public static class Caching
 	{
 		static readonly Dictionary<string, int> s_cached = new Dictionary<string, int>();
 
 		public static bool enabled = true;
 
+		static string Key(string a_url, int a_version)
+		{
+			return a_url.Substring(a_url.LastIndexOf('/') + 1) + "#" + a_version;
+		}
+
 		public static bool IsVersionCached(string a_url, int a_version)
 		{
-			return s_cached.ContainsKey(a_url + "#" + a_version);
+			return s_cached.ContainsKey(Key(a_url, a_version));
 		}
 
 		/// <summary>Marks a cached version as used now; false when it isn't cached.</summary>
 		public static bool MarkAsUsed(string a_url, int a_version)
 		{
-			string key = a_url + "#" + a_version;
+			string key = Key(a_url, a_version);
 			if (!s_cached.ContainsKey(key))
 			{
 				return false;
@@ -308,7 +314,7 @@ namespace UnityEngine
 
 		internal static void Add(string a_url, int a_version)
 		{
-			s_cached[a_url + "#" + a_version] = Time.frameCount;
+			s_cached[Key(a_url, a_version)] = Time.frameCount;
 		}
 
 		public static bool CleanCache()

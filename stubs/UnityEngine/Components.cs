@@ -88,6 +88,13 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>The listener's master volume and pause, as state.</summary>
+	public class AudioListener : Behaviour
+	{
+		public static float volume = 1.0f;
+		public static bool pause;
+	}
+
 	/// <summary>An audio source as state: Play marks it playing; no sound is made.</summary>
 	public class AudioSource : Behaviour
 	{

@@ -91,14 +91,14 @@ namespace UnityEngine
 			get { return !m_isAsset && !m_destroyed; }
 		}
 
-		public void SetActive(bool a_value)
+		public void SetActive(bool value)
 		{
-			if (m_activeSelf == a_value)
+			if (m_activeSelf == value)
 			{
 				return;
 			}
 			bool wasActive = activeInHierarchy;
-			m_activeSelf = a_value;
+			m_activeSelf = value;
 			bool isActive = activeInHierarchy;
 			if (wasActive != isActive && IsLive)
 			{

@@ -292,7 +292,8 @@ namespace UnityEngine
 		public static int loadedLevel { get { return s_loadedLevel; } }
 		public static bool isLoadingLevel { get { return Engine.s_pendingScene != null; } }
 		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string streamingAssetsPath { get { return System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
+		/// <summary>StreamingAssets ships in the resources folder.</summary>
+		public static string streamingAssetsPath { get { return System.IO.Path.Combine(Resources.RootPath, "StreamingAssets"); } }
 		public static string temporaryCachePath { get { return System.IO.Path.GetTempPath(); } }
 
 		/// <summary>Where saved player files go; a test may point it at a folder of its own.</summary>

@@ -188,7 +188,10 @@ namespace EncounterMap.ObjectBehaviors
 			// Continue on:
 			base.Start();
 
-			m_PersistData.m_DeathItemUniqueId = m_parentLevelInfo.RNG.Next();
+			if ( m_PersistData.m_DeathItemUniqueId == 0 )
+			{
+				m_PersistData.m_DeathItemUniqueId = m_parentLevelInfo.RNG.Next();
+			}
 			SavePersistData( m_PersistData );
 		}
 		//________________________________________________________________________________________
@@ -564,7 +567,7 @@ namespace EncounterMap.ObjectBehaviors
 			}
 
 			m_PersistData.m_pendingShieldDamagePercent = a_percent;
-			Mathf.Clamp( m_PersistData.m_pendingShieldDamagePercent, 0.0f, 1.0f );
+			m_PersistData.m_pendingShieldDamagePercent = Mathf.Clamp( m_PersistData.m_pendingShieldDamagePercent, 0.0f, 1.0f );
 			SavePersistData( m_PersistData );
 
 			if ( showsFX )
@@ -950,7 +953,7 @@ namespace EncounterMap.ObjectBehaviors
 			if ( m_SpawnOnDeath != null )
 			{
 				Tiles.Tile currentTile = m_parentMap.GetTile( PositionComponent.TileWorldPoint );
-				GameObject spawnedObject = m_parentMap.SpawnObject( m_parentLevelInfo, currentTile, m_SpawnOnDeath, null, true, true, m_PersistData.m_DeathItemUniqueId );
+				ObjectBehavior spawnedObject = m_parentMap.SpawnObject( m_parentLevelInfo, currentTile, m_SpawnOnDeath, null, true, true, m_PersistData.m_DeathItemUniqueId );
 				m_PersistData.m_DeathItemSpawned = true;
 				SavePersistData( m_PersistData );
 			}

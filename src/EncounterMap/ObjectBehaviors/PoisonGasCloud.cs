@@ -50,6 +50,11 @@ namespace EncounterMap.ObjectBehaviors
 					m_startingSize = data.m_startingSize;
 				}
 
+				if (data.m_damageHealthAmount != 10.0f)
+				{
+					m_damageHealthAmount = data.m_damageHealthAmount;
+				}
+
 				if (data.ControllingCloud != null)
 				{
 					ControllingCloud = data.ControllingCloud;
@@ -265,7 +270,7 @@ namespace EncounterMap.ObjectBehaviors
 			{
 				Logger.LogStatus("PoisonGasCloud", "OnTurn: Object " + a_pObject.name + " is in the AoE of the gas cloud");
 
-				a_pObject.DamageHealthPercentage(m_spawnData.m_damageHealthAmount, this);
+				a_pObject.DamageHealthPercentage(m_spawnData.m_damageHealthAmount / 100.0f, this);
 			}
 		}
 

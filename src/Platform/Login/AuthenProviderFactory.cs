@@ -9,7 +9,7 @@ namespace Platform.Login
 
 	public class AuthenProviderFactory : Singleton<AuthenProviderFactory>
 	{
-		private Dictionary<AuthenProvider, ISocialCreator> m_creatorMap = new Dictionary<AuthenProvider, ISocialCreator>();
+		private Dictionary<AuthenProvider, LoginClient.ISocialCreator> m_creatorMap = new Dictionary<AuthenProvider, LoginClient.ISocialCreator>();
 
 		private static string m_authVersion;
 		public static string AuthVersion
@@ -43,9 +43,9 @@ namespace Platform.Login
 			}
 		}
 
-		public ISocialCreator GetCreator(AuthenProvider a_socialProvider)
+		public LoginClient.ISocialCreator GetCreator(AuthenProvider a_socialProvider)
 		{
-			ISocialCreator viewCreator = null;
+			LoginClient.ISocialCreator viewCreator = null;
 			m_creatorMap.TryGetValue(a_socialProvider, out viewCreator);
 			return viewCreator;
 		}
@@ -67,10 +67,10 @@ namespace Platform.Login
 				{
 					if (type.GetInterface("ISocialCreator") != null)
 					{
-						ISocialCreator creator = Activator.CreateInstance(type) as ISocialCreator;
-						if (null != creator && type.FullName.Contains(AuthVersion))
+						LoginClient.ISocialCreator creator = Activator.CreateInstance(type) as LoginClient.ISocialCreator;
+						if (null != creator)
 						{
-							m_creatorMap[creator.ProviderID] = creator;
+							m_creatorMap[creator.GetSocialProvider()] = creator;
 						}
 					}
 				}

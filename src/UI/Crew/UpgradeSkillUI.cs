@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using SpaceCat.Calcifer.Secure;
 using UI.Confirmation;
 using UI.Selection;
 
@@ -411,6 +410,7 @@ namespace UI.Crew
 			}
 			else
 			{
+				Wallet.Instance().SpaceGems.Add(cost, info);
 				Platform.Logging.Logger.LogError("UpgradeSkillsUI", "Failed to upgrade ability " +m_ability.m_sName.Text);
 			}
 

@@ -160,7 +160,7 @@ namespace UI.Selection
 
 			// Fills the current and next level from the saved data and the prefab's component.
 			// Only the current level is used here.
-			CompanionCharacter.GetLevelData(companion, companionChar, out curLevel, out nextLevel);
+			CompanionCharacter.GetLevelData(companion, companionChar, ref curLevel, ref nextLevel);
 
 			if(curLevel == null)
 			{
@@ -390,7 +390,7 @@ namespace UI.Selection
 				LevelTable.Level nextLevel = null;
 
 				// Looks up the current and next level from the XP, rarity and evolution.
-				lt.GetLevel(out curLevel, out nextLevel, companion.CurrentXP, companion.m_eRarity, companion.CurrentEvolution);
+				lt.GetLevel(ref curLevel, ref nextLevel, companion.CurrentXP, companion.m_eRarity, companion.CurrentEvolution, DifficultyLevel.INVALID);
 
 				// i advances for every action option, not just matched ones, so the image index
 				// equals the option's position. For example, options BASIC, other, FURY fill
@@ -523,7 +523,7 @@ namespace UI.Selection
 				LevelTable.Level nextLevel = null;
 		
 				yield return null;
-				lt.GetLevel(out curLevel, out nextLevel, companion.CurrentXP, companion.m_eRarity, companion.CurrentEvolution);
+				lt.GetLevel(ref curLevel, ref nextLevel, companion.CurrentXP, companion.m_eRarity, companion.CurrentEvolution, DifficultyLevel.INVALID);
 
 				int i=0;
 				foreach(ActionOption option in companionChar.m_ActionOptions)

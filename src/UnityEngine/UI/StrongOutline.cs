@@ -47,9 +47,7 @@ namespace UnityEngine.UI
 			if (quality == OutlineQualityChoices.High)
 			{
 				int		iNumSteps	= (int)quality;
-				// 360 / 16 is integer division here and gives 22 degrees, so the copies sit at 0,
-				// 22, 44 and so on up to 330 degrees.
-				float	stepSize	= ((360 / iNumSteps)) * Mathf.Deg2Rad;
+				float	stepSize	= ((360f / iNumSteps)) * Mathf.Deg2Rad;
 
 				for (int index = 0; index < iNumSteps; ++index)
 				{

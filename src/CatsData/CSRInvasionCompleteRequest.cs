@@ -1,0 +1,7 @@
+namespace CatsData
+{
+	/// <summary>Support: completes an invasion.</summary>
+	public class CSRInvasionCompleteRequest : InvasionRequest
+	{
+	}
+}

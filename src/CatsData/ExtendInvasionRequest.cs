@@ -1,0 +1,7 @@
+namespace CatsData
+{
+	/// <summary>Spends a war cry on a teleporter for the player.</summary>
+	public class ExtendInvasionRequest : InvasionRequest
+	{
+	}
+}

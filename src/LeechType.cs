@@ -1,0 +1,8 @@
+/// <summary>
+/// What a leech restores.
+/// </summary>
+public enum LeechType
+{
+	Health,
+	Shield,
+}

@@ -1,0 +1,7 @@
+/// <summary>What an upgrade analytics event upgraded.</summary>
+public enum UpgradeEventType
+{
+	Level,
+	Evolution,
+	Ability
+}

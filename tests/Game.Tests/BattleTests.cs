@@ -1,0 +1,384 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// A battle scene as it is laid out: the turn manager with its board, battleground and the hero
+/// (whose combo gives it an action point a destroyed tile), and an encounter of one enemy whose
+/// ability freezes two tiles for two action points.
+/// </summary>
+public class BattleTests : SceneTest, IDisposable
+{
+	const int ENEMY_TID = 1700000001, FREEZE_TID = 1700000002, GAIN_AP_TID = 1700000003, RUNESTONE_TID = 1700000004, BOOST_TID = 1700000005;
+
+	// The data of the encounter, written under resources/ for the test's run only.
+	static readonly string[][] sm_resources =
+	{
+		new[] { "BattleTests/Levels", "{\"type\": \"LevelTable\", \"fields\": {\"m_Levels\": [{\"m_nRewardXP\": 25, \"m_Attributes\": {\"m_health\": 100, \"m_shield\": 10}}, {\"m_nLevel\": 2, \"m_nXP\": 20, \"m_Attributes\": {\"m_health\": 100}}]}}" },
+		new[] { "BattleTests/Freeze", "{\"components\": [{\"type\": \"Ability\", \"fields\": {\"m_fActionPoints\": {\"m_Data\": 2}, \"m_Actions\": {\"m_list\": [{\"$type\": \"BoardFreeze\", \"m_numToFreeze\": 2, \"m_duration\": 2}]}}}]}" },
+		new[] { "BattleTests/GainAP", "{\"components\": [{\"type\": \"Ability\", \"fields\": {\"m_Actions\": {\"m_list\": [{\"$type\": \"ModifyActionPoints\", \"m_bAffectTarget\": false}]}}}]}" },
+		new[] { "BattleTests/Enemy", "{\"components\": [{\"type\": \"EnemyCharacter\", \"fields\": {\"m_LevelTable\": {\"resource\": \"BattleTests/Levels\"}, \"m_ActionOptions\": [{\"m_nAbilityTID\": " + FREEZE_TID + "}]}}], \"children\": [{\"name\": \"Skeleton\", \"components\": [{\"type\": \"Animator\"}]}]}" },
+		new[] { "BattleTests/Boost", "{\"components\": [{\"type\": \"BoardBoost\", \"fields\": {\"m_TileAlignment\": \"RED\", \"m_BoostAbility\": {\"resource\": \"BattleTests/GainAP\"}}}, {\"type\": \"TemplateID\", \"fields\": {\"m_TemplateID\": {\"m_uniqueID\": " + BOOST_TID + "}}}]}" },
+	};
+
+	TurnManager m_turnManager;
+	BoardBehavior m_board;
+	HeroCharacter m_hero;
+	Encounter m_encounter;
+
+	public BattleTests()
+	{
+		foreach (string[] resource in sm_resources)
+		{
+			string path = Path.Combine(Resources.RootPath, resource[0] + ".json");
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, resource[1]);
+		}
+		Dictionary<int, AssetPath> manifest = (Dictionary<int, AssetPath>)typeof(AssetManifest)
+			.GetField("m_assetPaths", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AssetFactory.Instance().Assets);
+		manifest[ENEMY_TID] = new AssetPath("BattleTests/Enemy.prefab");
+		manifest[FREEZE_TID] = new AssetPath("BattleTests/Freeze.prefab");
+		manifest[GAIN_AP_TID] = new AssetPath("BattleTests/GainAP.prefab");
+		manifest[RUNESTONE_TID] = new AssetPath("Battle/Runestone.prefab");
+
+		PersistManager.Instance().GetPlayerData().m_pEncounterMap = new PersistManager.EncounterMap();
+		Wallet.Instance().Initialize();
+		new GameObject("Audio").AddComponent<AudioManager>();
+
+		GameObject root = new GameObject("Battle");
+		root.SetActive(false);
+		m_board = Child(root, "Board").AddComponent<BoardBehavior>();
+		Set(m_board, "m_TilePrefabs", new[] { "Red", "Green", "Blue", "Purple" }.Select(a_color => Resources.Load<GameObject>("Battle/Tile" + a_color)).ToArray());
+		Set(m_board, "m_freezePrefab", Resources.Load<GameObject>("Battle/FrozenTile"));
+		GameObject ground = Child(root, "BattleGround");
+		Child(ground, "SmallSpawn1");
+		GameObject heroObject = Child(Child(ground, "HeroSpawn"), "Hero");
+		Child(heroObject, "Skeleton").AddComponent<Animator>();
+		m_hero = heroObject.AddComponent<HeroCharacter>();
+		Set(m_hero, "m_LevelTable", Resources.Load<LevelTable>("BattleTests/Levels"));
+		ComboBehavior.ComboRank rank = new ComboBehavior.ComboRank();
+		rank.m_Requirements.m_requirements.Add(new TileRequirement());
+		rank.m_Results.m_results.Add(new ActionPointResult());
+		rank.m_sCharacterAnimation = "Combo";
+		heroObject.AddComponent<ComboBehavior>().m_Ranks.Add(rank);
+
+		m_turnManager = root.AddComponent<TurnManager>();
+		Set(m_turnManager, "m_Board", m_board.gameObject);
+		Set(m_turnManager, "m_BattleGround", ground);
+		Set(m_turnManager, "m_HeroSpawnPoint", heroObject.transform.parent.gameObject);
+		Set(m_turnManager, "m_ScreenTop", Child(root, "ScreenTop"));
+		Set(m_turnManager, "m_screenTopAnchor", Child(root, "TopAnchor").transform);
+		Set(m_turnManager, "m_screenBottomAnchor", Child(root, "BottomAnchor").transform);
+		Set(m_turnManager, "m_BattleMapSpawn", Child(root, "MapSpawn"));
+		Set(m_turnManager, "m_backpackObject", Child(root, "Backpack"));
+		Set(m_turnManager, "m_FuryBotSpawnPoint", Child(ground, "FuryBotSpawn"));
+		Set(m_turnManager, "m_FailureUITID", 1942762274);
+		MapUI mapUI = Child(root, "MapUI").AddComponent<MapUI>();
+		Set(m_turnManager, "m_MapUI", mapUI);
+		GameObject map = Child(root, "Map");
+		map.SetActive(false);
+		mapUI.Map = map.AddComponent<EncounterMap.Map>();
+		root.SetActive(true);
+
+		m_encounter = new GameObject("Encounter").AddComponent<Encounter>();
+		Encounter.Wave wave = new Encounter.Wave();
+		wave.m_Enemies = new[] { new Encounter.Spawn { m_mobTID = ENEMY_TID, m_sSpawnPointID = "SmallSpawn1" } };
+		m_encounter.m_Waves = new[] { wave };
+		Frames(1);
+	}
+
+	public new void Dispose()
+	{
+		foreach (string[] resource in sm_resources)
+		{
+			File.Delete(Path.Combine(Resources.RootPath, resource[0] + ".json"));
+		}
+		base.Dispose();
+	}
+
+	static GameObject Child(GameObject a_parent, string a_name)
+	{
+		GameObject child = new GameObject(a_name);
+		child.transform.SetParent(a_parent.transform, false);
+		return child;
+	}
+
+	static void Set(object a_target, string a_field, object a_value)
+	{
+		for (Type type = a_target.GetType(); type != null; type = type.BaseType)
+		{
+			FieldInfo field = type.GetField(a_field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+			if (field != null)
+			{
+				field.SetValue(a_target, a_value);
+				return;
+			}
+		}
+		throw new MissingFieldException(a_field);
+	}
+
+	/// <summary>
+	/// Starts the encounter with red tiles in the bottom row's first three slots and, for the board's
+	/// first refill, in the top row's.
+	/// </summary>
+	void StartBattle()
+	{
+		QueueReds();
+		m_turnManager.StartEncounter(m_encounter, false, 0.0f, 0.0f);
+		Frames(2);
+		QueueReds();
+	}
+
+	void QueueReds()
+	{
+		for (int i = 0; i < 3; ++i)
+		{
+			m_board.QueueTile(m_board.TilePrefabs[0]);
+		}
+	}
+
+	void Pointer<T>(int a_col, int a_row, ExecuteEvents.EventFunction<T> a_handler) where T : IEventSystemHandler
+	{
+		PointerEventData pointer = new PointerEventData(null);
+		pointer.pointerEnter = m_board.GetTileAt(a_col, a_row).gameObject;
+		ExecuteEvents.Execute(m_board.gameObject, pointer, a_handler);
+	}
+
+	/// <summary>
+	/// Drags over the first three tiles of a_row and lets go, then lets the turns play out.
+	/// </summary>
+	void ChainOfThree(int a_row)
+	{
+		Pointer(0, a_row, ExecuteEvents.pointerDownHandler);
+		Pointer(1, a_row, ExecuteEvents.dragHandler);
+		Pointer(2, a_row, ExecuteEvents.dragHandler);
+		Pointer(2, a_row, ExecuteEvents.pointerUpHandler);
+		Frames(60);
+	}
+
+	int Count(Func<TileBehavior, bool> a_filter)
+	{
+		return m_board.BoardObjects.Count(a_tile => a_tile != null && a_filter(a_tile));
+	}
+
+	void PassTileTurn(int a_frames)
+	{
+		m_turnManager.StartCoroutine(m_board.TickTilesCR());
+		Frames(a_frames);
+	}
+
+	[Fact]
+	public void ReleasingAChainOfThreeDestroysItRefillsTheBoardAndRunsTheHerosCombo()
+	{
+		StartBattle();
+		TileBehavior[] chain = { m_board.GetTileAt(0, 0), m_board.GetTileAt(1, 0), m_board.GetTileAt(2, 0) };
+		Pointer(0, 0, ExecuteEvents.pointerDownHandler);
+		Pointer(1, 0, ExecuteEvents.dragHandler);
+		Pointer(3, 3, ExecuteEvents.dragHandler);
+		Pointer(2, 0, ExecuteEvents.dragHandler);
+		Assert.True(m_hero.GetComponentInChildren<Animator>().IsTriggerSet("Combo"));
+
+		Pointer(2, 0, ExecuteEvents.pointerUpHandler);
+		Frames(60);
+
+		Assert.All(chain, a_tile => Assert.True(a_tile == null));
+		Assert.Equal(30, Count(a_tile => true));
+		Assert.Equal(3, m_hero.CurrActionPoints);
+		Assert.True(m_turnManager.CanPlayerInteract);
+	}
+
+	[Fact]
+	public void TheStatusBarOverAnEnemyFollowsItsHealth()
+	{
+		StartBattle();
+		EnemyCharacter enemy = m_turnManager.EnemiesList[0];
+		StatusBarUI bar = enemy.GetComponentInChildren<StatusBarUI>();
+		enemy.TakeDamage(40.0f, AttackType.PHYSICAL, null, AttackResult.HIT);
+		Frames(240);
+		Assert.Equal(0.6f, bar.m_HealthFill.fillAmount, 3);
+	}
+
+	[Fact]
+	public void AnEnemyUsesItsAbilityOnTheTurnItsActionPointsReachTheCost()
+	{
+		StartBattle();
+		EnemyCharacter enemy = m_turnManager.EnemiesList[0];
+		ChainOfThree(0);
+		Assert.Equal(0, enemy.CurrActionPoints);
+		Assert.Equal(0, Count(a_tile => a_tile.IsFrozen));
+
+		enemy.SetActionPoints(1);
+		ChainOfThree(4);
+
+		Assert.Equal(2, Count(a_tile => a_tile.IsFrozen));
+		Assert.Equal(0, enemy.CurrActionPoints);
+	}
+
+	[Fact]
+	public void DefeatingEveryEnemyWinsTheEncounterAndPaysItsXPWhenTheVictoryScreenCloses()
+	{
+		StartBattle();
+		string won = null;
+		m_turnManager.OnEncounterEndWon += (a_name, a_id, a_primary, a_wave) => won = a_name;
+		m_turnManager.EnemiesList[0].TakeDamage(1000.0f, AttackType.PHYSICAL, null, AttackResult.HIT);
+		Frames(2);
+
+		Assert.Equal("Encounter(Clone)", won);
+		Assert.Equal(25, m_hero.QueuedXP);
+		Frames(120);
+		Assert.False(m_turnManager.IsEncounterActive);
+		Assert.False(m_turnManager.IsInBattle());
+
+		m_turnManager.ReturnFromVictoryScreenAndAwardXP();
+		Assert.Equal(0, m_hero.QueuedXP);
+		Assert.Equal(2, m_hero.m_pLevel.LevelVal);
+	}
+
+	[Fact]
+	public void LosingOffersARetryAndGivingUpEndsTheMap()
+	{
+		StartBattle();
+		bool lost = false;
+		int endedMap = -1;
+		m_turnManager.OnEncounterMapLost += (a_invasion, a_enemiesAlive) => lost = a_enemiesAlive;
+		m_turnManager.OnMapEnd += a_mapID => endedMap = a_mapID;
+
+		m_hero.TakeDamage(1000.0f, AttackType.PHYSICAL, null, AttackResult.HIT);
+		Frames(2);
+		Assert.True(lost);
+		Assert.False(m_turnManager.CanPlayerInteract);
+		ExecuteEvents.Execute(GameObject.Find("Retry"), new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+		Frames(1);
+		Assert.True(m_hero.IsAlive());
+		Assert.True(m_turnManager.CanPlayerInteract);
+		Assert.Null(Object.FindObjectOfType<FailureUI>());
+
+		m_hero.TakeDamage(1000.0f, AttackType.PHYSICAL, null, AttackResult.HIT);
+		Frames(2);
+		ExecuteEvents.Execute(GameObject.Find("GiveUp"), new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+		Assert.Equal(0, endedMap);
+		Assert.Null(PersistManager.Instance().GetPlayerData().m_pEncounterMap);
+	}
+
+	[Fact]
+	public void ABoardBoostGoesOnATileOfItsColour()
+	{
+		PersistManager.Instance().GetPlayerData().m_pEncounterMap.m_boostsCollected.Add("TID:" + BOOST_TID);
+		BoostButtonUI button = new GameObject("BoostButton").AddComponent<BoostButtonUI>();
+		button.gameObject.AddComponent<Button>().onClick.AddPersistentCall(button, "OnUseBoost");
+		Text count = button.gameObject.AddComponent<Text>();
+		Set(button, "m_countText", count);
+		button.BoostPrefab = Resources.Load<GameObject>("BattleTests/Boost").GetComponent<BoardBoost>();
+		StartBattle();
+		Assert.Equal("1", count.text);
+
+		ExecuteEvents.Execute(button.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
+
+		TileBehavior boosted = m_board.BoardObjects.Single(a_tile => a_tile.BoostAbility != null);
+		Assert.Equal(TileAlignment.RED, boosted.TileColor);
+		Assert.Equal(1.0f, boosted.GetComponent<Animator>().GetLayerWeight(1));
+		Assert.Equal("0", count.text);
+		Assert.Empty(PersistManager.Instance().GetPlayerData().m_pEncounterMap.m_boostsCollected);
+	}
+
+	[Fact]
+	public void AFrozenTileCannotBeChainedAndThawsWhenItsTurnsRunOut()
+	{
+		StartBattle();
+		int selections = 0;
+		m_board.TilesSelectedEvent += a_tiles => selections++;
+		m_board.FreezeTiles(1, 1);
+		TileBehavior frozen = m_board.BoardObjects.Single(a_tile => a_tile.IsFrozen);
+		Assert.NotNull(frozen.GetComponentInChildren<FrozenTileUI>());
+		Pointer(frozen.Col, frozen.Row, ExecuteEvents.pointerDownHandler);
+		Assert.Equal(0, selections);
+
+		PassTileTurn(90);
+
+		Assert.False(frozen.IsFrozen);
+		Assert.Null(frozen.GetComponentInChildren<FrozenTileUI>());
+	}
+
+	[Fact]
+	public void ABombExplodesWithItsAbilityWhenItsCountdownEnds()
+	{
+		StartBattle();
+		EnemyCharacter enemy = m_turnManager.EnemiesList[0];
+		int actionPoints = enemy.CurrActionPoints;
+		m_board.CreateBombTiles(1, TileAlignment.NoTier, GAIN_AP_TID, 1);
+		TileBehavior bomb = m_board.BoardObjects.Single(a_tile => a_tile.IsBomb);
+
+		PassTileTurn(120);
+
+		Assert.True(bomb == null);
+		Assert.Equal(actionPoints + 1, enemy.CurrActionPoints);
+		Assert.Equal(30, Count(a_tile => !a_tile.IsBomb));
+	}
+
+	[Fact]
+	public void RunestonesCastTheirAbilityEachTurnUntilTheyReachTheBottomRow()
+	{
+		StartBattle();
+		EnemyCharacter enemy = m_turnManager.EnemiesList[0];
+		int actionPoints = enemy.CurrActionPoints;
+		m_board.CreateRunestone(30, RUNESTONE_TID, GAIN_AP_TID, 0);
+		Assert.Equal(30, Count(a_tile => a_tile.IsRunestone));
+		Frames(1);
+
+		PassTileTurn(300);
+
+		Assert.Equal(actionPoints + 24, enemy.CurrActionPoints);
+		Assert.Equal(24, Count(a_tile => a_tile.IsRunestone));
+		Assert.Equal(30, Count(a_tile => true));
+	}
+
+	[Fact]
+	public void TheHudsBackButtonUnwindsItsStackAndThePauseButtonPausesTheBattle()
+	{
+		LoginClient.Instance().Login(AuthenProvider.AP_ANON, false, false);
+		GameObject hudObject = new GameObject("Hud");
+		hudObject.SetActive(false);
+		HudController hud = hudObject.AddComponent<HudController>();
+		foreach (string anchor in new[] { "Back", "Home", "Store", "LeaveMap" })
+		{
+			GameObject anchorObject = Child(hudObject, anchor + "Anchor");
+			Set(hud, "m_" + anchor + "ButtonAnchor", anchorObject);
+			Set(hud, "m_" + anchor + "Button", Child(anchorObject, anchor).AddComponent<Button>());
+		}
+		GameObject pause = Child(hudObject, "Pause");
+		Child(pause, "Button").AddComponent<Button>();
+		Set(hud, "m_PauseButton", pause);
+		Set(hud, "m_OptionsSpawnPoint", Child(hudObject, "Options"));
+		Set(hud, "m_LevelDisplay", Child(hudObject, "Level"));
+		Set(hud, "m_homeImage", hudObject.AddComponent<Image>());
+		Set(hud, "m_loginWindow", Child(hudObject, "Login").AddComponent<LoginWindow>());
+		hudObject.SetActive(true);
+		Frames(1);
+
+		List<string> calls = new List<string>();
+		hud.PushNavigationFlow(m_board, () => calls.Add("board back"), a_from => calls.Add("board return"), () => true);
+		hud.PushNavigationFlow(m_hero, () => calls.Add("hero back"), a_from => calls.Add("hero return"), () => true);
+		Assert.True(hud.isBackVisible);
+		Input.KeysDown.Add(KeyCode.Escape);
+		Frames(1);
+		Input.KeysDown.Clear();
+		Assert.Equal(new[] { "hero back", "board return" }, calls);
+		Assert.Single(hud.NavigationStack);
+
+		hud.OnPauseButton();
+		Assert.True(m_turnManager.Pause);
+		Assert.True(OptionsUI.IsOpen());
+		hud.NavigateBack();
+		Assert.False(OptionsUI.IsOpen());
+		Assert.False(m_turnManager.Pause);
+		Assert.Single(hud.NavigationStack);
+	}
+}
