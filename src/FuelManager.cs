@@ -7,6 +7,7 @@ using UnityEngine;
 /// </summary>
 public class FuelManager : MonoBehaviour
 {
+	/// <summary>Below 0 while the fuel is at the cap.</summary>
 	private float m_secondsToNextFuel = -1f;
 
 	public static bool HasInstance
@@ -22,7 +23,7 @@ public class FuelManager : MonoBehaviour
 	/// <summary>Seconds until the next fuel comes; 0 at the cap.</summary>
 	public double GetRemainingTime()
 	{
-		return IsRefilling() ? m_secondsToNextFuel : 0.0;
+		return IsRefilling() ? SecondsToNextFuel : 0.0;
 	}
 
 	/// <summary>Seconds until the fuel reaches the cap.</summary>
@@ -34,7 +35,12 @@ public class FuelManager : MonoBehaviour
 		}
 		GlobalRules rules = GlobalRules.Instance();
 		int refills = Mathf.CeilToInt((float)(rules.m_fuelRechargeSoftCap - Wallet.Instance().Fuel.Balance) / rules.m_fuelAmountToAdd);
-		return m_secondsToNextFuel + (refills - 1) * rules.m_fuelTimerSeconds;
+		return SecondsToNextFuel + (refills - 1) * rules.m_fuelTimerSeconds;
+	}
+
+	private float SecondsToNextFuel
+	{
+		get { return m_secondsToNextFuel < 0f ? GlobalRules.Instance().m_fuelTimerSeconds : m_secondsToNextFuel; }
 	}
 
 	private bool IsRefilling()
@@ -50,11 +56,7 @@ public class FuelManager : MonoBehaviour
 			return;
 		}
 		GlobalRules rules = GlobalRules.Instance();
-		if (m_secondsToNextFuel < 0f)
-		{
-			m_secondsToNextFuel = rules.m_fuelTimerSeconds;
-		}
-		m_secondsToNextFuel -= Time.deltaTime;
+		m_secondsToNextFuel = SecondsToNextFuel - Time.deltaTime;
 		if (m_secondsToNextFuel <= 0f)
 		{
 			Wallet.Instance().Fuel.Add(rules.m_fuelAmountToAdd, CatsCurrencyHelper.CreatePurchaseInfo(Ledger.Reason.Reward));

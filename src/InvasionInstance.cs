@@ -116,7 +116,7 @@ public class InvasionInstance
 	}
 
 	/// <summary>Whether another participant's battle session is going on.</summary>
-	public bool IsOtherSessionActive
+	private bool IsOtherSessionActive
 	{
 		get { return HasInstanceData && InstanceData.m_sessionHandleID != null && InstanceData.m_sessionHandleID != LocalHandleID; }
 	}

@@ -72,7 +72,7 @@ public class LaunchUI : MonoBehaviour
 			return;
 		}
 		Wallet wallet = Wallet.Instance();
-		if (!wallet.IsReady || !wallet.Fuel.Subtract(m_node.m_nFuelCost, CatsCurrencyHelper.CreatePurchaseInfo(Ledger.Reason.Consume, null, m_node.m_iEncounterMap)))
+		if (!wallet.IsReady || !wallet.Fuel.Subtract(m_node.m_nFuelCost, CatsCurrencyHelper.CreatePurchaseInfo(Ledger.Reason.Consume)))
 		{
 			HudController.instance.ShowStore(GlobalRules.STORE_CATEGORY_FUEL, true, null, true);
 			return;

@@ -36,7 +36,7 @@ public abstract class LootReward : MonoBehaviour
 	/// <summary>How a card shows the reward; None while there is no reward to show.</summary>
 	public CardUtils.CardUsageType CardType
 	{
-		get { return m_cardType == CARD_TYPE.NONE || UserData == null ? CardUtils.CardUsageType.None : CardUtils.CardUsageType.Reveal; }
+		get { return UserData == null ? CardUtils.CardUsageType.None : CardUtils.CardUsageType.Reveal; }
 	}
 
 	public CARD_TYPE LootCardType

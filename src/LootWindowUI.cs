@@ -17,7 +17,6 @@ public class LootWindowUI : MonoBehaviour
 	[SerializeField] private Transform m_revealParent;
 	[SerializeField] private RevealHelper m_revealHelperPrefab;
 	[SerializeField] private LootOpenUI m_lootOpenUI;
-	[SerializeField] private float m_cardScale = 1.0f;
 
 	private OnLootWindowDestroyed m_onDestroyed;
 	private LootWindowInfo m_info;
@@ -106,7 +105,7 @@ public class LootWindowUI : MonoBehaviour
 				RevealCardForIndex(m_revealHelpers.Count - 1);
 			}
 		}
-		m_lootOpenUI.Show(m_info.LootRewards, OnHidden, m_cardScale, this);
+		m_lootOpenUI.Show(m_info.LootRewards, OnHidden, 1.0f, this);
 	}
 
 	/// <summary>Reveals the card of the reward at a_index, rolling its loot when it has none yet.</summary>

@@ -18,16 +18,6 @@ public class MailboxAutoScanner : MonoSingleton<MailboxAutoScanner>
 
 	public bool Paused { get; set; }
 
-	public List<Message> Messages
-	{
-		get { return m_messages; }
-	}
-
-	public int UnreadCount
-	{
-		get { return m_messages.FindAll(m => m.Unread).Count; }
-	}
-
 	public void StartScanning()
 	{
 		if (m_scanCR == null)

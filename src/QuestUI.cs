@@ -93,7 +93,6 @@ public class QuestUI : UI.Window.BaseWindow
 	private void OnRewardWindowClosed()
 	{
 		RewardWindowOpen = false;
-		UpdateQuestUI(false);
 	}
 
 	/// <summary>The daily arcs ran out while open: roll the new ones and show them.</summary>

@@ -34,7 +34,7 @@ public class ResearchUI : MonoBehaviour
 		{
 			return;
 		}
-		Accounting.PurchaseInfo purchase = CatsCurrencyHelper.CreatePurchaseInfo(Accounting.Ledger.Reason.Purchase, null, info.Id);
+		Accounting.PurchaseInfo purchase = CatsCurrencyHelper.CreatePurchaseInfo(Accounting.Ledger.Reason.Purchase, a_templateId: info.Id);
 		purchase.gameDetails = "Research Upgrade";
 		if (!Wallet.Instance().PawCoins.Subtract(info.UpgradeInfo[index + 1].UpgradeCost, purchase))
 		{

@@ -42,14 +42,14 @@ public abstract class Serializer
 			}
 			foreach (Type type in hierarchy)
 			{
-				PropertyFlagsAttribute classFlags = (PropertyFlagsAttribute)Attribute.GetCustomAttribute(type, typeof(PropertyFlagsAttribute), true);
+				PropertyFlagsAttribute classFlags = (PropertyFlagsAttribute)type.GetCustomAttributes(typeof(PropertyFlagsAttribute), true).FirstOrDefault();
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (field.IsDefined(typeof(NonSerializedAttribute), false) || field.IsDefined(typeof(CompilerGeneratedAttribute), false))
 					{
 						continue;
 					}
-					PropertyFlagsAttribute fieldFlags = (PropertyFlagsAttribute)Attribute.GetCustomAttribute(field, typeof(PropertyFlagsAttribute), true) ?? classFlags;
+					PropertyFlagsAttribute fieldFlags = (PropertyFlagsAttribute)field.GetCustomAttributes(typeof(PropertyFlagsAttribute), true).FirstOrDefault() ?? classFlags;
 					Property property = new Property();
 					property.m_pField = field;
 					property.m_eFlags = fieldFlags != null ? fieldFlags.m_nFlags : PropertyFlags.PF_NONE;

@@ -487,7 +487,10 @@ public class StarMapUI : MonoBehaviour, IStartup
     void Awake()
     {
         StarMapUI.Instance = this;
-        m_catalogInstance.Init(null, true);
+        if (m_catalogInstance != null)
+        {
+            m_catalogInstance.Init(null, true);
+        }
     }
 
     void Start()

@@ -38,6 +38,7 @@ public class PersistClient
 	/// <summary>The account the device's saved objects belong to; null before the first init.</summary>
 	public string OwnerPID { get; private set; }
 
+	/// <summary>Whether the saves also go to the web (remote) storage.</summary>
 	public bool RemoteStorageEnabled { get; private set; }
 
 	/// <summary>How many times the saves were flushed to the web.</summary>

@@ -33,10 +33,9 @@ public enum LoginResult
 	LR_INTERNAL_ERROR
 }
 
+/// <summary>Who an invitation goes to.</summary>
 public enum InviteFilter
 {
-	All,
-	Users,
 	NonUsers
 }
 

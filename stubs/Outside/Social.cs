@@ -139,11 +139,6 @@ public class PlayerHandle
 		get { return m_account.HandleID; }
 	}
 
-	public string avatarKey
-	{
-		get { return m_account.AvatarKey; }
-	}
-
 	public Texture2D image { get; private set; }
 
 	public bool FacebookAvatarEnabled
@@ -425,8 +420,7 @@ namespace Platform.Leaderboards
 	{
 		public enum RequestType
 		{
-			Score,
-			Rank
+			Score
 		}
 	}
 

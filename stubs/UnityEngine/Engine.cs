@@ -117,11 +117,15 @@ namespace UnityEngine
 		/// <summary>Destroys every object, stops all coroutines and timers and sets time back to zero.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in s_objects.ToArray())
+			// Again while the OnDestroy handlers make new objects (a singleton asked for while going).
+			for (int pass = 0; pass < 10 && s_objects.Any(go => go.IsLive); ++pass)
 			{
-				if (go.IsLive && go.transform.parent == null)
+				foreach (GameObject go in s_objects.ToArray())
 				{
-					DestroyNow(go);
+					if (go.IsLive && go.transform.parent == null)
+					{
+						DestroyNow(go);
+					}
 				}
 			}
 			s_objects.Clear();

@@ -3,23 +3,90 @@ using System.IO;
 using System.Reflection;
 using DarkTonic.MasterAudio;
 using UI.Battleground;
+using UI.Crew;
+using UI.Selection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
+using Object = UnityEngine.Object;
+
 public class UiTests : SceneTest, IDisposable
 {
+	const int PAW_SWIPE = 9101, PAW_SWIPE_2 = 9102, WHISKERS = 9103, CHEST = 9104, BOOST = 9105;
+
+	static string Tid(int a_tid)
+	{
+		return "{\"type\": \"TemplateID\", \"fields\": {\"m_TemplateID\": {\"m_uniqueID\": " + a_tid + "}}}";
+	}
+
+	static string Loc(string a_key)
+	{
+		return "{\"m_localizationSection\": \"UiTests\", \"m_localizationKey\": \"" + a_key + "\"}";
+	}
+
+	static string Research(int a_id, string a_upgrades)
+	{
+		return "{\"m_id\": " + a_id + ", \"m_showUpgrade\": true, \"m_title\": " + Loc("Title" + a_id) + ", \"m_description\": " + Loc("Desc" + a_id) + ", \"m_upgradeInfo\": [" + a_upgrades + "]}";
+	}
+
+	// Content prefabs as the game's data would hold them, written beside the shipped resources for a test's run.
+	static readonly string[][] sm_content =
+	{
+		new[] { "PawSwipe", PAW_SWIPE.ToString(), "{\"components\": [" + Tid(PAW_SWIPE) + ", {\"type\": \"Ability\", \"fields\": {\"m_sName\": " + Loc("PawSwipe") + ", \"m_upgradeTID\": " + PAW_SWIPE_2 + ", \"m_upgradeCost\": {\"m_Data\": 50}, \"m_abilityUpgradeTIDs\": [" + PAW_SWIPE + ", " + PAW_SWIPE_2 + "]}}]}" },
+		new[] { "PawSwipe2", PAW_SWIPE_2.ToString(), "{\"components\": [" + Tid(PAW_SWIPE_2) + ", {\"type\": \"Ability\", \"fields\": {\"m_sName\": " + Loc("PawSwipe") + ", \"m_upgradeCost\": {\"m_Data\": 50}, \"m_abilityUpgradeTIDs\": [" + PAW_SWIPE + ", " + PAW_SWIPE_2 + "]}}]}" },
+		new[] { "Levels", null, "{\"type\": \"LevelTable\", \"fields\": {\"m_Levels\": [{\"m_nLevel\": 1, \"m_nXP\": 0}, {\"m_nLevel\": 2, \"m_nXP\": 100}, {\"m_nLevel\": 3, \"m_nXP\": 200}, {\"m_nLevel\": 4, \"m_nXP\": 300}, {\"m_nLevel\": 5, \"m_nXP\": 400}, {\"m_nLevel\": 6, \"m_nXP\": 500}, {\"m_nLevel\": 7, \"m_nXP\": 600}]}}" },
+		new[] { "Whiskers", WHISKERS.ToString(), "{\"components\": [" + Tid(WHISKERS) + ", {\"type\": \"CompanionCharacter\", \"fields\": {\"m_LevelTable\": {\"resource\": \"UiTests/Levels\"}, \"m_eType\": \"HEALER\", \"m_sDisplayName\": " + Loc("Whiskers") + ", \"m_ActionOptions\": [{\"m_nOptionID\": 1, \"m_eAbilitySlot\": \"BASIC\", \"m_nAbilityTID\": " + PAW_SWIPE + "}]}}]}" },
+		new[] { "Chest", CHEST.ToString(), "{\"components\": [" + Tid(CHEST) + ", {\"type\": \"LootContainer\", \"fields\": {\"m_description\": {\"m_text\": " + Loc("Chest") + "}}}]}" },
+		new[] { "Boost", BOOST.ToString(), "{\"components\": [" + Tid(BOOST) + ", {\"type\": \"BoardBoost\", \"fields\": {\"m_BoostAbility\": {\"ref\": \"Ability\", \"type\": \"Ability\"}}}], \"children\": [{\"name\": \"Ability\", \"components\": [{\"type\": \"Ability\", \"fields\": {\"m_sName\": " + Loc("Boost") + "}}]}]}" },
+		new[] { "Slot", null, "{\"components\": [{\"type\": \"LootContainerSlotUI\", \"fields\": {\"m_descriptionText\": {\"ref\": \"Description\", \"type\": \"Text\"}, \"m_amountText\": {\"ref\": \"Amount\", \"type\": \"Text\"}, \"m_iconImage\": {\"ref\": \"\", \"type\": \"Image\"}}}, {\"type\": \"Image\"}], \"children\": [{\"name\": \"Description\", \"components\": [{\"type\": \"Text\"}]}, {\"name\": \"Amount\", \"components\": [{\"type\": \"Text\"}]}]}" },
+		new[] { "Rules", null, "{\"components\": [{\"type\": \"GlobalRules\", \"fields\": {\"m_salvageSettings\": {\"m_furyBot\": " + Research(1, "{}, {\"m_upgradeModifier\": 1.5, \"m_upgradeCost\": 20}, {\"m_upgradeModifier\": 2, \"m_upgradeCost\": 40}") + ", \"m_combatXP\": " + Research(2, "{}, {\"m_upgradeCost\": 10}") + ", \"m_gemBoost\": " + Research(3, "{}, {\"m_upgradeCost\": 10}") + ", \"m_stardustBoost\": " + Research(4, "{}, {\"m_upgradeCost\": 10}") + ", \"m_secondChance\": " + Research(5, "{}, {\"m_upgradeCost\": 10}") + "}}}]}" },
+		new[] { "ResearchRow", null, "{\"components\": [{\"type\": \"ResearchEntry\", \"fields\": {\"m_icon\": {\"ref\": \"Icon\", \"type\": \"Image\"}, \"m_currencyIcon\": {\"ref\": \"Currency\", \"type\": \"Image\"}, \"m_title\": {\"ref\": \"Title\", \"type\": \"Text\"}, \"m_description\": {\"ref\": \"Description\", \"type\": \"Text\"}, \"m_costAmountText\": {\"ref\": \"Buy/Cost\", \"type\": \"Text\"}, \"m_upgradeAmountText\": {\"ref\": \"Amount\", \"type\": \"Text\"}, \"m_purchaseButton\": {\"ref\": \"Buy\", \"type\": \"Button\"}, \"m_upgradeTextSpawn\": {\"ref\": \"Spawn\"}, \"m_upgradeText\": " + Loc("Upgraded") + "}}], "
+			+ "\"children\": [{\"name\": \"Icon\", \"components\": [{\"type\": \"Image\"}]}, {\"name\": \"Currency\", \"components\": [{\"type\": \"Image\"}]}, {\"name\": \"Title\", \"components\": [{\"type\": \"Text\"}]}, {\"name\": \"Description\", \"components\": [{\"type\": \"Text\"}]}, {\"name\": \"Amount\", \"components\": [{\"type\": \"Text\"}]}, {\"name\": \"Spawn\"}, "
+			+ "{\"name\": \"Buy\", \"components\": [{\"type\": \"Image\"}, {\"type\": \"Button\", \"fields\": {\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": {\"ref\": \"\", \"type\": \"ResearchEntry\"}, \"m_MethodName\": \"OnPurchaseUpgrade\"}]}}}], \"children\": [{\"name\": \"Cost\", \"components\": [{\"type\": \"Text\"}]}]}]}" },
+	};
+
+	static string ManifestPath
+	{
+		get { return Path.Combine(Resources.RootPath, "AssetManifestJSON.txt"); }
+	}
+
+	/// <summary>Writes the test content beside the resources and registers its template IDs.</summary>
+	static void WriteContent(string a_manifest)
+	{
+		Directory.CreateDirectory(Path.Combine(Resources.RootPath, "UiTests"));
+		string entries = "";
+		foreach (string[] content in sm_content)
+		{
+			File.WriteAllText(Path.Combine(Resources.RootPath, "UiTests", content[0] + ".json"), content[2]);
+			if (content[1] != null)
+			{
+				entries += ", \"" + content[1] + "\": \"UiTests/" + content[0] + ".prefab\"";
+			}
+		}
+		File.WriteAllText(ManifestPath, a_manifest.TrimEnd().TrimEnd('}') + entries + "}");
+		Resources.UnloadUnusedAssets();
+	}
+
+	private readonly string m_manifest = File.ReadAllText(ManifestPath);
 	private readonly string m_previousPath = Application.persistentDataPath;
 
 	public UiTests()
 	{
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "UiTests-" + Guid.NewGuid());
+		WriteContent(m_manifest);
+		Object.Instantiate(Resources.Load<GameObject>("UiTests/Rules"));
+		if (!Wallet.Instance().IsReady)
+		{
+			Wallet.Instance().Initialize();
+		}
 	}
 
 	public new void Dispose()
 	{
 		base.Dispose();
+		File.WriteAllText(ManifestPath, m_manifest);
 		if (Directory.Exists(Application.persistentDataPath))
 		{
 			Directory.Delete(Application.persistentDataPath, true);
@@ -258,5 +325,302 @@ public class UiTests : SceneTest, IDisposable
 		ExecuteEvents.Execute(list, drag, ExecuteEvents.beginDragHandler);
 		ExecuteEvents.Execute(list, drag, ExecuteEvents.dragHandler);
 		Assert.Equal(30f, scroll.content.anchoredPosition.y);
+	}
+	/// <summary>The HUD as a scene holds it, its buttons' anchors wired; it stays across scene loads.</summary>
+	static HudController Hud()
+	{
+		GameObject root = new GameObject("Hud");
+		root.SetActive(false);
+		HudController hud = root.AddComponent<HudController>();
+		foreach (string anchor in new[] { "Back", "Home", "Store", "LeaveMap" })
+		{
+			GameObject child = new GameObject(anchor);
+			child.transform.SetParent(root.transform, false);
+			Set(hud, "m_" + anchor + "ButtonAnchor", child);
+		}
+		Object.DontDestroyOnLoad(root);
+		HudController.instance = hud;
+		return hud;
+	}
+
+	[Fact]
+	public void ReadyRoomBackButtonLoadsTheMainDeck()
+	{
+		HudController hud = Hud();
+		new GameObject("ReadyRoom").AddComponent<ReadyRoomUI>();
+		Frames(1);
+		Assert.True(hud.transform.Find("Back").gameObject.activeSelf);
+
+		hud.OnBackButton();
+		Frames(5);
+		Assert.Equal(GlobalRules.MAIN_DECK, Application.loadedLevelName);
+	}
+
+	/// <summary>A body window of the character-select scene, its body spawned by TID as it wakes.</summary>
+	static CharacterSelectWindow BodyWindow(CharacterSelect a_select, Button a_continue, int a_bodyTID)
+	{
+		GameObject root = new GameObject("Window" + a_bodyTID, typeof(Animator));
+		root.SetActive(false);
+		CharacterSelectWindow window = root.AddComponent<CharacterSelectWindow>();
+		window.m_characterTransform = new GameObject("Body").transform;
+		window.m_characterTransform.SetParent(root.transform, false);
+		window.m_characterSelect = a_select;
+		window.m_continueButton = a_continue;
+		window.m_bodyTID = a_bodyTID;
+		root.SetActive(true);
+		return window;
+	}
+
+	[Fact]
+	public void CharacterSelectPicksABodyAndContinuesToTheMainDeck()
+	{
+		GameObject continueObject = new GameObject("Continue", typeof(Image), typeof(Button));
+		continueObject.SetActive(false);
+		ColorStateComponent colors = continueObject.AddComponent<ColorStateComponent>();
+		colors.m_colorStates = new[] { new ColorStateComponent.ColorState { m_stateName = "Locked", m_stateColor = Color.gray } };
+		colors.m_initialState = "Locked";
+		continueObject.SetActive(true);
+		Button continueButton = continueObject.GetComponent<Button>();
+		continueButton.interactable = false;
+		CharacterSelect select = new GameObject("CharacterSelect").AddComponent<CharacterSelect>();
+		CharacterSelectWindow male = BodyWindow(select, continueButton, 1705162370);
+		CharacterSelectWindow female = BodyWindow(select, continueButton, 831483195);
+		Set(select, "m_windows", new System.Collections.Generic.List<CharacterSelectWindow> { male, female });
+		Frames(1);
+		Assert.Equal(Color.gray, continueObject.GetComponent<Image>().color);
+		Assert.NotNull(female.m_characterTransform.GetComponentInChildren<Animator>());
+
+		male.SendMessage("OnClick");
+		female.SendMessage("OnClick");
+		Assert.True(continueButton.interactable);
+		Assert.Equal(Color.white, continueObject.GetComponent<Image>().color);
+		Assert.False(male.Selected);
+		Assert.True(female.GetComponent<Animator>().GetBool("Selected"));
+		Assert.True(female.m_characterTransform.GetComponentInChildren<Animator>().IsTriggerSet("LevelUp"));
+
+		select.OnContinue();
+		Frames(5);
+		Assert.Equal(935466823, PersistManager.Instance().GetPlayerData().m_bodyTID);
+		Assert.True(PersistManager.Instance().GetPlayerData().m_chosenCharacter);
+		Assert.Equal(GlobalRules.MAIN_DECK, Application.loadedLevelName);
+	}
+
+	static T Content<T>(int a_tid) where T : Component
+	{
+		return AssetCacher.Instance().CacheAsset(a_tid).GetComponent<T>();
+	}
+
+	/// <summary>A hero of a_level with one ability option, as its prefab holds it.</summary>
+	static HeroCharacter Hero(int a_level)
+	{
+		GameObject root = new GameObject("Hero");
+		root.SetActive(false);
+		new GameObject("Skeleton", typeof(Animator)).transform.SetParent(root.transform, false);
+		HeroCharacter hero = root.AddComponent<HeroCharacter>();
+		Set(hero, "m_LevelTable", Resources.Load<LevelTable>("UiTests/Levels"));
+		Set(hero, "m_nXP", (a_level - 1) * 100);
+		hero.m_ActionOptions.Add(new ActionOption { m_nOptionID = 1, m_eAbilitySlot = AbilitySlot.BASIC, m_nAbilityTID = PAW_SWIPE });
+		root.SetActive(true);
+		return hero;
+	}
+
+	[Fact]
+	public void UpgradeWindowBuysAnAbilityUpgradeWithGemsAndRefusesWithoutThem()
+	{
+		Hud();
+		HeroCharacter hero = Hero(7);
+		ActionOption option = hero.m_ActionOptions[0];
+		CrewUIController crew = new GameObject("Crew").AddComponent<CrewUIController>();
+		Set(crew, "m_upgradeSkillUIPrefab", Resources.Load<UpgradeSkillUI>("ui/UpgradeSkillUI"));
+		CatsCurrency gems = Wallet.Instance().SpaceGems;
+		gems.Subtract((int)gems.Balance, new Accounting.PurchaseInfo());
+		int upgrades = 0;
+		UpgradeSkillUI window = crew.ShowUpgradeSkill(hero, Content<Ability>(PAW_SWIPE), option, () => upgrades++);
+		GameObject button = window.transform.Find("UpgradeButton").gameObject;
+		Frames(1);
+
+		Press(button, ExecuteEvents.pointerClickHandler);
+		Frames(1);
+		Assert.NotNull(window.GetComponentInChildren<UI.Confirmation.InsufficientFundsUI>());
+		Assert.Equal(0, option.m_nAbilityLevel);
+
+		gems.Add(60, new Accounting.PurchaseInfo());
+		Press(button, ExecuteEvents.pointerClickHandler);
+		Frames(120);
+		Assert.Equal(1, option.m_nAbilityLevel);
+		Assert.Equal(1, upgrades);
+		Assert.Equal(10m, gems.Balance);
+		Assert.Equal("2", window.transform.Find("Abilities/Current/Level").GetComponent<Text>().text);
+
+		option.m_nAbilityLevel = GlobalRules.Instance().m_nMaxAbilityUpgrade;
+		gems.Add(40, new Accounting.PurchaseInfo());
+		Press(button, ExecuteEvents.pointerClickHandler);
+		Frames(120);
+		Assert.Equal(GlobalRules.Instance().m_nMaxAbilityUpgrade, option.m_nAbilityLevel);
+		Assert.Equal(50m, gems.Balance);
+	}
+
+	[Fact]
+	public void ResearchRowBuysItsNextUpgradeWithPawCoins()
+	{
+		CatsCurrency coins = Wallet.Instance().PawCoins;
+		coins.Subtract((int)coins.Balance, new Accounting.PurchaseInfo());
+		coins.Add(30, new Accounting.PurchaseInfo());
+		GameObject screen = new GameObject("Research");
+		screen.SetActive(false);
+		ResearchUI research = screen.AddComponent<ResearchUI>();
+		Set(research, "m_entryPrefab", Resources.Load<ResearchEntry>("UiTests/ResearchRow"));
+		Set(research, "m_entryParent", screen.transform);
+		screen.SetActive(true);
+		Frames(1);
+		ResearchEntry furyBot = System.Array.Find(screen.GetComponentsInChildren<ResearchEntry>(), a_row => a_row.SalvageInfo.Id == 1);
+		Assert.Equal("x20", furyBot.transform.Find("Buy/Cost").GetComponent<Text>().text);
+
+		Press(furyBot.transform.Find("Buy").gameObject, ExecuteEvents.pointerClickHandler);
+		Assert.Equal(1, GlobalRules.Instance().m_salvageSettings.GetUpgradePlayerIndex(1));
+		Assert.Equal(10m, coins.Balance);
+		Assert.Equal("x40", furyBot.transform.Find("Buy/Cost").GetComponent<Text>().text);
+		Assert.Equal("1/2", furyBot.transform.Find("Amount").GetComponent<Text>().text);
+		Assert.NotNull(furyBot.transform.Find("Spawn/FloatFanfareText"));
+
+		Press(furyBot.transform.Find("Buy").gameObject, ExecuteEvents.pointerClickHandler);
+		Assert.Equal(1, GlobalRules.Instance().m_salvageSettings.GetUpgradePlayerIndex(1));
+		Assert.Equal(10m, coins.Balance);
+	}
+
+	static PersistManager.Companion Companion(RarityTier a_rarity, int a_xp, int a_level)
+	{
+		PersistManager.Companion companion = new PersistManager.Companion("TID:" + WHISKERS);
+		companion.m_eRarity = a_rarity;
+		companion.m_eCharacterType = CharacterType.HEALER;
+		companion.SetXP(a_xp, a_level);
+		PersistManager.Instance().GetPlayerData().AddCompanion(EconomyEventTransactionType.Loot, EconomyEventReason.Unknown, companion);
+		return companion;
+	}
+
+	[Fact]
+	public void CrewCatalogFillsCompanionCardsFromTheirRecordsAndSortsThem()
+	{
+		PersistManager.Companion common = Companion(RarityTier.COMMON, 0, 1);
+		PersistManager.Companion rare = Companion(RarityTier.RARE, 150, 2);
+		rare.m_isFavorited = true;
+		rare.SetActiveSlot(0);
+		CrewCatalogUI catalog = ((GameObject)Object.Instantiate(AssetCacher.Instance().CacheAsset(1761915271))).GetComponent<CrewCatalogUI>();
+
+		catalog.ShowUI(false);
+		Frames(2);
+		Transform grid = catalog.transform.Find("Scroll/Grid");
+		CompanionGridItem first = grid.GetChild(0).GetComponent<CompanionGridItem>();
+		CompanionGridItem second = grid.GetChild(1).GetComponent<CompanionGridItem>();
+		Assert.Same(rare, first.GetCompanionPersistData());
+		Assert.Same(common, second.GetCompanionPersistData());
+		Assert.Equal("2", first.transform.Find("Level").GetComponent<Text>().text);
+		Assert.True(first.transform.Find("Favorite").gameObject.activeSelf);
+		Assert.Equal("LastUsedBanner(Clone)", first.transform.GetChild(0).name);
+		Assert.Equal(1, second.CompareTo(first));
+		Assert.Equal(1, first.CompareTo(new GameObject("Hero").AddComponent<HeroGridItem>()));
+
+		first.LoadCharacterData();
+		first.SetViewState(CharacterGridItem.ViewState.Stats);
+		Assert.True(first.transform.Find("Stats").gameObject.activeSelf);
+		Assert.Equal(0.5f, first.transform.Find("Stats/XP").GetComponent<Image>().fillAmount, 3);
+		Assert.Equal(PAW_SWIPE, first.transform.Find("Stats/Ability0/Popup").GetComponent<UI.InfoPopups.InfoPopupContent.AbilityInfoPopupSetter>().AbilityPrefab.GetComponent<TemplateID>().TID);
+		Assert.NotEqual(Snack.Category.NONE, rare.m_likedSnackCategory);
+	}
+
+	[Fact]
+	public void BackpackListsTheLootInTheBagAndPlaysItsSounds()
+	{
+		PlaylistController playlist;
+		MasterAudio audio = AudioScene(out playlist);
+		GameObject board = new GameObject("Board");
+		board.SetActive(false);
+		TurnManager turns = board.AddComponent<TurnManager>();
+		Set(turns, "m_BoardBehavior", board.AddComponent<BoardBehavior>());
+		TurnManager.sm_Instance = turns;
+		PersistManager.EncounterMap map = new PersistManager.EncounterMap();
+		map.m_lootCollected.AddRange(new[] { "TID:" + CHEST, "TID:" + CHEST });
+		map.m_boostsCollected.Add("TID:" + BOOST);
+		PersistManager.Instance().GetPlayerData().m_pEncounterMap = map;
+		GameObject window = new GameObject("Backpack", typeof(Animator));
+		window.SetActive(false);
+		BackpackUI backpack = window.AddComponent<BackpackUI>();
+		GameObject grid = new GameObject("Grid");
+		grid.transform.SetParent(window.transform, false);
+		Set(backpack, "m_containerGrid", grid);
+		Set(backpack, "m_lootContainerSlotPrefab", Resources.Load<GameObject>("UiTests/Slot"));
+		Set(backpack, "m_noItemsText", new GameObject("NoItems").AddComponent<Text>());
+		Set(backpack, "m_onLootCollect", Group("Loot_Collect"));
+		Set(backpack, "m_onLootInBag", Group("Loot_InBag"));
+		Frames(1);
+
+		backpack.OnClick();
+		Assert.True(window.activeSelf);
+		Assert.Equal(2, grid.transform.childCount);
+		Text[] first = grid.transform.GetChild(0).GetComponentsInChildren<Text>();
+		Assert.Equal(new LocalizationText("UiTests", "Chest").Text, first[0].text);
+		Assert.Equal(" x2", first[1].text);
+		Assert.Equal(" x1", grid.transform.GetChild(1).GetComponentsInChildren<Text>()[1].text);
+		backpack.LootCollected();
+		backpack.LootInBag();
+		Assert.Equal(new[] { "Loot_Collect", "Loot_InBag" }, audio.PlayedSounds);
+
+		backpack.OnClick();
+		Frames(30);
+		Assert.False(window.activeSelf);
+	}
+
+	[Fact]
+	public void BattleMusicSwitchesFromBackgroundToBossAndToTheMapsEnd()
+	{
+		PlaylistController playlist;
+		AudioScene(out playlist);
+		GameObject board = new GameObject("Board");
+		board.SetActive(false);
+		TurnManager turns = board.AddComponent<TurnManager>();
+		TurnManager.sm_Instance = turns;
+		GameObject musicObject = new GameObject("Music");
+		musicObject.SetActive(false);
+		BattleScenePlaylist music = musicObject.AddComponent<BattleScenePlaylist>();
+		Set(music, "m_playlists", new[] { "Battle" });
+		Set(music, "m_bossBattlePlaylistName", "Boss");
+		Set(music, "m_mapWonPlaylistName", "Won");
+		Set(music, "m_mapLostPlaylistName", "Lost");
+		musicObject.SetActive(true);
+		Frames(2);
+		Assert.Equal("Battle", playlist.CurrentPlaylistName);
+
+		turns.OnBossFightStart();
+		Assert.Equal("Boss", playlist.CurrentPlaylistName);
+		turns.OnRetry(false);
+		Assert.Equal("Battle", playlist.CurrentPlaylistName);
+		turns.OnEncounterMapLost(true, true);
+		Assert.Equal("Battle", playlist.CurrentPlaylistName);
+		turns.OnEncounterMapLost(true, false);
+		Assert.Equal("Won", playlist.CurrentPlaylistName);
+		turns.OnEncounterMapLost(false, true);
+		Assert.Equal("Lost", playlist.CurrentPlaylistName);
+	}
+
+	[Fact]
+	public void MaxLevelInfoButtonOpensTheEnhanceTutorialOverTheCrewScreen()
+	{
+		Transform parent = new GameObject("CrewScreen").transform;
+		for (int depth = 0; depth < 5; ++depth)
+		{
+			Transform child = new GameObject("Level" + depth).transform;
+			child.SetParent(parent, false);
+			parent = child;
+		}
+		CappedLevelIndicator indicator = parent.gameObject.AddComponent<CappedLevelIndicator>();
+
+		indicator.OnMaxLevelInfoButtonClicked();
+		EnhanceTutorialPopup popup = Object.FindObjectOfType<EnhanceTutorialPopup>();
+		Assert.Equal("CrewScreen", popup.transform.parent.name);
+		Assert.True(popup.Visible);
+
+		Press(popup.transform.Find("CloseButton").gameObject, ExecuteEvents.pointerClickHandler);
+		Frames(30);
+		Assert.True(popup == null);
 	}
 }

@@ -101,8 +101,12 @@ namespace Platform.MissionSystem
 			{
 				return;
 			}
-			GoalProgressEventData goalData = new GoalProgressEventData();
-			a_participant.AddData(goalData);
+			GoalProgressEventData goalData = a_participant.GetDataByType<GoalProgressEventData>();
+			if (goalData == null)
+			{
+				goalData = new GoalProgressEventData();
+				a_participant.AddData(goalData);
+			}
 			foreach (MissionProgress mission in m_missionProgress)
 			{
 				if (mission.IsComplete)

@@ -1,13 +1,12 @@
-using System;
 using UnityEngine;
 
 namespace Platform.MissionSystem
 {
 	/// <summary>
-	/// A chain of missions (the story, or one daily quest); a DAILY arc runs for a day from its start.
+	/// A chain of missions (the story, or one daily quest), an asset of its own; a DAILY arc runs for
+	/// a day from its start.
 	/// </summary>
-	[Serializable]
-	public class MissionArcTemplate
+	public class MissionArcTemplate : ScriptableObject
 	{
 		[SerializeField] private int m_arcID;
 		[SerializeField] private LocalizationText m_displayName = new LocalizationText();

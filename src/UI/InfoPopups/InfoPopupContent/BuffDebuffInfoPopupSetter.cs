@@ -1,18 +1,12 @@
-using UnityEngine;
-
 namespace UI.InfoPopups.InfoPopupContent
 {
 	/// <summary>
 	/// The info popup content of a buff icon: the buff's name, and its description with the numbers of
 	/// the instance on the character.
 	/// </summary>
-	public class BuffDebuffInfoPopupSetter : MonoBehaviour
+	public class BuffDebuffInfoPopupSetter : InfoPopupBaseContentSetter
 	{
 		private Buff.Instance m_buffInstance;
-
-		public string TitleString { get; private set; }
-
-		public string ContentString { get; private set; }
 
 		public Buff.Instance BuffInstance
 		{
