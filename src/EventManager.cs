@@ -52,7 +52,10 @@ public class EventManager : MonoBehaviour
 	{
 		foreach (EventManager manager in sm_managers.ToArray())
 		{
-			manager.NotifyEvent(a_event, a_participant);
+			if (manager != null)
+			{
+				manager.NotifyEvent(a_event, a_participant);
+			}
 		}
 	}
 }

@@ -95,7 +95,7 @@ public class BattleTests : SceneTest, IDisposable
 		Frames(1);
 	}
 
-	public new void Dispose()
+	public override void Dispose()
 	{
 		foreach (string[] resource in sm_resources)
 		{

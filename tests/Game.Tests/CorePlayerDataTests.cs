@@ -14,7 +14,7 @@ public class CorePlayerDataTests : SceneTest, IDisposable
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "CorePlayerDataTests-" + Guid.NewGuid());
 	}
 
-	public new void Dispose()
+	public override void Dispose()
 	{
 		base.Dispose();
 		Directory.Delete(Application.persistentDataPath, true);

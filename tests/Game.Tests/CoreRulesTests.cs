@@ -34,7 +34,7 @@ public class CoreRulesTests : SceneTest, IDisposable
 		m_participant.AddData(m_granted);
 	}
 
-	public new void Dispose()
+	public override void Dispose()
 	{
 		foreach (string[] resource in sm_resources)
 		{

@@ -15,7 +15,7 @@ public abstract class SceneTest : IDisposable
 		TimerWheel.sm_Instance = null;
 	}
 
-	public void Dispose()
+	public virtual void Dispose()
 	{
 		Engine.Reset();
 	}

@@ -54,7 +54,7 @@ public class InfraTests : SceneTest, IDisposable
 	}
 
 	/// <summary>The login that the patch screen runs keeps its persistence static; a later test starts its own.</summary>
-	public new void Dispose()
+	public override void Dispose()
 	{
 		PersistenceLoginManager.sm_instance = null;
 		base.Dispose();

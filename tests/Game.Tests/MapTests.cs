@@ -16,12 +16,12 @@ public class MapTests : SceneTest, IDisposable
 {
 	const int MAP = 1475126001, ROOM = 1475126099, MOB = 1475126005, JAMMER = 1475126007, LOOT = 1475126008, ENCOUNTER = 1475126009, GAS = 368905163;
 
-	// A map of one open 7x7 room and no objects of its own, to place them by hand, and the battle
-	// scene that opens the map of the player's map run.
+	// An invasion map of one open 7x7 room (no exit: its boss ends it) and no objects of its own, to
+	// place them by hand; the battle scene that opens the map of the map run; the HUD and the star map.
 	static readonly string[][] sm_resources =
 	{
 		new[] { "Room", "{\"rect\": true, \"components\": [{\"type\": \"EncounterMap.Chunk\", \"fields\": {\"m_layout\": [" + string.Join(", ", Enumerable.Repeat("\".......\"", 7)) + "]}}, {\"type\": \"EncounterMap.ChunkDescriptor\"}]}" },
-		new[] { "RoomMap", "{\"rect\": true, \"components\": [{\"type\": \"EncounterMap.Objectives.TargetObjective\"}, {\"type\": \"EncounterMap.Map\", \"fields\": {"
+		new[] { "RoomMap", "{\"rect\": true, \"components\": [{\"type\": \"EncounterMap.Objectives.InvasionObjective\"}, {\"type\": \"EncounterMap.Map\", \"fields\": {"
 			+ "\"levelInfo\": [{\"width\": 1, \"height\": 1, \"m_numberOfExits\": 0, \"m_rootGameObject\": {\"ref\": \"Level\"}}], \"m_chunks\": [{\"resource\": \"MapTests/Room\", \"type\": \"EncounterMap.ChunkDescriptor\"}],"
 			+ "\"m_playerObject\": {\"resource\": \"map/Player\"}, \"m_encounterMapData\": {\"resource\": \"map/EncounterMapData\"}}}],"
 			+ "\"children\": [{\"name\": \"Level\", \"rect\": true, \"components\": [{\"type\": \"EncounterMap.Tiles.TileSetProvider\", \"fields\": {\"m_tileSets\": [{\"m_sprite\": {\"resource\": \"map/Blank\"}}]}}]}]}" },
@@ -66,7 +66,7 @@ public class MapTests : SceneTest, IDisposable
 		Engine.FrameTime = 0.3f;
 	}
 
-	public new void Dispose()
+	public override void Dispose()
 	{
 		base.Dispose();
 		Engine.FrameTime = m_previousFrameTime;

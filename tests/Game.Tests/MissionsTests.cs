@@ -5,6 +5,7 @@ using System.Linq;
 using Platform.MissionSystem;
 using Platform.Utility;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -21,6 +22,7 @@ public class MissionsTests : SceneTest, IDisposable
 
 	readonly string m_previousPath = Application.persistentDataPath;
 	readonly List<string> m_written = new List<string>();
+	readonly List<string> m_loadedScenes = new List<string>();
 	readonly PersistManager.PlayerData m_player;
 
 	public MissionsTests()
@@ -34,11 +36,20 @@ public class MissionsTests : SceneTest, IDisposable
 			Wallet.Instance().Initialize();
 		}
 		m_player = PersistManager.Instance().GetPlayerData();
+		SceneManager.sceneLoaded += OnSceneLoaded;
+	}
+
+	void OnSceneLoaded(Scene a_scene, LoadSceneMode a_mode)
+	{
+		m_loadedScenes.Add(a_scene.name);
 	}
 
 	public new void Dispose()
 	{
 		base.Dispose();
+		SceneManager.sceneLoaded -= OnSceneLoaded;
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Engine.FrameTime = 1.0f / 60.0f;
 		m_written.ForEach(File.Delete);
 		Resources.UnloadUnusedAssets();
 		Directory.Delete(Application.persistentDataPath, true);
@@ -182,6 +193,7 @@ public class MissionsTests : SceneTest, IDisposable
 		Assert.True(slot.m_CompleteButton.interactable);
 		Assert.Equal("First Steps", story.m_MainMissionObjText.text);
 		Assert.Equal("x10", window.GetComponentInChildren<QuestRewardSlotUI>().m_RewardText.text);
+		Assert.StartsWith("23:59:", window.GetComponentInChildren<QuestArcTimeUI>().m_pTimeRemaining.text);
 		decimal start = SoftCurrency + ((AddSCResult)Daily.MissionProgress[0].mission.FinishResults.GetResult(0)).GetQuantity() + 250;
 		bool storyClaimed = false;
 		window.m_OnStoryMissionComplete += () => storyClaimed = true;
@@ -201,7 +213,7 @@ public class MissionsTests : SceneTest, IDisposable
 	public void TheMissionBannerShowsAQueuedStateOnceAndCountsTheQuestsToClaim()
 	{
 		MissionManager manager = Manager(Mission("RescueCat", 1, "m_completionResults", 1), Mission("Kill", 1, "m_finishResults", 1));
-		m_player.m_markAllTutorialsSeen = true;
+		m_player.MarkTutorialSeen(TutorialCheckpoints.STARMAP_FINAL_ID);
 		MissionNotificationUI banner = Object.Instantiate(Prefab("Banner", "{\"components\": [{\"type\": \"Animator\"}, {\"type\": \"MissionNotificationUI\", \"fields\": {"
 			+ "\"m_notificationCounterObject\": {\"ref\": \"Counter\"}, \"m_alertImageObject\": {\"ref\": \"Alert\"}, \"m_statesToShow\": [\"MISSION_COMPLETED\"], \"m_statesToNotify\": [\"MISSION_COMPLETED\"]}}],"
 			+ " \"children\": [{\"name\": \"Label\", \"components\": [{\"type\": \"Text\"}, {\"type\": \"LocalizedText\"}]}, {\"name\": \"Counter\", \"active\": false, \"children\": [{\"name\": \"Count\", \"components\": [{\"type\": \"Text\"}]}]}, {\"name\": \"Alert\"}]}")).GetComponent<MissionNotificationUI>();
@@ -315,27 +327,27 @@ public class MissionsTests : SceneTest, IDisposable
 	}
 
 	[Fact]
-	public void TheCinematicEndLoadsTheMainDeckOnceForAPlayerWhoChoseACharacter()
+	public void TheCinematicShowsItsButtonsAtEachSceneEndAndItsEndLoadsTheMainDeckOnce()
 	{
-		List<string> loaded = new List<string>();
-		SceneManager.sceneLoaded += (a_scene, a_mode) => loaded.Add(a_scene.name);
 		m_player.m_chosenCharacter = true;
-		GameObject screen = new GameObject("Cinematic");
-		screen.SetActive(false);
-		Animator animator = screen.AddComponent<Animator>();
-		CinematicUI cinematic = screen.AddComponent<CinematicUI>();
-		foreach (string button in new[] { "m_nextButton", "m_skipButton" })
-		{
-			typeof(CinematicUI).GetField(button, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(cinematic, new GameObject(button).AddComponent<Button>());
-		}
-		typeof(CinematicUI).GetField("m_animator", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(cinematic, animator);
-		screen.SetActive(true);
+		Write("Scenes", "{\"type\": \"RuntimeAnimatorController\", \"fields\": {\"loopingStates\": [\"Scene1\"]}}");
+		GameObject screen = Object.Instantiate(Prefab("Cinematic", "{\"components\": [{\"type\": \"Animator\", \"fields\": {\"runtimeAnimatorController\": {\"resource\": \"MissionsTests/Scenes\"}}}, {\"type\": \"CinematicUI\", \"fields\": {"
+			+ "\"m_animator\": {\"ref\": \"\", \"type\": \"Animator\"}, \"m_nextButton\": {\"ref\": \"Next\", \"type\": \"Button\"}, \"m_skipButton\": {\"ref\": \"Skip\", \"type\": \"Button\"}}}],"
+			+ " \"children\": [{\"name\": \"Next\", \"components\": [{\"type\": \"Button\"}]}, {\"name\": \"Skip\", \"components\": [{\"type\": \"Button\"}]}]}"));
+		Animator animator = screen.GetComponent<Animator>();
+		GameObject next = screen.transform.Find("Next").gameObject;
 		Frames(1);
+		Assert.False(next.activeSelf);
 
+		animator.Play("Scene1");
+		Frames(1);
+		Assert.True(next.activeSelf);
+		screen.GetComponent<CinematicUI>().OnNextButton();
+		Assert.True(animator.GetBool("NextScene") && !next.activeSelf);
 		animator.Play("CinematicOver");
 		Frames(10);
 		Assert.True(m_player.m_seenCinematic);
-		Assert.Equal(new[] { GlobalRules.MAIN_DECK }, loaded);
+		Assert.Equal(new[] { GlobalRules.MAIN_DECK }, m_loadedScenes);
 	}
 
 	/// <summary>A tutorial manager over one tutorial a condition, each with one step; their controllers in order.</summary>
@@ -395,8 +407,244 @@ public class MissionsTests : SceneTest, IDisposable
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		Engine.FrameTime = 1.0f;
 		Frames(31);
-		Engine.FrameTime = 1.0f / 60.0f;
 		AssertReady(tutorials, true);
+	}
+
+	/// <summary>The battle scene, on the shipped encounter map, its board dealt.</summary>
+	TurnManager Battle()
+	{
+		m_player.m_pEncounterMap = new PersistManager.EncounterMap { m_nEncounterMapID = 1475126001, m_mapSeed = 5 };
+		new GameObject("Audio").AddComponent<AudioManager>();
+		TurnManager battle = Object.Instantiate(Prefab("Battle", "{\"components\": [{\"type\": \"TurnManager\", \"fields\": {\"m_Board\": {\"ref\": \"Board\"}, \"m_BattleGround\": {\"ref\": \"Ground\"}, \"m_HeroSpawnPoint\": {\"ref\": \"Ground/HeroSpawn\"},"
+			+ " \"m_FuryBotSpawnPoint\": {\"ref\": \"Ground\"}, \"m_ScreenTop\": {\"ref\": \"Top\"}, \"m_screenTopAnchor\": {\"ref\": \"Top\", \"type\": \"Transform\"}, \"m_screenBottomAnchor\": {\"ref\": \"Top\", \"type\": \"Transform\"},"
+			+ " \"m_BattleMapSpawn\": {\"ref\": \"MapSpawn\"}, \"m_backpackObject\": {\"ref\": \"Top\"}, \"m_MapUI\": {\"ref\": \"MapSpawn\", \"type\": \"MapUI\"}}}], \"children\": [{\"name\": \"Board\", \"components\": [{\"type\": \"BoardBehavior\", \"fields\": {\"m_TilePrefabs\": ["
+			+ string.Join(", ", new[] { "Red", "Green", "Blue", "Purple" }.Select(a_color => "{\"resource\": \"Battle/Tile" + a_color + "\"}")) + "]}}]}, {\"name\": \"Ground\", \"children\": [{\"name\": \"SmallSpawn1\"}, {\"name\": \"SmallSpawn2\"},"
+			+ " {\"name\": \"HeroSpawn\", \"children\": [{\"name\": \"Hero\", \"components\": [{\"type\": \"HeroCharacter\", \"fields\": {\"m_LevelTable\": {\"resource\": \"map/EnemyLevels\"}}}], \"children\": [{\"name\": \"Skeleton\", \"components\": [{\"type\": \"Animator\"}]}]}]}]},"
+			+ " {\"name\": \"Top\"}, {\"name\": \"MapSpawn\", \"components\": [{\"type\": \"MapUI\"}]}]}")).GetComponent<TurnManager>();
+		Frames(2);
+		return battle;
+	}
+
+	[Fact]
+	public void BattleConditionsAreMetByTheBattleTheyWatch()
+	{
+		TurnManager battle = Battle();
+		EncounterMap.Map map = battle.MapUI.Map;
+		EncounterMap.LevelInfo level = map.GetLevelInfo(map.CurrentLevel);
+		EncounterMap.Point chunk = level.GetChunkPointFromMapPoint(map.PlayerComponent.ParentTile.MapPoint);
+		Func<string, int, int, int, string> onMap = (a_name, a_level, a_x, a_y) => "{\"$type\": \"EncounterMapStartCondition\", \"m_encounterMapName\": \"" + a_name + "\"}, "
+			+ "{\"$type\": \"PlayerEnteredLevelCondition\", \"m_level\": " + a_level + "}, {\"$type\": \"PlayerEnteredChunkCondition\", \"m_chunkCoordinates\": [" + a_x + ", " + a_y + "]}";
+		List<UIPopupController> tutorials = Tutorials((onMap("EncounterMap", level.LevelNumber, chunk.x, chunk.y) + ", {\"$type\": \"WaveStartedCondition\"}, " + onMap("Other", level.LevelNumber + 1, chunk.x + 1, chunk.y)).Split(", {").Select((a_condition, a_i) => a_i == 0 ? a_condition : "{" + a_condition).Concat(new[] {
+			"{\"$type\": \"EncounterNameStartCondition\", \"m_encounterName\": \"Encounter\"}", "{\"$type\": \"EncounterNameEndCondition\", \"m_encounterName\": \"Encounter\"}",
+			"{\"$type\": \"EnemyKilledCondition\", \"m_enemy\": \"Enemy1\"}", "{\"$type\": \"HealthCondition\", \"m_characterName\": \"Enemy1\", \"m_operator\": \"OPERATOR_LESS_THAN\", \"m_amount\": 50}",
+			"{\"$type\": \"ElapsedRoundCondition\", \"m_numberOfRounds\": 1}", "{\"$type\": \"TilesDestroyedCondition\", \"m_TileAlignment\": \"RED\", \"m_MinTileCount\": 3}" }).ToArray());
+		Frames(40);
+		AssertReady(tutorials.Take(4).ToList(), true);
+		AssertReady(tutorials.Skip(4).ToList(), false);
+
+		for (int i = 0; i < 3; ++i)
+		{
+			battle.BoardBehaviorScript.QueueTile(battle.BoardBehaviorScript.TilePrefabs[0]);
+		}
+		battle.StartEncounter(AssetFactory.Instance().LoadAsset<Encounter>(1475126009), false, 0.0f, 0.0f);
+		Frames(3);
+		PointerEventData pointer = new PointerEventData(null);
+		pointer.pointerEnter = battle.BoardBehaviorScript.GetTileAt(0, 0).gameObject;
+		ExecuteEvents.Execute(battle.BoardBehaviorScript.gameObject, pointer, ExecuteEvents.pointerDownHandler);
+		for (int col = 1; col < 3; ++col)
+		{
+			pointer.pointerEnter = battle.BoardBehaviorScript.GetTileAt(col, 0).gameObject;
+			ExecuteEvents.Execute(battle.BoardBehaviorScript.gameObject, pointer, ExecuteEvents.dragHandler);
+		}
+		ExecuteEvents.Execute(battle.BoardBehaviorScript.gameObject, pointer, ExecuteEvents.pointerUpHandler);
+		Frames(60);
+		battle.EnemiesList[0].TakeDamage(1000.0f, AttackType.PHYSICAL, null, AttackResult.HIT);
+		Frames(60);
+		AssertReady(tutorials.Skip(4).Take(3).ToList(), false);
+		AssertReady(tutorials.Skip(7).ToList(), true);
+	}
+
+	/// <summary>The HUD of the game's screens, with its store and login window.</summary>
+	void Hud()
+	{
+		HudController.instance = Object.Instantiate(Prefab("Hud", "{\"components\": [{\"type\": \"HudController\", \"enabled\": false, \"fields\": {\"m_BackButtonAnchor\": {\"ref\": \"Back\"}, \"m_StoreButtonAnchor\": {\"ref\": \"Back\"},"
+			+ " \"m_HomeButtonAnchor\": {\"ref\": \"Back\"}, \"m_LeaveMapButtonAnchor\": {\"ref\": \"Back\"}, \"m_StoreUI\": {\"ref\": \"Store\", \"type\": \"StoreUI\"}, \"m_loginWindow\": {\"ref\": \"Back\", \"type\": \"LoginWindow\"}}}, {\"type\": \"CurrencyDisplayUI\"}],"
+			+ " \"children\": [{\"name\": \"Back\", \"components\": [{\"type\": \"LoginWindow\", \"fields\": {\"m_infoPrefab\": {\"resource\": \"online/LoginWindowInfoUI\"}}}]}, {\"name\": \"Store\", \"active\": false, \"components\": [{\"type\": \"StoreUI\"}]}]}")).GetComponent<HudController>();
+	}
+
+	[Fact]
+	public void StarMapConditionsAreMetByTheWindowsOnTheStarMap()
+	{
+		Hud();
+		List<UIPopupController> tutorials = Tutorials("{\"$type\": \"AreUIsClearCondition\"}", "{\"$type\": \"StarMapWindowsClosedCondition\"}", "{\"$type\": \"LaunchUIOpen\"}", "{\"$type\": \"PlanetSelectedCondition\", \"m_planetNodeName\": \"Planet\"}");
+		Frames(5);
+		AssertReady(tutorials, false);
+
+		StarMapUI starMap = Object.Instantiate(Prefab("StarMap", "{\"components\": [{\"type\": \"StarMapInitStateManager\"}, {\"type\": \"StarMapUI\", \"fields\": {\"m_pLaunchUISpawnPoint\": {\"ref\": \"Launch\"},"
+			+ " \"m_zones\": [{\"ref\": \"Zone\", \"type\": \"EncounterMapZone\"}], \"m_buttonDock\": {\"ref\": \"Dock\", \"type\": \"RolloutButtonUI\"}, \"m_initState\": {\"ref\": \"\", \"type\": \"StarMapInitStateManager\"}}}],"
+			+ " \"children\": [{\"name\": \"Launch\"}, {\"name\": \"Dock\", \"components\": [{\"type\": \"Button\"}, {\"type\": \"RolloutButtonUI\", \"fields\": {\"m_button\": {\"ref\": \"Dock\", \"type\": \"Button\"}, \"m_alert\": {\"ref\": \"Dock\"}}}]},"
+			+ " {\"name\": \"Zone\", \"components\": [{\"type\": \"EncounterMapZone\", \"fields\": {\"m_nZoneID\": 1}}], \"children\": [{\"name\": \"Planet\", \"rect\": true, \"components\": [{\"type\": \"EncounterMapNode\", \"fields\": {\"m_iEncounterMap\": 1475126001}}]}]}]}")).GetComponent<StarMapUI>();
+		Frames(5);
+		AssertReady(tutorials.Take(2).ToList(), true);
+		starMap.GetComponentInChildren<EncounterMapNode>().OnPointerClick(null);
+		Frames(5);
+		AssertReady(tutorials, true);
+	}
+
+	[Fact]
+	public void BoardSpawnAndNumericRequirementsReadTheBattle()
+	{
+		TurnManager battle = Battle();
+		BoardBehavior board = battle.BoardBehaviorScript;
+		((Dictionary<int, AssetPath>)typeof(AssetManifest).GetField("m_assetPaths", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AssetFactory.Instance().Assets))[77]
+			= new AssetPath(Write("Runestone", "{\"components\": [{\"type\": \"TileBehavior\"}, {\"type\": \"Animator\"}, {\"type\": \"TemplateID\", \"fields\": {\"m_TemplateID\": {\"m_uniqueID\": 77}}}]}") + ".prefab");
+		for (int i = 0; i < 30; ++i)
+		{
+			board.QueueTile(board.TilePrefabs[0]);
+		}
+		battle.StartEncounter(AssetFactory.Instance().LoadAsset<Encounter>(1475126009), false, 0.0f, 0.0f);
+		battle.MapUI.ZoneID = 2;
+		Frames(3);
+		EventParticipant hero = Participant(new UserData(battle.HeroObject));
+		GameObject[] combo = { board.GetTileAt(0, 0).gameObject, board.GetTileAt(1, 0).gameObject, board.GetTileAt(2, 0).gameObject };
+		BoardBombCountRequirement noBomb = new BoardBombCountRequirement();
+		BoardRunestoneCountRequirement noRunestone = new BoardRunestoneCountRequirement { m_runestoneTID = 77 };
+		SpawnRequirement spawn = new SpawnRequirement { m_sSpawnPointIDs = new List<string> { "SmallSpawn1", "SmallSpawn2" } };
+		EventParticipant spawning = Participant(new AbilityData(Prefab("Spawner", "{\"components\": [{\"type\": \"Ability\", \"fields\": {\"m_useIntelligentSpawning\": true}}]}").GetComponent<Ability>()));
+
+		Assert.True(new TileRequirement { m_TileAlignment = TileAlignment.RED }.TestRequirement(Participant(new ComboData(combo))));
+		Assert.False(new TileRequirement { m_MinTileCount = 4 }.TestRequirement(Participant(new ComboData(combo))));
+		Assert.True(new TileCountRequirement { m_TileAlignment = TileAlignment.RED, m_MinTileCount = 30 }.TestRequirement(null));
+		Assert.False(new TileCountRequirement { m_TileAlignment = TileAlignment.GREEN }.TestRequirement(null));
+		Assert.True(noBomb.TestRequirement(null) && noRunestone.TestRequirement(null));
+		board.CreateBombTiles(1, TileAlignment.RED, 0, 2);
+		board.CreateRunestone(1, 77, 0, 0);
+		Assert.False(noBomb.TestRequirement(null) || noRunestone.TestRequirement(null) || new TileLockRequirement().TestRequirement(null));
+		Assert.True(spawn.TestRequirement(spawning));
+		Assert.False(spawn.TestRequirement(new EventParticipant()));
+		spawn.m_freeSlotsRequired = 2;
+		Assert.False(spawn.TestRequirement(spawning));
+
+		Assert.True(new HealthRequirement { m_value = 100 }.TestRequirement(hero));
+		Assert.True(new ShieldRequirement { m_operator = Operator.ROP_LESS_EQUAL, m_value = 100 }.TestRequirement(hero));
+		Assert.True(new DamageRequirement { m_bPercent = false, m_operator = Operator.ROP_EQUAL, m_value = 0 }.TestRequirement(hero));
+		Assert.True(new AttributeRequirement { m_eAttribute = AttributeType.HEALTH, m_value = 1 }.TestRequirement(hero));
+		Assert.False(new HealthRequirement().TestRequirement(new EventParticipant()));
+		Assert.True(new ZoneRequirement { m_value = 2 }.TestRequirement(null));
+		Assert.False(new ZoneRequirement { m_value = 3 }.TestRequirement(null));
+		Assert.False(new DailyMissionLastZoneCompleteRequirement().TestRequirement(null));
+		Assert.True(new DifficultyRequirement { m_operator = Operator.ROP_EQUAL, m_value = GlobalRules.Instance().m_eDifficultyLevel }.TestRequirement(null));
+
+		// A tutorial with a static board deals it as it starts.
+		string row = "{\"tiles\": [" + string.Join(", ", Enumerable.Repeat("\"GREEN\"", 6)) + "]}";
+		Object.Instantiate(Prefab("Static", "{\"components\": [{\"type\": \"TutorialManager\", \"fields\": {\"m_tutorialObject\": {\"ref\": \"\"}, \"m_battleScene\": true}}], \"children\": [{\"components\": [{\"type\": \"UIPopupController\", \"fields\": {"
+			+ "\"m_useStaticBoard\": true, \"m_boardTileColors\": [" + string.Join(", ", Enumerable.Repeat(row, 5)) + "], \"m_startConditions\": {\"m_list\": [{\"$type\": \"TimerCondition\"}]}, \"m_steps\": [{}]}}]}]}"));
+		Frames(70);
+		Assert.True(new TileCountRequirement { m_TileAlignment = TileAlignment.GREEN, m_MinTileCount = 30 }.TestRequirement(null));
+	}
+
+	[Fact]
+	public void ATutorialWhoseRequirementsAreMetLaterStartsItsConditionsOnce()
+	{
+		GameObject boss = Object.Instantiate(Prefab("Boss", "{\"components\": [{\"type\": \"Character\", \"fields\": {\"m_LevelTable\": {\"resource\": \"map/EnemyLevels\"}}}], \"children\": [{\"name\": \"Skeleton\", \"components\": [{\"type\": \"Animator\"}]}]}"));
+		UIPopupController tutorial = Object.Instantiate(Prefab("Tutorial", "{\"components\": [{\"type\": \"UIPopupController\", \"fields\": {\"m_requirements\": {\"m_requirements\": {\"m_list\": [{\"$type\": \"CompletedEncounterMapRequirement\", \"m_encounterMapID\": 5}]}},"
+			+ " \"m_startConditions\": {\"m_list\": [{\"$type\": \"CharacterHitCondition\", \"m_characterName\": \"Boss\"}]}}}]}")).GetComponent<UIPopupController>();
+		Frames(10);
+		m_player.m_completedEncounterMaps.Add(5);
+		Frames(30);
+
+		EventManager.NotifyEventAll(Events.EVENT_TAKE_DAMAGE, Participant(new UserData(boss)));
+		Frames(1);
+		Assert.True(tutorial.TutorialReadyToStart);
+	}
+
+	[Fact]
+	public void AfterTheLastStoryMissionIsClaimedTheStoryPanelShowsNoMission()
+	{
+		MissionManager manager = Manager(Mission("RescueCat", 1, "m_completionResults", 1), Mission("Kill", 1, "m_finishResults", 1));
+		manager.RaiseMissionArcEvent(new RescueCatEvent(), new EventParticipant());
+		QuestUI window = Object.Instantiate(AssetFactory.Instance().LoadAsset<GameObject>(StarMapUI.QUEST_UI_PREFAB_ID)).GetComponent<QuestUI>();
+		window.Show();
+		Frames(2);
+		QuestDetailsUI story = window.GetComponentInChildren<QuestDetailsUI>();
+		Assert.True(story.m_MainMissionObjText.enabled);
+
+		story.OnStoryMissionCompleteButton();
+		Frames(130);
+		Assert.False(story.m_MainMissionObjText.enabled);
+	}
+
+	[Fact]
+	public void TheDailyArcsAndTheirBonusLootComeBackTheSameAfterASaveAndRestart()
+	{
+		Prefab("Bonus", "{\"components\": [{\"type\": \"LootTable\", \"fields\": {\"m_loot\": {\"m_results\": {\"m_list\": [" + string.Join(", ", Enumerable.Range(1, 9).Select(a_amount => "{\"$type\": \"AddSCResult\", \"m_nMinSoftCurrency\": " + a_amount + "}")) + "]}}}}]}");
+		MissionManager manager = Manager(Mission("RescueCat", 1, "m_completionResults", 1), Mission("Kill", 2, "m_finishResults", 1), "{\"m_LootTable\": {\"resource\": \"MissionsTests/Bonus\"}}");
+		manager.RaiseMissionArcEvent(new KillEvent(), new EventParticipant());
+		int remaining = manager.GetSecondsRemainingForDailyMissions();
+		Result bonus = Assert.Single(manager.BonusDailyCompletionLoot);
+		PersistManager.Instance().SavePlayerData(false);
+		Frames(1);
+		Engine.Reset();
+		UnityEngine.Random.seed = 99;
+
+		manager = Object.Instantiate(Resources.Load<GameObject>("MissionsTests/Missions")).GetComponent<MissionManager>();
+		manager.ValidateBonusMission(false);
+		MissionArcProgress daily = Assert.Single(PersistManager.Instance().GetPlayerData().GetDailyMissionArcs());
+		Assert.Equal((2, 1), (daily.MissionArc.ArcID, daily.MissionProgress[0].goalProgress[0].eventCount));
+		Assert.InRange(manager.GetSecondsRemainingForDailyMissions(), remaining - 5, remaining);
+		Assert.Same(bonus, Assert.Single(manager.BonusDailyCompletionLoot));
+	}
+
+	[Fact]
+	public void TheCommunicationsButtonsOpenTheMailboxOrTheOfferWallAndBackClosesThemFirst()
+	{
+		Hud();
+		CommunicationsUI screen = new GameObject("Communications").AddComponent<CommunicationsUI>();
+		screen.m_TapjoyErrorText = new LocalizationText("Communications", "OffersUnavailable");
+
+		Frames(1);
+		screen.OnMail();
+		Frames(1);
+		Assert.True(MailboxUI.IsOpen() && MailboxUI.Instance.transform.parent == screen.transform);
+		screen.OnOffer();
+		Assert.Equal("offerwall", Platform.Ads.AdNetwork.Requests.Last());
+		Assert.Equal("OffersUnavailable", Object.FindObjectOfType<UI.Confirmation.ConfirmationUI>().GetComponentInChildren<Text>().text);
+		screen.OnBackButton();
+		Frames(1);
+		Assert.False(MailboxUI.IsOpen());
+		screen.OnBackButton();
+		Frames(5);
+		Assert.Equal(new[] { GlobalRules.MAIN_DECK }, m_loadedScenes);
+	}
+
+	[Fact]
+	public void TheInvasionSheetCountsDownItsTimerAndSkipEndsIt()
+	{
+		GameObject sheet = Object.Instantiate(Prefab("Sheet", "{\"components\": [{\"type\": \"TimedDestroy\", \"fields\": {\"m_DestroyTime\": 5}}, {\"type\": \"InvasionTutSheet\", \"fields\": {\"m_timedDestroy\": {\"ref\": \"\", \"type\": \"TimedDestroy\"},"
+			+ " \"m_startInText\": {\"ref\": \"StartIn\", \"type\": \"LocalizedText\"}}}], \"children\": [{\"name\": \"StartIn\", \"components\": [{\"type\": \"Text\"}, {\"type\": \"LocalizedText\", \"fields\": {\"m_text\": {\"m_localizationKey\": \"Starts in {TIME}\"}}}]}]}"));
+		Frames(80);
+		Assert.Equal("Starts in 3", sheet.GetComponentInChildren<Text>().text);
+		sheet.GetComponent<InvasionTutSheet>().OnSkip();
+		Frames(2);
+		Assert.True(sheet == null);
+	}
+
+	[Fact]
+	public void QuestItemsSortByGroupThenRarity()
+	{
+		List<QuestItemBehavior> items = new[] { "2, 0", "1, 3", "1, 1" }.Select((a_groupRarity, a_i) => Prefab("Item" + a_i, "{\"components\": [{\"type\": \"QuestItemBehavior\", \"fields\": {\"m_group\": "
+			+ a_groupRarity.Replace(", ", ", \"m_rarity\": ") + "}}]}").GetComponent<QuestItemBehavior>()).ToList();
+		items.Sort(new QuestItemBehaviorSorter());
+		Assert.Equal(new[] { "Item2", "Item1", "Item0" }, items.Select(a_item => a_item.name));
+	}
+
+	[Fact]
+	public void APlaylistEventFiresItsAudioEventOnStart()
+	{
+		new GameObject("Audio", typeof(AudioManager), typeof(DarkTonic.MasterAudio.MasterAudio));
+		new GameObject("Music").AddComponent<DelayedPlaylistEvent>();
+		Frames(1);
+		Assert.Equal("FadeOutAllMusic", DarkTonic.MasterAudio.MasterAudio.Instance.FiredEvents.Last());
 	}
 }
 

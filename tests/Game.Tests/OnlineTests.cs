@@ -14,7 +14,7 @@ using Xunit;
 
 using Object = UnityEngine.Object;
 
-public class OnlineTests : SceneTest, IDisposable
+public class OnlineTests : SceneTest
 {
 	// The game's rules and the HUD as a scene holds them.
 	const string RULES = "{\"name\": \"_GlobalScripts\", \"components\": [{\"type\": \"GlobalRules\", \"fields\": {\"m_salvageSettings\": {\"m_gemBoost\": {\"m_id\": 3, \"m_upgradeInfo\": [{}]}}}}]}";
@@ -37,7 +37,7 @@ public class OnlineTests : SceneTest, IDisposable
 		}
 	}
 
-	public new void Dispose()
+	public override void Dispose()
 	{
 		base.Dispose();
 		File.Delete(Path.Combine(Resources.RootPath, "OnlineTestsHud.json"));

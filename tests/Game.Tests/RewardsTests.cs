@@ -75,7 +75,7 @@ public class RewardsTests : SceneTest, IDisposable
 		m_participant.AddData(new SpaceCatsAnalytics.AnalyticsParticipantData(0, "txn", Ledger.Reason.Reward, CatsItemType.Unknown, EconomyEventReason.OpenContainer, EconomyEventTransactionType.Loot));
 	}
 
-	public new void Dispose()
+	public override void Dispose()
 	{
 		base.Dispose();
 		File.WriteAllText(ManifestPath, m_manifest);

@@ -83,7 +83,7 @@ public class UiTests : SceneTest, IDisposable
 		}
 	}
 
-	public new void Dispose()
+	public override void Dispose()
 	{
 		base.Dispose();
 		File.WriteAllText(ManifestPath, m_manifest);
