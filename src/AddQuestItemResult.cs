@@ -77,6 +77,11 @@ public class AddQuestItemResult : SpaceCatsResult, IRewardResult
             m_questItemTID));
 
         PersistManager.Instance().GetPlayerData().AddQuestItem(GetPrefabFromTID(), m_amount);
+        PersistManager.QuestItemData questItemData = new PersistManager.QuestItemData();
+        questItemData.m_QuestItem = (PersistManager.QuestItem)GetLootData(0);
+        EventParticipant missionParticipant = MissionManager.Instance.GetEventParticipant();
+        missionParticipant.AddData(questItemData);
+        MissionManager.Instance.RaiseMissionArcEvent(new QuestItemEvent(), missionParticipant);
 
         PersistManager.Instance().SavePlayerData();
 

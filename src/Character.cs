@@ -505,6 +505,9 @@ public partial class Character : MonoBehaviour
 			m_fCurrentHealth -= healthDamage;
 		}
 		UpdateStatusBar();
+		EventParticipant participant = new EventParticipant();
+		participant.AddData(new UserData(gameObject));
+		EventManager.NotifyEventAll(Events.EVENT_TAKE_DAMAGE, participant);
 
 		if (!a_bSuppressFloatText)
 		{

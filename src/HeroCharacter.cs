@@ -1,6 +1,6 @@
 /// <summary>
-/// The player's space cat. Its snack preference is the player's, its animator controllers follow the
-/// body the player chose, and its abilities are upgraded by option ID.
+/// The player's space cat. Its snack preference, XP, level and abilities are the player's, its animator
+/// controllers follow the body the player chose, and its abilities are upgraded by option ID.
 /// </summary>
 public class HeroCharacter : Character
 {
@@ -28,11 +28,56 @@ public class HeroCharacter : Character
 				return false;
 			}
 			option.m_nAbilityLevel++;
+			SaveProgress();
 			PlayAnimation(m_sLevelUpAnimation);
 			a_refOutUpdatedAction = option;
 			return true;
 		}
 		return false;
+	}
+
+	/// <summary>
+	/// The hero takes the player's saved XP and abilities as it starts, at full health.
+	/// </summary>
+	protected override void Start()
+	{
+		PersistManager.PlayerData data = PersistManager.Instance().GetPlayerData();
+		if (data.m_heroAbilities.Count > 0)
+		{
+			SetAbilities(data.m_heroAbilities);
+		}
+		SetXP(data.m_nXP, true);
+		LoadHealthShieldData();
+		base.Start();
+	}
+
+	public override void SetXP(int a_nXP, bool a_callUpdateAppearance)
+	{
+		base.SetXP(a_nXP, a_callUpdateAppearance);
+		SaveProgress();
+	}
+
+	public override bool AddXP(int a_nXP, bool a_suppressFloatText, FloatText.FloatTextAnchor a_floatTextAnchor,
+	                           bool a_danceAfterCelebration = false)
+	{
+		bool levelChanged = base.AddXP(a_nXP, a_suppressFloatText, a_floatTextAnchor, a_danceAfterCelebration);
+		SaveProgress();
+		return levelChanged;
+	}
+
+	/// <summary>
+	/// Keeps the hero's XP, level and enabled abilities in the player data.
+	/// </summary>
+	private void SaveProgress()
+	{
+		PersistManager.PlayerData data = PersistManager.Instance().GetPlayerData();
+		data.m_nXP = m_nXP;
+		if (m_pLevel != null)
+		{
+			data.m_nLevel = m_pLevel.LevelVal;
+		}
+		data.m_heroAbilities = m_ActionOptions.FindAll(a_option => a_option.m_bEnabled)
+			.ConvertAll(a_option => new PersistManager.Ability(a_option.m_nOptionID, a_option.m_nAbilityLevel));
 	}
 
 	public override Snack.Category GetSnackCategory()

@@ -79,6 +79,8 @@ public class LaunchUI : MonoBehaviour
 		}
 		PersistManager.EncounterMap mapRun = new PersistManager.EncounterMap();
 		mapRun.m_nEncounterMapID = m_node.m_iEncounterMap;
+		EncounterMapZone zone = m_node.GetComponentInParent<EncounterMapZone>();
+		mapRun.m_nZoneID = zone != null ? zone.m_nZoneID : 0;
 		PersistManager.Instance().GetPlayerData().m_pEncounterMap = mapRun;
 		PersistManager.Instance().SavePlayerData();
 		LevelLoader.Instance.LoadLevel(GlobalRules.BATTLE, true, true);

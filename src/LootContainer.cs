@@ -186,9 +186,10 @@ public class LootContainer : LootReward, IPointerClickHandler
 		}
 	}
 
-	/// <summary>Tells the open callback, then the opened container goes away, freeing its spot.</summary>
+	/// <summary>Tells the tutorials and the open callback, then the opened container goes away, freeing its spot.</summary>
 	protected virtual void OnContainerOpened()
 	{
+		EventManager.NotifyEventAll(Events.EVENT_ON_CONTAINER_OPENED);
 		if (m_OpenCallback != null)
 		{
 			m_OpenCallback(this, false);

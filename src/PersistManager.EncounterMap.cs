@@ -10,6 +10,8 @@ public partial class PersistManager
 	public partial class EncounterMap
 	{
 		public int m_nEncounterMapID;
+		/// <summary>The star map zone the map was launched from.</summary>
+		public int m_nZoneID;
 		public bool m_mapCompleteRewardsGiven;
 		/// <summary>The loot containers picked up on the map, each as "TID:n".</summary>
 		public List<string> m_lootCollected = new List<string>();

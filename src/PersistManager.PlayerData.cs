@@ -13,7 +13,10 @@ public partial class PersistManager
 	[PropertyFlags(PropertyFlags.PF_SAVE)]
 	public partial class PlayerData
 	{
+		/// <summary>The hero's level, XP and abilities: the player's own progress.</summary>
 		public int m_nLevel = 1;
+		public int m_nXP;
+		public List<Ability> m_heroAbilities = new List<Ability>();
 		public int m_bodyTID;
 		public string m_locale = "en-US";
 		public decimal m_nHardCurrency;

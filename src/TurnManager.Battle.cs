@@ -95,6 +95,7 @@ public partial class TurnManager
 			m_EncounterMapObject.transform.SetParent(m_BattleMapSpawn.transform, false);
 			m_EncounterMap = m_EncounterMapObject.GetComponent<EncounterMap.Map>();
 			m_MapUI.Map = m_EncounterMap;
+			m_MapUI.ZoneID = m_pPlayerData.m_pEncounterMap.m_nZoneID;
 			if (OnMapStart != null)
 			{
 				OnMapStart(m_MapTID);
@@ -294,6 +295,7 @@ public partial class TurnManager
 	public void SetXPBattleState()
 	{
 		ChangeEncounterState(EncounterStateEnum.XP);
+		EventManager.NotifyEventAll(Events.EVENT_ON_XP_SCREEN_OPENED);
 	}
 
 	public bool IsInBattle()
@@ -528,6 +530,7 @@ public partial class TurnManager
 			}
 			m_nEnemyDeathCount++;
 			m_encounter.TargetManager.RemoveUser(enemy);
+			RaiseMissionEvent(new KillEvent(), new TargetData(enemy.gameObject));
 			if (!enemy.ExperienceWillBeRewarded || enemy.m_pLevel == null)
 			{
 				continue;
@@ -611,11 +614,17 @@ public partial class TurnManager
 	}
 
 	/// <summary>
-	/// Makes a_target the enemy the party attacks, tinting it, with the selection sound when the
-	/// player chose it.
+	/// Makes a_target the enemy the party attacks, tinting it, with the selection sound and the
+	/// selection event when the player chose it.
 	/// </summary>
 	public void SetEnemyTarget(EnemyCharacter a_target, bool a_bPlayerChoice, bool a_bTint)
 	{
+		if (a_bPlayerChoice && a_target != null)
+		{
+			EventParticipant participant = new EventParticipant();
+			participant.AddData(new UserData(a_target.gameObject));
+			EventManager.NotifyEventAll(Events.EVENT_OBJECT_SELECTED, participant);
+		}
 		if (a_bTint && EnemyTarget != null)
 		{
 			TurnManagerHelpers.SetSpriteColor(EnemyTarget.gameObject, m_pSelectionColors.m_normalColor);
@@ -780,6 +789,10 @@ public partial class TurnManager
 		{
 			OnEncounterEndWon(m_EncounterObject.name, EncounterID, m_bPrimaryTargetEncounter, m_nEncounterWave);
 		}
+		if (m_bPrimaryTargetEncounter)
+		{
+			RaiseMissionEvent(new DefeatPrimaryTargetEvent(), new TargetData(m_EncounterObject));
+		}
 		TurnManagerHelpers.GetFriendsAndHeroAsCharacterList(ref m_tempCharList);
 		foreach (Character friend in m_tempCharList)
 		{
@@ -866,11 +879,24 @@ public partial class TurnManager
 			{
 				m_pPlayerData.m_completedEncounterMaps.Add(m_MapTID);
 			}
+			m_pPlayerData.m_lastCompletedEncounterZone = m_MapUI.ZoneID;
+			m_pPlayerData.m_lastCompletedEncounterId = m_MapTID;
+			m_pPlayerData.m_AbsoluteLastZoneId = Mathf.Max(m_pPlayerData.m_AbsoluteLastZoneId, m_MapUI.ZoneID);
 			if (OnEncounterMapWon != null)
 			{
 				OnEncounterMapWon();
 			}
 			EventManager.NotifyEventAll(Events.EVENT_ON_MAP_WON);
+			RaiseMissionEvent(new CompleteEncounterMapEvent(), new MapGameObjectData(m_MapTID));
+			EncounterMap.Objectives.Objective objective = m_EncounterMap != null ? m_EncounterMap.Objective : null;
+			if (objective is EncounterMap.Objectives.RescueObjective)
+			{
+				RaiseMissionEvent(new RescueCatEvent(), new MapGameObjectData(m_MapTID));
+			}
+			else if (objective is EncounterMap.Objectives.ExploreObjective)
+			{
+				RaiseMissionEvent(new CompleteExploreEvent(), new MapGameObjectData(m_MapTID));
+			}
 			GameObject rewardsPrefab = a_showVictoryRewards ? AssetCacher.Instance().CacheAsset(VICTORY_REWARDS_TID) : null;
 			if (rewardsPrefab != null)
 			{
@@ -914,6 +940,14 @@ public partial class TurnManager
 		m_pPlayerData.m_pEncounterMap = null;
 		PersistManager.Instance().SavePlayerData();
 		LevelLoader.Instance.LoadLevel(GlobalRules.STAR_MAP, true, true);
+	}
+
+	/// <summary>Counts a_event towards the player's missions, with the hero and a_data.</summary>
+	private static void RaiseMissionEvent(Platform.MissionSystem.IMissionEvent a_event, EventData a_data)
+	{
+		EventParticipant participant = MissionManager.Instance.GetEventParticipant();
+		participant.AddData(a_data);
+		MissionManager.Instance.RaiseMissionArcEvent(a_event, participant);
 	}
 
 	/// <summary>

@@ -243,6 +243,25 @@ public class BattleTests : SceneTest, IDisposable
 	}
 
 	[Fact]
+	public void KillingAChosenPrimaryTargetCountsForKillAndPrimaryTargetMissionsAndMeetsHitAndSelectTutorials()
+	{
+		List<Platform.MissionSystem.MissionArcProgress> arcs = MissionsTests.StartDailyArcs("missions/arcs/DefeatEnemies", "missions/arcs/DefeatPrimaryTargets");
+		PopupCondition[] conditions = { new CharacterHitCondition { m_characterName = "Enemy" }, new ColliderCharacterSelectCondition { m_colliderName = "Enemy" } };
+		Array.ForEach(conditions, a_condition => a_condition.Start(m_turnManager.gameObject));
+		QueueReds();
+		m_turnManager.StartEncounter(m_encounter, true, 0.0f, 0.0f);
+		Frames(2);
+		EnemyCharacter enemy = m_turnManager.EnemiesList[0];
+
+		m_turnManager.SetEnemyTarget(enemy, true, false);
+		enemy.TakeDamage(1000.0f, AttackType.PHYSICAL, null, AttackResult.HIT);
+		Frames(2);
+
+		Assert.All(conditions, a_condition => Assert.True(a_condition.IsSatisfied()));
+		Assert.Equal(new[] { 1, 1 }, MissionsTests.FirstGoalCounts(arcs));
+	}
+
+	[Fact]
 	public void LosingOffersARetryAndGivingUpEndsTheMap()
 	{
 		StartBattle();

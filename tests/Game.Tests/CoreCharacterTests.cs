@@ -224,4 +224,23 @@ public class CoreCharacterTests : SceneTest
 		Assert.False(hero.UpgradeAbility(7, ref upgraded));
 		Assert.False(hero.UpgradeAbility(8, ref upgraded));
 	}
+
+	[Fact]
+	public void TheHerosLevelXPAndUpgradesAreThePlayersAndComeBackAfterARestart()
+	{
+		HeroCharacter hero = Spawn<HeroCharacter>(0, Level(1, 0, 100, 0), Level(3, 100, 100, 0));
+		hero.m_ActionOptions.Add(new ActionOption { m_nOptionID = 7 });
+		Frames(1);
+		hero.AddXP(100, true, FloatText.FloatTextAnchor.UpperCenter);
+		ActionOption upgraded = null;
+		Assert.True(hero.UpgradeAbility(7, ref upgraded));
+		Assert.Equal((3, 100), (PersistManager.Instance().GetPlayerData().m_nLevel, PersistManager.Instance().GetPlayerData().m_nXP));
+		PersistManager.Instance().SavePlayerData();
+		Engine.Reset();
+
+		hero = Spawn<HeroCharacter>(0, Level(1, 0, 100, 0), Level(3, 100, 100, 0));
+		hero.m_ActionOptions.Add(new ActionOption { m_nOptionID = 7 });
+		Frames(1);
+		Assert.Equal((3, 1), (hero.m_pLevel.LevelVal, hero.m_ActionOptions[0].m_nAbilityLevel));
+	}
 }

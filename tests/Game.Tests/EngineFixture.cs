@@ -12,6 +12,7 @@ public abstract class SceneTest : IDisposable
 		Engine.Reset();
 		UnityEngine.Random.seed = 1234;
 		PlayerPrefs.DeleteAll();
+		System.IO.File.Delete(System.IO.Path.Combine(Application.persistentDataPath, "PlayerData.json"));
 		TimerWheel.sm_Instance = null;
 	}
 

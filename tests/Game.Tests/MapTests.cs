@@ -190,6 +190,26 @@ public class MapTests : SceneTest, IDisposable
 	}
 
 	[Fact]
+	public void PickingUpLootAndLeavingAnExploreMapByItsLastExitMeetTheirTutorialAndMissions()
+	{
+		Load<MissionManager>("missions/MissionManager");
+		List<Platform.MissionSystem.MissionArcProgress> arcs = MissionsTests.StartDailyArcs("missions/arcs/Explore");
+		TreasureCollectedCondition treasure = new TreasureCollectedCondition();
+		Map map = StartMap(MAP);
+		treasure.Start(map.gameObject);
+		LevelInfo first = map.GetLevelInfo(0), last = map.GetLevelInfo(1);
+
+		map.MoveObjectToTile(first, At(Objects<LootObject>(first).Single()), map.PlayerComponent, false);
+		Assert.True(treasure.IsSatisfied());
+		map.MoveObjectToTile(first, At(Objects<Exit>(first).Single()), map.PlayerComponent, false);
+		map.MoveObjectToTile(last, At(Objects<Exit>(last).Single()), map.PlayerComponent, false);
+		Frames(1);
+
+		arcs.Add(PersistManager.Instance().GetPlayerData().MissionContainer.GetStoryMission());
+		Assert.Equal(new[] { 1, 1 }, MissionsTests.FirstGoalCounts(arcs));
+	}
+
+	[Fact]
 	public void MobsGuardWanderAndHuntOnThePlayersSteps()
 	{
 		Map map = StartRoom();
@@ -345,6 +365,24 @@ public class MapTests : SceneTest, IDisposable
 		Assert.Equal(2m, Wallet.Instance().Fuel.Balance);
 		Assert.Equal(MAP, PersistManager.Instance().GetPlayerData().m_pEncounterMap.m_nEncounterMapID);
 		Assert.Equal(GlobalRules.BATTLE, Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void AMapLaunchedFromAZoneOpensInItAndItsWinRecordsTheZone()
+	{
+		StarMapUI starMap = StarMap();
+		Frames(2);
+		SetFuel(5);
+		starMap.GetComponentInChildren<EncounterMapNode>().OnPointerClick(null);
+		starMap.GetInstancedLaunchUI().GetComponentInChildren<Button>().onClick.Invoke();
+		Frames(4);
+		TurnManager battle = Load<TurnManager>("MapTests/Battle");
+		Frames(2);
+		Assert.Equal(1, battle.MapUI.ZoneID);
+
+		battle.EndMap(BattleLeaveReason.WIN, false, false, BattleLeaveReason.WIN);
+		PersistManager.PlayerData player = PersistManager.Instance().GetPlayerData();
+		Assert.Equal((1, MAP, 1), (player.m_lastCompletedEncounterZone, player.m_lastCompletedEncounterId, player.m_AbsoluteLastZoneId));
 	}
 
 	[Fact]

@@ -100,6 +100,21 @@ public class MissionsTests : SceneTest, IDisposable
 		return participant;
 	}
 
+	/// <summary>Makes the arcs of the resources a_paths the player's daily arcs, started.</summary>
+	internal static List<MissionArcProgress> StartDailyArcs(params string[] a_paths)
+	{
+		SpaceCatsMissionContainer missions = PersistManager.Instance().GetPlayerData().MissionContainer;
+		missions.SetDailyMissionArcs(Array.ConvertAll(a_paths, a_path => new MissionArcAsset { m_pAsset = Resources.Load<MissionArcTemplate>(a_path) }));
+		missions.GetDailyMissionArcs().ForEach(a_arc => a_arc.StartArc(null));
+		return missions.GetDailyMissionArcs();
+	}
+
+	/// <summary>The events the first goals of a_arcs have counted.</summary>
+	internal static int[] FirstGoalCounts(IEnumerable<MissionArcProgress> a_arcs)
+	{
+		return a_arcs.Select(a_arc => a_arc.MissionProgress[0].goalProgress[0].eventCount).ToArray();
+	}
+
 	MissionArcProgress Story
 	{
 		get { return m_player.MissionContainer.GetStoryMission(); }

@@ -24,6 +24,8 @@ public class RewardsTests : SceneTest, IDisposable
 		new[] { "Names", "{\"components\": [{\"type\": \"NameList\", \"fields\": {\"m_names\": [{\"m_localizationSection\": \"Names\", \"m_localizationKey\": \"Tom\"}]}}]}" },
 		new[] { "Snack", "{\"components\": [" + Tid(SNACK) + ", {\"type\": \"Snack\", \"fields\": {\"m_snackIcon\": {\"resource\": \"RewardsTests/Icon\"}, \"m_rarity\": \"COMMON\"}}]}" },
 		new[] { "QuestItem", "{\"components\": [" + Tid(QUEST_ITEM) + ", {\"type\": \"QuestItemBehavior\"}]}" },
+		new[] { "QuestArc", "{\"type\": \"Platform.MissionSystem.MissionArcTemplate\", \"fields\": {\"m_repeatType\": \"DAILY\", \"m_missions\": [{\"m_goals\": [{\"m_eventName\": \"QuestItem\", \"m_eventCount\": 3,"
+			+ "\"m_requirements\": {\"m_requirements\": {\"m_list\": [{\"$type\": \"QuestItemRequirement\", \"m_QuestItemTID\": " + QUEST_ITEM + "}]}}}]}]}}" },
 		new[] { "EggTable", "{\"components\": [{\"type\": \"LootTable\", \"fields\": {\"m_loot\": {\"m_results\": {\"m_list\": [{\"$type\": \"AddEggResult\", \"m_eggTID\": " + EGG + "}]}}}}]}" },
 		new[] { "EggChest", "{\"components\": [" + Tid(EGG_CHEST) + ", {\"type\": \"LootContainer\", \"fields\": {\"m_lootTableTID\": " + EGG_TABLE + "}}]}" },
 		new[] { "SnackTable", "{\"components\": [{\"type\": \"LootTable\", \"fields\": {\"m_loot\": {\"m_results\": {\"m_list\": [{\"$type\": \"AddResourceResult\", \"m_resourceTID\": " + SNACK + "}]}}}}]}" },
@@ -170,6 +172,16 @@ public class RewardsTests : SceneTest, IDisposable
 	}
 
 	[Fact]
+	public void QuestItemResultsCountTheItemsHeldTowardsAQuestItemMission()
+	{
+		List<Platform.MissionSystem.MissionArcProgress> arcs = MissionsTests.StartDailyArcs("RewardsTests/QuestArc");
+		new AddQuestItemResult { m_questItemTID = QUEST_ITEM, m_amount = 2 }.RunResult(m_participant);
+		Assert.Equal(new[] { 2 }, MissionsTests.FirstGoalCounts(arcs));
+		new AddQuestItemResult { m_questItemTID = QUEST_ITEM, m_amount = 1 }.RunResult(m_participant);
+		Assert.True(arcs[0].MissionProgress[0].IsComplete);
+	}
+
+	[Fact]
 	public void AddAndSpawnCompanionResultSpawnsTheNewCompanionIntoTheBattle()
 	{
 		GameObject ground = new GameObject("BattleGround"), spawn = new GameObject("FriendSpawn1");
@@ -282,6 +294,8 @@ public class RewardsTests : SceneTest, IDisposable
 		decimal bucks = Wallet.Instance().SpaceBucks.Balance, gems = Wallet.Instance().SpaceGems.Balance;
 		GameObject screen = Object.Instantiate(AssetCacher.Instance().CacheAsset(972554478));
 		Button proceed = screen.GetComponentInChildren<Button>(true);
+		PopupCondition[] tutorials = { new ContainerOpenedCondition(), new XpScreenOpenedCondition() };
+		Array.ForEach(tutorials, a_condition => a_condition.Start(center));
 		Frames(2);
 
 		foreach (GameObject container in new[] { spot, center, center })
@@ -297,5 +311,6 @@ public class RewardsTests : SceneTest, IDisposable
 		Assert.True(Player.m_pEncounterMap.m_mapCompleteRewardsGiven);
 		Assert.Empty(Player.m_pEncounterMap.m_lootCollected);
 		Assert.True(screen == null);
+		Assert.All(tutorials, a_condition => Assert.True(a_condition.IsSatisfied()));
 	}
 }

@@ -419,6 +419,7 @@ public class UiTests : SceneTest, IDisposable
 		HeroCharacter hero = root.AddComponent<HeroCharacter>();
 		Set(hero, "m_LevelTable", Resources.Load<LevelTable>("UiTests/Levels"));
 		Set(hero, "m_nXP", (a_level - 1) * 100);
+		PersistManager.Instance().GetPlayerData().m_nXP = (a_level - 1) * 100;
 		hero.m_ActionOptions.Add(new ActionOption { m_nOptionID = 1, m_eAbilitySlot = AbilitySlot.BASIC, m_nAbilityTID = PAW_SWIPE });
 		root.SetActive(true);
 		return hero;

@@ -51,6 +51,7 @@ namespace EncounterMap.ObjectBehaviors
 					mapRun.m_lootCollected.Add(templateID.GetTIDWithPrefix());
 				}
 			}
+			EventManager.NotifyEventAll(Events.EVENT_ON_TREASURE_COLLECTED);
 			m_parentMap.QueueObjectForRemoval(this, false, true, true);
 		}
 	}
