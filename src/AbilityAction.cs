@@ -64,7 +64,6 @@ public abstract class AbilityAction
           {
             Platform.Logging.Logger.LogStatus("AbilityAction", string.Format("no valid targets found for ability: {0} for {1}, resetting animation to idle", a_pContext.m_pAbility, pUser.gameObject));
             pUser.PlayIdle();
-            pTargets = new GameObject[0];
           }
 
           foreach (GameObject goTarget in pTargets)
@@ -133,7 +132,6 @@ public abstract class AbilityAction
     {
       Platform.Logging.Logger.LogStatus("AbilityAction", string.Format("no valid targets found for ability: {0} for {1}, resetting animation to idle", a_pContext.m_pAbility, pUser.gameObject));
       pUser.PlayIdle();
-      a_pContext.m_pTargets = new GameObject[0];
     }
   }
 

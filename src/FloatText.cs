@@ -26,7 +26,6 @@ public class FloatText : MonoBehaviour
 	{
 		UpperCenter,
 		MiddleCenter,
-		LowerCenter,
 	}
 
 	public float m_fLifeTime = 1.5f;

@@ -23,11 +23,6 @@ public class InvasionInfoUI : BaseWindow
 	private readonly List<InvasionEnemyEntry> m_enemies = new List<InvasionEnemyEntry>();
 	private InvasionInstance m_invasion;
 
-	public InvasionInstance Invasion
-	{
-		get { return m_invasion; }
-	}
-
 	public void Show()
 	{
 		AnimateShow();

@@ -20,7 +20,6 @@ public class LaunchUI : MonoBehaviour
 	private Text m_fuelCostText = null;
 
 	private EncounterMapNode m_node;
-	private InvasionInstance m_invasion;
 
 	public bool IsHiding { get; private set; }
 
@@ -37,7 +36,6 @@ public class LaunchUI : MonoBehaviour
 	public void ShowUI(EncounterMapNode a_node)
 	{
 		m_node = a_node;
-		m_invasion = null;
 		SetText(m_nameText, a_node.m_EncounterMapName != null ? a_node.m_EncounterMapName.Text : string.Empty);
 		SetText(m_sectorText, a_node.m_EncounterMapSector != null ? a_node.m_EncounterMapSector.Text : string.Empty);
 		SetText(m_fuelCostText, a_node.m_nFuelCost.ToString());
@@ -47,7 +45,6 @@ public class LaunchUI : MonoBehaviour
 	public void ShowUI(InvasionInstance a_invasion)
 	{
 		m_node = null;
-		m_invasion = a_invasion;
 		SetText(m_nameText, a_invasion.InvasionRef.m_invasionID.ToString());
 		Show();
 	}

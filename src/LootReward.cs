@@ -19,9 +19,6 @@ public abstract class LootReward : MonoBehaviour
 		XP
 	}
 
-	/// <summary>The card prefab, GlobalRules.COMMON_REVEAL_CARD_TID.</summary>
-	private const int REVEAL_CARD_TID = 168049275;
-
 	private CARD_TYPE m_cardType = CARD_TYPE.NONE;
 
 	public object UserData { get; set; }
@@ -71,7 +68,7 @@ public abstract class LootReward : MonoBehaviour
 		}
 		if (Card == null)
 		{
-			Card = Object.Instantiate(AssetCacher.Instance().CacheAsset(REVEAL_CARD_TID));
+			Card = Object.Instantiate(AssetCacher.Instance().CacheAsset(GlobalRules.COMMON_REVEAL_CARD_TID));
 		}
 		FillCard();
 	}

@@ -12,6 +12,5 @@ public class PlatformAudioManager : MonoBehaviour
 	{
 		kNone = 0,
 		kUI,
-		kBattle,
 	}
 }

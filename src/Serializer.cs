@@ -158,14 +158,7 @@ public abstract class Serializer
 
 	public static IEnumerable<Type> GetLoadableTypes(Assembly a_assembly)
 	{
-		try
-		{
-			return a_assembly.GetTypes();
-		}
-		catch (ReflectionTypeLoadException e)
-		{
-			return e.Types.Where(t => t != null);
-		}
+		return a_assembly.GetCachedTypes();
 	}
 
 	/// <summary>

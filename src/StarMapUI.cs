@@ -487,10 +487,7 @@ public class StarMapUI : MonoBehaviour, IStartup
     void Awake()
     {
         StarMapUI.Instance = this;
-        if (m_catalogInstance != null)
-        {
-            m_catalogInstance.Init(null, true);
-        }
+        m_catalogInstance.Init(null, true);
     }
 
     void Start()

@@ -31,12 +31,10 @@ public abstract class UIPatching : MonoBehaviour
 
 	public class MessagePromptData
 	{
-		public MessagePromptType Type { get; private set; }
 		public LocalizationText Text { get; private set; }
 
 		public MessagePromptData(MessagePromptType a_type)
 		{
-			Type = a_type;
 			Text = new LocalizationText(TEXT_SECTION, a_type.ToString());
 		}
 	}

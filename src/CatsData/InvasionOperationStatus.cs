@@ -4,9 +4,6 @@ namespace CatsData
 	public enum InvasionOperationStatus
 	{
 		IOS_SUCCESS,
-		/// <summary>Other names the files use for a success.</summary>
-		IOS_OK = IOS_SUCCESS,
-		Success = IOS_SUCCESS,
 		IOS_INVASION_DOES_NOT_EXIST,
 		IOS_INVASION_HAS_COMPLETED,
 		IOS_INVASION_FULL,

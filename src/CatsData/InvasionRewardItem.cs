@@ -1,9 +1,7 @@
 namespace CatsData
 {
-	/// <summary>A reward an invasion winner gets: a loot table and how many rolls of it.</summary>
+	/// <summary>A reward an invasion winner gets.</summary>
 	public class InvasionRewardItem
 	{
-		public int m_lootTableTID;
-		public int m_quantity;
 	}
 }

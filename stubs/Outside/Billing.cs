@@ -1,16 +1,11 @@
 // Stand-in for the app store's billing records (Platform.Utility.MonetizationData): whether an
 // account ever paid. No purchase can be made here, so every account answers unpaid.
-using System.Collections.Generic;
-
 namespace Platform.Utility
 {
 	public class MonetizationData
 	{
-		private static readonly HashSet<string> s_paidCIDs = new HashSet<string>();
-
-		private MonetizationData(bool a_paidUser)
+		private MonetizationData()
 		{
-			PaidUser = a_paidUser;
 		}
 
 		public bool PaidUser { get; private set; }
@@ -18,7 +13,7 @@ namespace Platform.Utility
 		/// <summary>The billing record of device a_cid; null for no device.</summary>
 		public static MonetizationData GetFromCID(string a_cid)
 		{
-			return string.IsNullOrEmpty(a_cid) ? null : new MonetizationData(s_paidCIDs.Contains(a_cid));
+			return string.IsNullOrEmpty(a_cid) ? null : new MonetizationData();
 		}
 	}
 }

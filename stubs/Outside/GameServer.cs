@@ -127,9 +127,6 @@ public static class KIServiceClient
 		{ "InvasionAPI", InvasionService.Handle }
 	};
 
-	/// <summary>The APIs called, in order.</summary>
-	public static readonly List<string> Calls = new List<string>();
-
 	/// <summary>
 	/// Sends a_params to a_api ("Service/Operation"); false when it can't be sent (no network, no
 	/// session, or a device the sign-in service refuses). An operation the service doesn't know
@@ -145,7 +142,6 @@ public static class KIServiceClient
 		{
 			return false;
 		}
-		Calls.Add(a_api);
 		CGSServerTime.Instance.TimeUpdatedAtLeastOnce = true;
 		string[] parts = a_api.Split('/');
 		Func<string, string, string> service;

@@ -4,7 +4,6 @@
 // account signed in when it initialized.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 

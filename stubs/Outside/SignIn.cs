@@ -401,11 +401,6 @@ public class KIWrapUser : IUserProfile
 		get { return m_isFriend; }
 	}
 
-	public UserState state
-	{
-		get { return Account.Online ? UserState.Online : UserState.Offline; }
-	}
-
 	public bool IsImageLoaded(int a_width, int a_height)
 	{
 		return image != null && image.width == a_width && image.height == a_height;
@@ -453,11 +448,6 @@ public class KIWrapLocalUser : KIWrapUser, ILocalUser
 		get { return m_authenticated; }
 	}
 
-	public bool underage
-	{
-		get { return false; }
-	}
-
 	internal void SignIn(SocialServer.Account a_account, bool a_firstLogin, bool a_facebook)
 	{
 		Account = a_account;
@@ -470,14 +460,6 @@ public class KIWrapLocalUser : KIWrapUser, ILocalUser
 	internal KIWrapUser MakeUser(SocialServer.Account a_account)
 	{
 		return new KIWrapUser(a_account, Account.Friends.Contains(a_account.PID));
-	}
-
-	public void Authenticate(Action<bool> a_callback)
-	{
-		if (a_callback != null)
-		{
-			a_callback(m_authenticated);
-		}
 	}
 
 	/// <summary>

@@ -183,8 +183,7 @@ public class LocalPlayerHandle : PlayerHandle
 	{
 		public enum LeaderboardNameType
 		{
-			ID,
-			Name
+			ID
 		}
 
 		public int MinValue;

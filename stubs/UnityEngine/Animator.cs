@@ -18,7 +18,6 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		internal string m_name;
-		internal float m_normalizedTime;
 		internal bool m_loop;
 
 		public bool IsName(string a_name)
@@ -27,9 +26,6 @@ namespace UnityEngine
 		}
 
 		public int nameHash { get { return Animator.StringToHash(m_name ?? ""); } }
-		public int shortNameHash { get { return nameHash; } }
-		public int fullPathHash { get { return nameHash; } }
-		public float normalizedTime { get { return m_normalizedTime; } }
 		public bool loop { get { return m_loop; } }
 		public float length { get { return 1.0f; } }
 	}
@@ -40,7 +36,6 @@ namespace UnityEngine
 
 		public RuntimeAnimatorController runtimeAnimatorController;
 		public float speed = 1.0f;
-		public bool applyRootMotion;
 
 		readonly HashSet<string> m_triggers = new HashSet<string>();
 		readonly Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
@@ -48,12 +43,6 @@ namespace UnityEngine
 		readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
 		readonly Dictionary<int, float> m_layerWeights = new Dictionary<int, float>();
 		readonly Dictionary<int, AnimatorStateInfo> m_states = new Dictionary<int, AnimatorStateInfo>();
-
-		/// <summary>The triggers set and not yet reset, in no order.</summary>
-		public IEnumerable<string> ActiveTriggers
-		{
-			get { return m_triggers; }
-		}
 
 		public static int StringToHash(string a_name)
 		{
@@ -96,22 +85,12 @@ namespace UnityEngine
 		public void SetTrigger(string a_name)
 		{
 			m_triggers.Add(a_name);
-			EnterState(0, a_name, 0.0f);
-		}
-
-		public void SetTrigger(int a_id)
-		{
-			SetTrigger(NameOf(a_id));
+			EnterState(0, a_name);
 		}
 
 		public void ResetTrigger(string a_name)
 		{
 			m_triggers.Remove(a_name);
-		}
-
-		public void ResetTrigger(int a_id)
-		{
-			ResetTrigger(NameOf(a_id));
 		}
 
 		public bool IsTriggerSet(string a_name)
@@ -120,9 +99,7 @@ namespace UnityEngine
 		}
 
 		public void SetBool(string a_name, bool a_value) { m_bools[a_name] = a_value; }
-		public void SetBool(int a_id, bool a_value) { m_bools[NameOf(a_id)] = a_value; }
 		public bool GetBool(string a_name) { bool value; return m_bools.TryGetValue(a_name, out value) && value; }
-		public bool GetBool(int a_id) { return GetBool(NameOf(a_id)); }
 		public void SetInteger(string a_name, int a_value) { m_ints[a_name] = a_value; }
 		public int GetInteger(string a_name) { int value; return m_ints.TryGetValue(a_name, out value) ? value : 0; }
 		public void SetFloat(string a_name, float a_value) { m_floats[a_name] = a_value; }
@@ -130,7 +107,7 @@ namespace UnityEngine
 
 		public void Play(string a_stateName, int a_layer = -1, float a_normalizedTime = 0.0f)
 		{
-			EnterState(a_layer < 0 ? 0 : a_layer, a_stateName, a_normalizedTime);
+			EnterState(a_layer < 0 ? 0 : a_layer, a_stateName);
 		}
 
 		public void Play(int a_stateNameHash, int a_layer = -1, float a_normalizedTime = 0.0f)
@@ -138,16 +115,10 @@ namespace UnityEngine
 			Play(NameOf(a_stateNameHash), a_layer, a_normalizedTime);
 		}
 
-		public void CrossFade(string a_stateName, float a_transitionDuration, int a_layer = -1)
-		{
-			Play(a_stateName, a_layer, 0.0f);
-		}
-
-		void EnterState(int a_layer, string a_name, float a_normalizedTime)
+		void EnterState(int a_layer, string a_name)
 		{
 			AnimatorStateInfo state = new AnimatorStateInfo();
 			state.m_name = a_name;
-			state.m_normalizedTime = a_normalizedTime;
 			state.m_loop = runtimeAnimatorController != null && Array.IndexOf(runtimeAnimatorController.loopingStates, a_name) >= 0;
 			m_states[a_layer] = state;
 		}
@@ -156,11 +127,6 @@ namespace UnityEngine
 		{
 			AnimatorStateInfo state;
 			return m_states.TryGetValue(a_layerIndex, out state) ? state : new AnimatorStateInfo();
-		}
-
-		public bool IsInTransition(int a_layerIndex)
-		{
-			return false;
 		}
 
 		static string NameOf(int a_hash)

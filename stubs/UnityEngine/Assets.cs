@@ -23,26 +23,11 @@ namespace UnityEngine
 		{
 			return (T)CreateInstance(typeof(T));
 		}
-
-		public static ScriptableObject CreateInstance(string a_typeName)
-		{
-			return CreateInstance(ResourceLoader.FindType(a_typeName));
-		}
 	}
 
 	public class TextAsset : Object
 	{
 		byte[] m_bytes;
-
-		public TextAsset()
-		{
-			m_bytes = new byte[0];
-		}
-
-		public TextAsset(string a_text)
-		{
-			m_bytes = Encoding.UTF8.GetBytes(a_text ?? "");
-		}
 
 		internal TextAsset(string a_name, byte[] a_bytes)
 		{
@@ -73,40 +58,12 @@ namespace UnityEngine
 		public int height = 1;
 	}
 
-	public enum TextureFormat
-	{
-		Alpha8 = 1,
-		RGB24 = 3,
-		RGBA32 = 4,
-		ARGB32 = 5
-	}
-
 	public class Texture2D : Texture
 	{
-		public Texture2D()
-		{
-		}
-
 		public Texture2D(int a_width, int a_height)
 		{
 			width = a_width;
 			height = a_height;
-		}
-
-		public Texture2D(int a_width, int a_height, TextureFormat a_format, bool a_mipmap) : this(a_width, a_height)
-		{
-		}
-
-		/// <summary>Takes the size of a PNG image; other data leaves the texture as it was.</summary>
-		public bool LoadImage(byte[] a_data)
-		{
-			if (a_data == null || a_data.Length < 24 || a_data[1] != 'P' || a_data[2] != 'N' || a_data[3] != 'G')
-			{
-				return false;
-			}
-			width = (a_data[16] << 24) | (a_data[17] << 16) | (a_data[18] << 8) | a_data[19];
-			height = (a_data[20] << 24) | (a_data[21] << 16) | (a_data[22] << 8) | a_data[23];
-			return true;
 		}
 	}
 
@@ -115,11 +72,6 @@ namespace UnityEngine
 		public Texture2D texture;
 		public Rect rect;
 		public Vector2 pivot;
-
-		public Bounds bounds
-		{
-			get { return new Bounds(Vector3.zero, new Vector3(rect.width / 100f, rect.height / 100f, 0)); }
-		}
 
 		public static Sprite Create(Texture2D a_texture, Rect a_rect, Vector2 a_pivot)
 		{
@@ -130,16 +82,10 @@ namespace UnityEngine
 			sprite.name = a_texture == null ? "" : a_texture.name;
 			return sprite;
 		}
-
-		public static Sprite Create(Texture2D a_texture, Rect a_rect, Vector2 a_pivot, float a_pixelsPerUnit)
-		{
-			return Create(a_texture, a_rect, a_pivot);
-		}
 	}
 
 	public class AudioClip : Object
 	{
-		public float length;
 	}
 
 	public class Font : Object
@@ -149,18 +95,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Texture mainTexture;
-
-		public Material()
-		{
-		}
-
-		public Material(Material a_source)
-		{
-			color = a_source.color;
-			mainTexture = a_source.mainTexture;
-			name = a_source.name;
-		}
 	}
 
 	public class Mesh : Object
@@ -169,30 +103,13 @@ namespace UnityEngine
 		public Vector2[] uv = new Vector2[0];
 		public Vector3[] normals = new Vector3[0];
 		public int[] triangles = new int[0];
-		public Color[] colors = new Color[0];
-
-		public void Clear()
-		{
-			vertices = new Vector3[0];
-			uv = new Vector2[0];
-			normals = new Vector3[0];
-			triangles = new int[0];
-			colors = new Color[0];
-		}
 	}
 
 	/// <summary>A bundle is a local folder holding files in the resources format; assets load from it by name.</summary>
 	public class AssetBundle : Object
 	{
-		static readonly List<AssetBundle> s_loaded = new List<AssetBundle>();
-
 		internal string m_folder;
 		readonly Dictionary<string, Object> m_assets = new Dictionary<string, Object>();
-
-		public Object mainAsset
-		{
-			get { return Load(name); }
-		}
 
 		public static AssetBundle LoadFromFile(string a_path)
 		{
@@ -204,18 +121,7 @@ namespace UnityEngine
 			AssetBundle bundle = new AssetBundle();
 			bundle.m_folder = a_path;
 			bundle.name = Path.GetFileName(a_path.TrimEnd('/', '\\'));
-			s_loaded.Add(bundle);
 			return bundle;
-		}
-
-		public static AssetBundle CreateFromFile(string a_path)
-		{
-			return LoadFromFile(a_path);
-		}
-
-		public bool Contains(string a_name)
-		{
-			return ResourceLoader.FindFile(m_folder, a_name) != null;
 		}
 
 		public Object Load(string a_name)
@@ -239,29 +145,9 @@ namespace UnityEngine
 			return asset;
 		}
 
-		public T Load<T>(string a_name) where T : Object
-		{
-			return (T)Load(a_name, typeof(T));
-		}
-
-		public Object LoadAsset(string a_name, Type a_type)
-		{
-			return Load(a_name, a_type);
-		}
-
-		public T LoadAsset<T>(string a_name) where T : Object
-		{
-			return Load<T>(a_name);
-		}
-
 		public AssetBundleRequest LoadAsync(string a_name, Type a_type)
 		{
 			return new AssetBundleRequest(Load(a_name, a_type));
-		}
-
-		public AssetBundleRequest LoadAssetAsync(string a_name, Type a_type)
-		{
-			return LoadAsync(a_name, a_type);
 		}
 
 		public void Unload(bool a_unloadAllLoadedObjects)
@@ -277,7 +163,6 @@ namespace UnityEngine
 				}
 			}
 			m_assets.Clear();
-			s_loaded.Remove(this);
 			OnEngineDestroy();
 		}
 	}
@@ -287,8 +172,6 @@ namespace UnityEngine
 	public static class Caching
 	{
 		static readonly Dictionary<string, int> s_cached = new Dictionary<string, int>();
-
-		public static bool enabled = true;
 
 		static string Key(string a_url, int a_version)
 		{

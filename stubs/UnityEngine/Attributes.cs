@@ -16,7 +16,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public abstract class PropertyAttribute : Attribute
 	{
-		public int order { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
@@ -64,18 +63,10 @@ namespace UnityEngine
 	public sealed class RequireComponent : Attribute
 	{
 		public Type m_Type0;
-		public Type m_Type1;
-		public Type m_Type2;
 
 		public RequireComponent(Type a_requiredComponent)
 		{
 			m_Type0 = a_requiredComponent;
-		}
-
-		public RequireComponent(Type a_requiredComponent, Type a_requiredComponent2)
-		{
-			m_Type0 = a_requiredComponent;
-			m_Type1 = a_requiredComponent2;
 		}
 	}
 }

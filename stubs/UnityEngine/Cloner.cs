@@ -48,7 +48,7 @@ namespace UnityEngine
 				|| a_type == typeof(ScriptableObject) || a_type == typeof(Transform) || a_type == typeof(object);
 		}
 
-		internal static Object Instantiate(Object a_original, Transform a_parent, bool a_worldSpace, Vector3? a_position, Quaternion? a_rotation)
+		internal static Object Instantiate(Object a_original, Transform a_parent)
 		{
 			if (!Object.IsAlive(a_original))
 			{
@@ -79,15 +79,7 @@ namespace UnityEngine
 			root.name = sourceRoot.name + "(Clone)";
 			if (a_parent != null)
 			{
-				root.transform.SetParent(a_parent, a_worldSpace);
-			}
-			if (a_position.HasValue)
-			{
-				root.transform.position = a_position.Value;
-			}
-			if (a_rotation.HasValue)
-			{
-				root.transform.rotation = a_rotation.Value;
+				root.transform.SetParent(a_parent, false);
 			}
 			Engine.AwakeTree(root);
 			return (Object)map[a_original];

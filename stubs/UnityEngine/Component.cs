@@ -1,8 +1,6 @@
 // Engine stand-in: Component, Behaviour and MonoBehaviour. A MonoBehaviour's Awake/OnEnable/Start/
 // Update/LateUpdate/OnDisable/OnDestroy, coroutines and Invoke are run by Engine's frame loop.
-using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -38,30 +36,9 @@ namespace UnityEngine
 			}
 		}
 
-		public string tag
-		{
-			get { return m_gameObject.tag; }
-			set { m_gameObject.tag = value; }
-		}
-
-		public bool CompareTag(string a_tag)
-		{
-			return m_gameObject.CompareTag(a_tag);
-		}
-
 		public Rigidbody2D rigidbody2D
 		{
 			get { return GetComponent<Rigidbody2D>(); }
-		}
-
-		public Renderer renderer
-		{
-			get { return GetComponent<Renderer>(); }
-		}
-
-		public Component GetComponent(Type a_type)
-		{
-			return m_gameObject.GetComponent(a_type);
 		}
 
 		public T GetComponent<T>()
@@ -69,29 +46,9 @@ namespace UnityEngine
 			return m_gameObject.GetComponent<T>();
 		}
 
-		public Component GetComponent(string a_typeName)
-		{
-			return m_gameObject.GetComponent(a_typeName);
-		}
-
-		public Component[] GetComponents(Type a_type)
-		{
-			return m_gameObject.GetComponents(a_type);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return m_gameObject.GetComponents<T>();
-		}
-
-		public void GetComponents<T>(List<T> a_results)
-		{
-			m_gameObject.GetComponents(a_results);
-		}
-
-		public Component GetComponentInChildren(Type a_type, bool a_includeInactive = false)
-		{
-			return m_gameObject.GetComponentInChildren(a_type, a_includeInactive);
 		}
 
 		public T GetComponentInChildren<T>(bool a_includeInactive = false)
@@ -99,24 +56,9 @@ namespace UnityEngine
 			return m_gameObject.GetComponentInChildren<T>(a_includeInactive);
 		}
 
-		public Component[] GetComponentsInChildren(Type a_type, bool a_includeInactive = false)
-		{
-			return m_gameObject.GetComponentsInChildren(a_type, a_includeInactive);
-		}
-
 		public T[] GetComponentsInChildren<T>(bool a_includeInactive = false)
 		{
 			return m_gameObject.GetComponentsInChildren<T>(a_includeInactive);
-		}
-
-		public void GetComponentsInChildren<T>(bool a_includeInactive, List<T> a_results)
-		{
-			m_gameObject.GetComponentsInChildren(a_includeInactive, a_results);
-		}
-
-		public Component GetComponentInParent(Type a_type)
-		{
-			return m_gameObject.GetComponentInParent(a_type);
 		}
 
 		public T GetComponentInParent<T>()
@@ -124,29 +66,9 @@ namespace UnityEngine
 			return m_gameObject.GetComponentInParent<T>();
 		}
 
-		public T[] GetComponentsInParent<T>(bool a_includeInactive = false)
+		public void SendMessage(string a_methodName, object a_value = null)
 		{
-			return m_gameObject.GetComponentsInParent<T>(a_includeInactive);
-		}
-
-		public void SendMessage(string a_methodName, object a_value = null, SendMessageOptions a_options = SendMessageOptions.RequireReceiver)
-		{
-			m_gameObject.SendMessage(a_methodName, a_value, a_options);
-		}
-
-		public void SendMessage(string a_methodName, SendMessageOptions a_options)
-		{
-			m_gameObject.SendMessage(a_methodName, null, a_options);
-		}
-
-		public void SendMessageUpwards(string a_methodName, object a_value = null, SendMessageOptions a_options = SendMessageOptions.RequireReceiver)
-		{
-			m_gameObject.SendMessageUpwards(a_methodName, a_value, a_options);
-		}
-
-		public void BroadcastMessage(string a_methodName, object a_value = null, SendMessageOptions a_options = SendMessageOptions.RequireReceiver)
-		{
-			m_gameObject.BroadcastMessage(a_methodName, a_value, a_options);
+			m_gameObject.SendMessage(a_methodName, a_value);
 		}
 	}
 
@@ -185,42 +107,14 @@ namespace UnityEngine
 		internal bool m_started;
 		internal bool m_onEnableCalled;
 
-		public bool useGUILayout { get; set; }
-
 		public Coroutine StartCoroutine(IEnumerator a_routine)
 		{
-			return Engine.StartCoroutine(this, a_routine, null);
-		}
-
-		public Coroutine StartCoroutine(string a_methodName, object a_value = null)
-		{
-			IEnumerator routine = Engine.CallMessageForResult(this, a_methodName, a_value) as IEnumerator;
-			if (routine == null)
-			{
-				Debug.LogError("Coroutine '" + a_methodName + "' couldn't be started on " + name);
-				return null;
-			}
-			return Engine.StartCoroutine(this, routine, a_methodName);
-		}
-
-		public Coroutine StartCoroutine_Auto(IEnumerator a_routine)
-		{
-			return StartCoroutine(a_routine);
+			return Engine.StartCoroutine(this, a_routine);
 		}
 
 		public void StopCoroutine(Coroutine a_routine)
 		{
 			Engine.StopCoroutine(this, a_routine);
-		}
-
-		public void StopCoroutine(IEnumerator a_routine)
-		{
-			Engine.StopCoroutine(this, a_routine);
-		}
-
-		public void StopCoroutine(string a_methodName)
-		{
-			Engine.StopCoroutine(this, a_methodName);
 		}
 
 		public void StopAllCoroutines()
@@ -247,21 +141,6 @@ namespace UnityEngine
 		public void CancelInvoke(string a_methodName)
 		{
 			Engine.CancelInvoke(this, a_methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Engine.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string a_methodName)
-		{
-			return Engine.IsInvoking(this, a_methodName);
-		}
-
-		public static void print(object a_message)
-		{
-			Debug.Log(a_message);
 		}
 	}
 }

@@ -1,5 +1,4 @@
 // Engine stand-in: what a coroutine can yield on. Engine decides when each one is done waiting.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -12,19 +11,15 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_owner;
-		internal IEnumerator m_root;
-		internal string m_methodName;
 		internal Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal object m_waitFor;
 		internal int m_waitFrame;
 		internal float m_resumeTime;
 		internal bool m_done;
 
-		internal Coroutine(MonoBehaviour a_owner, IEnumerator a_routine, string a_methodName)
+		internal Coroutine(MonoBehaviour a_owner, IEnumerator a_routine)
 		{
 			m_owner = a_owner;
-			m_root = a_routine;
-			m_methodName = a_methodName;
 			m_stack.Push(a_routine);
 		}
 	}
@@ -40,10 +35,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction
 	{
 	}
 
@@ -63,36 +54,6 @@ namespace UnityEngine
 
 		public void Reset()
 		{
-		}
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> m_predicate;
-
-		public WaitUntil(Func<bool> a_predicate)
-		{
-			m_predicate = a_predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return !m_predicate(); }
-		}
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_predicate;
-
-		public WaitWhile(Func<bool> a_predicate)
-		{
-			m_predicate = a_predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return m_predicate(); }
 		}
 	}
 
@@ -121,8 +82,6 @@ namespace UnityEngine
 		{
 			get { return m_progress; }
 		}
-
-		public int priority { get; set; }
 
 		public bool allowSceneActivation { get; set; }
 	}
@@ -154,21 +113,6 @@ namespace UnityEngine
 		public Object asset
 		{
 			get { return m_asset; }
-		}
-	}
-
-	public class AssetBundleCreateRequest : AsyncOperation
-	{
-		internal AssetBundle m_bundle;
-
-		internal AssetBundleCreateRequest(AssetBundle a_bundle) : base(true)
-		{
-			m_bundle = a_bundle;
-		}
-
-		public AssetBundle assetBundle
-		{
-			get { return m_bundle; }
 		}
 	}
 }

@@ -138,7 +138,6 @@ namespace UnityEngine
 			Time.ResetClock();
 			Application.s_quitRequested = false;
 			Application.s_loadedLevelName = "";
-			Application.s_loadedLevel = 0;
 		}
 
 		static List<MonoBehaviour> ActiveBehaviours()
@@ -455,7 +454,6 @@ namespace UnityEngine
 				}
 			}
 			Application.s_loadedLevelName = a_name ?? "";
-			Application.s_loadedLevel = a_index;
 			Time.s_levelLoadTime = Time.time;
 			foreach (MonoBehaviour behaviour in ActiveBehaviours())
 			{
@@ -510,15 +508,9 @@ namespace UnityEngine
 			MonoBehaviour behaviour = a_target as MonoBehaviour;
 			if (routine != null && behaviour != null)
 			{
-				StartCoroutine(behaviour, routine, a_name);
+				StartCoroutine(behaviour, routine);
 			}
 			return true;
-		}
-
-		internal static object CallMessageForResult(Object a_target, string a_name, object a_argument)
-		{
-			MethodInfo method = FindMethod(a_target.GetType(), a_name, a_argument != null);
-			return method == null ? null : Invoke(a_target, method, a_argument);
 		}
 
 		static object Invoke(Object a_target, MethodInfo a_method, object a_argument)
@@ -553,11 +545,6 @@ namespace UnityEngine
 			s_invokes.RemoveAll(entry => entry.m_owner == (object)a_owner && (a_method == null || entry.m_method == a_method));
 		}
 
-		internal static bool IsInvoking(MonoBehaviour a_owner, string a_method)
-		{
-			return s_invokes.Any(entry => entry.m_owner == (object)a_owner && (a_method == null || entry.m_method == a_method));
-		}
-
 		static void RunInvokes()
 		{
 			foreach (InvokeEntry entry in s_invokes.Where(e => e.m_time <= Time.time + 1e-5f).ToList())
@@ -583,7 +570,7 @@ namespace UnityEngine
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour a_owner, IEnumerator a_routine, string a_methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour a_owner, IEnumerator a_routine)
 		{
 			if (a_routine == null)
 			{
@@ -594,7 +581,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + a_owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine coroutine = new Coroutine(a_owner, a_routine, a_methodName);
+			Coroutine coroutine = new Coroutine(a_owner, a_routine);
 			s_coroutines.Add(coroutine);
 			Advance(coroutine);
 			// A coroutine that ends on its first step leaves nothing to wait on.
@@ -711,22 +698,6 @@ namespace UnityEngine
 			if (a_coroutine != null && a_coroutine.m_owner == (object)a_owner)
 			{
 				Finish(a_coroutine);
-			}
-		}
-
-		internal static void StopCoroutine(MonoBehaviour a_owner, IEnumerator a_routine)
-		{
-			foreach (Coroutine coroutine in s_coroutines.Where(c => c.m_owner == (object)a_owner && c.m_root == a_routine).ToList())
-			{
-				Finish(coroutine);
-			}
-		}
-
-		internal static void StopCoroutine(MonoBehaviour a_owner, string a_methodName)
-		{
-			foreach (Coroutine coroutine in s_coroutines.Where(c => c.m_owner == (object)a_owner && c.m_methodName == a_methodName).ToList())
-			{
-				Finish(coroutine);
 			}
 		}
 

@@ -1,7 +1,6 @@
 // Engine stand-in: the UI event system's data and handler interfaces, and ExecuteEvents, which sends
 // a pointer event to the handlers on a GameObject as a touch on the screen would.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
@@ -53,48 +52,15 @@ namespace UnityEngine.EventSystems
 		{
 			m_eventSystem = a_eventSystem;
 		}
-
-		public bool used { get; private set; }
-
-		public void Use()
-		{
-			used = true;
-		}
-
-		public GameObject selectedObject
-		{
-			get { return m_eventSystem == null ? null : m_eventSystem.currentSelectedGameObject; }
-			set
-			{
-				if (m_eventSystem != null)
-				{
-					m_eventSystem.SetSelectedGameObject(value);
-				}
-			}
-		}
 	}
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton
-		{
-			Left = 0,
-			Right = 1,
-			Middle = 2
-		}
-
 		public PointerEventData(EventSystem a_eventSystem) : base(a_eventSystem)
 		{
 		}
 
-		public int pointerId { get; set; }
-		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
-		public Vector2 pressPosition { get; set; }
-		public int clickCount { get; set; }
-		public bool dragging { get; set; }
-		public InputButton button { get; set; }
-		public GameObject pointerPress { get; set; }
 		public GameObject pointerEnter { get; set; }
 	}
 
@@ -159,11 +125,8 @@ namespace UnityEngine.EventSystems
 		public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, d) => h.OnPointerDown((PointerEventData)d);
 		public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, d) => h.OnPointerUp((PointerEventData)d);
 		public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick((PointerEventData)d);
-		public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, d) => h.OnPointerEnter((PointerEventData)d);
-		public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, d) => h.OnPointerExit((PointerEventData)d);
 		public static readonly EventFunction<IBeginDragHandler> beginDragHandler = (h, d) => h.OnBeginDrag((PointerEventData)d);
 		public static readonly EventFunction<IDragHandler> dragHandler = (h, d) => h.OnDrag((PointerEventData)d);
-		public static readonly EventFunction<IEndDragHandler> endDragHandler = (h, d) => h.OnEndDrag((PointerEventData)d);
 
 		/// <summary>Calls a_function on every enabled handler of type T on the object; true when one took it.</summary>
 		public static bool Execute<T>(GameObject a_target, BaseEventData a_eventData, EventFunction<T> a_function) where T : IEventSystemHandler

@@ -7,8 +7,6 @@ using System.Reflection;
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 a_arg0);
-	public delegate void UnityAction<T0, T1>(T0 a_arg0, T1 a_arg1);
 
 	/// <summary>A call wired in a prefab: the method named m_MethodName on m_Target.</summary>
 	[Serializable]
@@ -44,11 +42,6 @@ namespace UnityEngine.Events
 	{
 		[SerializeField]
 		List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-
-		public int GetPersistentEventCount()
-		{
-			return m_PersistentCalls.Count;
-		}
 
 		public void AddPersistentCall(Object a_target, string a_methodName)
 		{
@@ -103,36 +96,9 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		[NonSerialized]
-		List<UnityAction<T0>> m_listeners = new List<UnityAction<T0>>();
-
-		List<UnityAction<T0>> Listeners
-		{
-			get { return m_listeners ?? (m_listeners = new List<UnityAction<T0>>()); }
-		}
-
-		public void AddListener(UnityAction<T0> a_call)
-		{
-			Listeners.Add(a_call);
-		}
-
-		public void RemoveListener(UnityAction<T0> a_call)
-		{
-			Listeners.Remove(a_call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			Listeners.Clear();
-		}
-
 		public void Invoke(T0 a_arg0)
 		{
 			InvokePersistent(a_arg0);
-			foreach (UnityAction<T0> listener in Listeners.ToArray())
-			{
-				listener(a_arg0);
-			}
 		}
 	}
 }

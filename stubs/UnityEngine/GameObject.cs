@@ -3,16 +3,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions
-	{
-		RequireReceiver = 0,
-		DontRequireReceiver = 1
-	}
-
 	public sealed class GameObject : Object
 	{
 		internal List<Component> m_components = new List<Component>();
@@ -23,7 +16,6 @@ namespace UnityEngine
 
 		public string tag = "Untagged";
 		public int layer;
-		public bool isStatic;
 
 		public GameObject() : this("New Game Object")
 		{
@@ -66,12 +58,6 @@ namespace UnityEngine
 			get { return m_activeSelf; }
 		}
 
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
-		}
-
 		public bool activeInHierarchy
 		{
 			get
@@ -106,20 +92,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetActiveRecursively(bool a_value)
-		{
-			foreach (Transform child in m_transform.m_children.ToArray())
-			{
-				child.gameObject.SetActiveRecursively(a_value);
-			}
-			SetActive(a_value);
-		}
-
-		public bool CompareTag(string a_tag)
-		{
-			return tag == a_tag;
-		}
-
 		internal void ReplaceTransform(Transform a_transform)
 		{
 			a_transform.CopyFrom(m_transform);
@@ -149,12 +121,9 @@ namespace UnityEngine
 			}
 			foreach (RequireComponent require in a_type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+				if (GetComponent(require.m_Type0) == null)
 				{
-					if (needed != null && GetComponent(needed) == null)
-					{
-						AddComponent(needed);
-					}
+					AddComponent(require.m_Type0);
 				}
 			}
 			if (a_type.Namespace == "UnityEngine.UI" && !(m_transform is RectTransform))
@@ -203,11 +172,6 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
-		public Component GetComponent(string a_typeName)
-		{
-			return m_components.FirstOrDefault(c => !c.m_destroyed && (c.GetType().Name == a_typeName || c.GetType().FullName == a_typeName));
-		}
-
 		public Component[] GetComponents(Type a_type)
 		{
 			return m_components.Where(c => !c.m_destroyed && a_type.IsInstanceOfType(c)).ToArray();
@@ -216,12 +180,6 @@ namespace UnityEngine
 		public T[] GetComponents<T>()
 		{
 			return GetComponents(typeof(T)).Cast<T>().ToArray();
-		}
-
-		public void GetComponents<T>(List<T> a_results)
-		{
-			a_results.Clear();
-			a_results.AddRange(GetComponents<T>());
 		}
 
 		public Component GetComponentInChildren(Type a_type, bool a_includeInactive = false)
@@ -259,12 +217,6 @@ namespace UnityEngine
 			return GetComponentsInChildren(typeof(T), a_includeInactive).Cast<T>().ToArray();
 		}
 
-		public void GetComponentsInChildren<T>(bool a_includeInactive, List<T> a_results)
-		{
-			a_results.Clear();
-			a_results.AddRange(GetComponentsInChildren<T>(a_includeInactive));
-		}
-
 		public Component GetComponentInParent(Type a_type)
 		{
 			for (Transform current = m_transform; current != null; current = current.parent)
@@ -283,26 +235,8 @@ namespace UnityEngine
 			return (T)(object)GetComponentInParent(typeof(T));
 		}
 
-		public Component[] GetComponentsInParent(Type a_type, bool a_includeInactive = false)
-		{
-			List<Component> results = new List<Component>();
-			for (Transform current = m_transform; current != null; current = current.parent)
-			{
-				if (a_includeInactive || current.gameObject.activeInHierarchy)
-				{
-					results.AddRange(current.gameObject.GetComponents(a_type));
-				}
-			}
-			return results.ToArray();
-		}
-
-		public T[] GetComponentsInParent<T>(bool a_includeInactive = false)
-		{
-			return GetComponentsInParent(typeof(T), a_includeInactive).Cast<T>().ToArray();
-		}
-
-		/// <summary>Calls the named method on every MonoBehaviour of this object.</summary>
-		public void SendMessage(string a_methodName, object a_value = null, SendMessageOptions a_options = SendMessageOptions.RequireReceiver)
+		/// <summary>Calls the named method on every MonoBehaviour of this object; an error when none has it.</summary>
+		public void SendMessage(string a_methodName, object a_value = null)
 		{
 			bool received = false;
 			foreach (Component component in m_components.ToArray())
@@ -312,37 +246,10 @@ namespace UnityEngine
 					received |= Engine.CallMessage(component, a_methodName, a_value);
 				}
 			}
-			if (!received && a_options == SendMessageOptions.RequireReceiver)
+			if (!received)
 			{
 				Debug.LogError("SendMessage " + a_methodName + " has no receiver on " + name);
 			}
-		}
-
-		public void SendMessage(string a_methodName, SendMessageOptions a_options)
-		{
-			SendMessage(a_methodName, null, a_options);
-		}
-
-		public void SendMessageUpwards(string a_methodName, object a_value = null, SendMessageOptions a_options = SendMessageOptions.RequireReceiver)
-		{
-			for (Transform current = m_transform; current != null; current = current.parent)
-			{
-				current.gameObject.SendMessage(a_methodName, a_value, SendMessageOptions.DontRequireReceiver);
-			}
-		}
-
-		public void BroadcastMessage(string a_methodName, object a_value = null, SendMessageOptions a_options = SendMessageOptions.RequireReceiver)
-		{
-			SendMessage(a_methodName, a_value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in m_transform.m_children.ToArray())
-			{
-				child.gameObject.BroadcastMessage(a_methodName, a_value, a_options);
-			}
-		}
-
-		public void BroadcastMessage(string a_methodName, SendMessageOptions a_options)
-		{
-			BroadcastMessage(a_methodName, null, a_options);
 		}
 
 		/// <summary>Finds an active scene object by name, or by a path of names split by '/'.</summary>
@@ -379,11 +286,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string a_tag)
-		{
-			return FindGameObjectWithTag(a_tag);
-		}
-
 		public static GameObject FindGameObjectWithTag(string a_tag)
 		{
 			return FindGameObjectsWithTag(a_tag).FirstOrDefault();
@@ -394,11 +296,6 @@ namespace UnityEngine
 			return Engine.LiveObjects().Where(go => go.activeInHierarchy && go.tag == a_tag).ToArray();
 		}
 
-		public static GameObject CreatePrimitive(PrimitiveType a_type)
-		{
-			return new GameObject(a_type.ToString());
-		}
-
 		internal override void OnEngineDestroy()
 		{
 			base.OnEngineDestroy();
@@ -407,15 +304,5 @@ namespace UnityEngine
 				component.m_destroyed = true;
 			}
 		}
-	}
-
-	public enum PrimitiveType
-	{
-		Sphere,
-		Capsule,
-		Cylinder,
-		Cube,
-		Plane,
-		Quad
 	}
 }

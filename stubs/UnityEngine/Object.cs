@@ -1,7 +1,6 @@
 // Engine stand-in: UnityEngine.Object, the base of every engine object. Keeps names, instance IDs and
 // the destroyed state that makes `obj == null` true; Instantiate deep-copies through Cloner.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -9,15 +8,7 @@ namespace UnityEngine
 	[Flags]
 	public enum HideFlags
 	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
+		DontSave = 52
 	}
 
 	public class Object
@@ -88,27 +79,12 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object a_original)
 		{
-			return Cloner.Instantiate(a_original, null, false, null, null);
-		}
-
-		public static Object Instantiate(Object a_original, Vector3 a_position, Quaternion a_rotation)
-		{
-			return Cloner.Instantiate(a_original, null, false, a_position, a_rotation);
-		}
-
-		public static Object Instantiate(Object a_original, Vector3 a_position, Quaternion a_rotation, Transform a_parent)
-		{
-			return Cloner.Instantiate(a_original, a_parent, true, a_position, a_rotation);
+			return Cloner.Instantiate(a_original, null);
 		}
 
 		public static Object Instantiate(Object a_original, Transform a_parent)
 		{
-			return Cloner.Instantiate(a_original, a_parent, false, null, null);
-		}
-
-		public static Object Instantiate(Object a_original, Transform a_parent, bool a_instantiateInWorldSpace)
-		{
-			return Cloner.Instantiate(a_original, a_parent, a_instantiateInWorldSpace, null, null);
+			return Cloner.Instantiate(a_original, a_parent);
 		}
 
 		public static T Instantiate<T>(T a_original) where T : Object
@@ -119,21 +95,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T a_original, Transform a_parent) where T : Object
 		{
 			return (T)Instantiate((Object)a_original, a_parent);
-		}
-
-		public static T Instantiate<T>(T a_original, Transform a_parent, bool a_worldPositionStays) where T : Object
-		{
-			return (T)Instantiate((Object)a_original, a_parent, a_worldPositionStays);
-		}
-
-		public static T Instantiate<T>(T a_original, Vector3 a_position, Quaternion a_rotation) where T : Object
-		{
-			return (T)Instantiate((Object)a_original, a_position, a_rotation);
-		}
-
-		public static T Instantiate<T>(T a_original, Vector3 a_position, Quaternion a_rotation, Transform a_parent) where T : Object
-		{
-			return (T)Instantiate((Object)a_original, a_position, a_rotation, a_parent);
 		}
 
 		/// <summary>Destroys the object at the end of this frame, or a_delay seconds later.</summary>
@@ -153,11 +114,6 @@ namespace UnityEngine
 				return;
 			}
 			Engine.DestroyNow(a_obj);
-		}
-
-		public static void DestroyObject(Object a_obj, float a_delay = 0.0f)
-		{
-			Destroy(a_obj, a_delay);
 		}
 
 		public static void DontDestroyOnLoad(Object a_target)

@@ -32,23 +32,12 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Forgets the values in memory, so the next read loads the saved file.</summary>
-		public static void Reload()
-		{
-			s_values = null;
-		}
-
 		public static bool HasKey(string a_key)
 		{
 			return Values.ContainsKey(a_key);
 		}
 
 		public static void SetInt(string a_key, int a_value)
-		{
-			Values[a_key] = JsonSerializer.SerializeToElement(a_value);
-		}
-
-		public static void SetFloat(string a_key, float a_value)
 		{
 			Values[a_key] = JsonSerializer.SerializeToElement(a_value);
 		}
@@ -62,12 +51,6 @@ namespace UnityEngine
 		{
 			JsonElement value;
 			return Values.TryGetValue(a_key, out value) && value.ValueKind == JsonValueKind.Number && value.TryGetInt32(out int result) ? result : a_default;
-		}
-
-		public static float GetFloat(string a_key, float a_default = 0.0f)
-		{
-			JsonElement value;
-			return Values.TryGetValue(a_key, out value) && value.ValueKind == JsonValueKind.Number ? value.GetSingle() : a_default;
 		}
 
 		public static string GetString(string a_key, string a_default = "")
@@ -94,50 +77,14 @@ namespace UnityEngine
 
 	public sealed class WWWForm
 	{
-		readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
-		public readonly Dictionary<string, string> headers = new Dictionary<string, string>();
-
-		public void AddField(string a_fieldName, string a_value)
-		{
-			m_fields.Add(new KeyValuePair<string, string>(a_fieldName, a_value ?? ""));
-		}
-
-		public void AddField(string a_fieldName, int a_value)
-		{
-			AddField(a_fieldName, a_value.ToString());
-		}
-
-		public void AddBinaryData(string a_fieldName, byte[] a_contents)
-		{
-			AddField(a_fieldName, Convert.ToBase64String(a_contents));
-		}
-
-		/// <summary>The fields url-encoded, as the form is posted.</summary>
-		public byte[] data
-		{
-			get
-			{
-				StringBuilder builder = new StringBuilder();
-				foreach (KeyValuePair<string, string> entry in m_fields)
-				{
-					if (builder.Length > 0)
-					{
-						builder.Append('&');
-					}
-					builder.Append(Uri.EscapeDataString(entry.Key)).Append("=").Append(Uri.EscapeDataString(entry.Value));
-				}
-				return Encoding.UTF8.GetBytes(builder.ToString());
-			}
-		}
 	}
 
-	/// <summary>Reads a local file or a served folder at once; isDone is true when the constructor returns.</summary>
+	/// <summary>Reads a local file or a served folder at once, in the constructor.</summary>
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		/// <summary>http(s) hosts served from local folders: host name to folder.</summary>
 		public static readonly Dictionary<string, string> ServedFolders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
-		readonly string m_url;
 		readonly byte[] m_bytes;
 		readonly string m_error;
 		readonly string m_path;
@@ -146,13 +93,8 @@ namespace UnityEngine
 		{
 		}
 
-		public WWW(string a_url, WWWForm a_form) : this(a_url, a_form == null ? null : a_form.data)
-		{
-		}
-
 		public WWW(string a_url, byte[] a_postData)
 		{
-			m_url = a_url;
 			m_path = LocalPath(a_url, out m_error);
 			if (m_error == null)
 			{
@@ -165,10 +107,6 @@ namespace UnityEngine
 					m_error = "404 Not Found";
 				}
 			}
-		}
-
-		public WWW(string a_url, byte[] a_postData, Dictionary<string, string> a_headers) : this(a_url, a_postData)
-		{
 		}
 
 		public static WWW LoadFromCacheOrDownload(string a_url, int a_version)
@@ -207,15 +145,8 @@ namespace UnityEngine
 			return Path.Combine(folder, Uri.UnescapeDataString(uri.AbsolutePath).TrimStart('/'));
 		}
 
-		public string url { get { return m_url; } }
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1.0f; } }
-		public float uploadProgress { get { return 1.0f; } }
-		public int bytesDownloaded { get { return m_bytes == null ? 0 : m_bytes.Length; } }
 		public string error { get { return m_error; } }
-		public byte[] bytes { get { return m_bytes; } }
 		public string text { get { return m_bytes == null ? "" : Encoding.UTF8.GetString(m_bytes); } }
-		public Dictionary<string, string> responseHeaders { get { return new Dictionary<string, string>(); } }
 
 		public override bool keepWaiting
 		{
@@ -226,16 +157,6 @@ namespace UnityEngine
 		public AssetBundle assetBundle
 		{
 			get { return m_error == null && Directory.Exists(m_path) ? AssetBundle.LoadFromFile(m_path) : null; }
-		}
-
-		public Texture2D texture
-		{
-			get
-			{
-				Texture2D result = new Texture2D();
-				result.LoadImage(m_bytes);
-				return result;
-			}
 		}
 
 		public void Dispose()

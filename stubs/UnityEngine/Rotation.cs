@@ -37,14 +37,6 @@ namespace UnityEngine
 			return Euler(a_euler.x, a_euler.y, a_euler.z);
 		}
 
-		public static Quaternion AngleAxis(float a_angle, Vector3 a_axis)
-		{
-			Vector3 axis = a_axis.normalized;
-			float half = a_angle * Mathf.Deg2Rad * 0.5f;
-			float sin = Mathf.Sin(half);
-			return new Quaternion(axis.x * sin, axis.y * sin, axis.z * sin, Mathf.Cos(half));
-		}
-
 		public Vector3 eulerAngles
 		{
 			get
@@ -84,89 +76,6 @@ namespace UnityEngine
 			return new Quaternion(-a_q.x / lengthSq, -a_q.y / lengthSq, -a_q.z / lengthSq, a_q.w / lengthSq);
 		}
 
-		public static float Dot(Quaternion a_a, Quaternion a_b)
-		{
-			return a_a.x * a_b.x + a_a.y * a_b.y + a_a.z * a_b.z + a_a.w * a_b.w;
-		}
-
-		public static float Angle(Quaternion a_a, Quaternion a_b)
-		{
-			float dot = Mathf.Min(Mathf.Abs(Dot(a_a, a_b)), 1.0f);
-			return dot > 0.999999f ? 0.0f : Mathf.Acos(dot) * 2.0f * Mathf.Rad2Deg;
-		}
-
-		public static Quaternion Slerp(Quaternion a_a, Quaternion a_b, float a_t)
-		{
-			return SlerpUnclamped(a_a, a_b, Mathf.Clamp01(a_t));
-		}
-
-		public static Quaternion SlerpUnclamped(Quaternion a_a, Quaternion a_b, float a_t)
-		{
-			float dot = Dot(a_a, a_b);
-			if (dot < 0)
-			{
-				a_b = new Quaternion(-a_b.x, -a_b.y, -a_b.z, -a_b.w);
-				dot = -dot;
-			}
-			if (dot > 0.9995f)
-			{
-				return Lerp(a_a, a_b, a_t);
-			}
-			float angle = Mathf.Acos(dot);
-			float sin = Mathf.Sin(angle);
-			float wa = Mathf.Sin((1 - a_t) * angle) / sin;
-			float wb = Mathf.Sin(a_t * angle) / sin;
-			return new Quaternion(a_a.x * wa + a_b.x * wb, a_a.y * wa + a_b.y * wb, a_a.z * wa + a_b.z * wb, a_a.w * wa + a_b.w * wb);
-		}
-
-		public static Quaternion Lerp(Quaternion a_a, Quaternion a_b, float a_t)
-		{
-			a_t = Mathf.Clamp01(a_t);
-			if (Dot(a_a, a_b) < 0)
-			{
-				a_b = new Quaternion(-a_b.x, -a_b.y, -a_b.z, -a_b.w);
-			}
-			Quaternion result = new Quaternion(a_a.x + (a_b.x - a_a.x) * a_t, a_a.y + (a_b.y - a_a.y) * a_t, a_a.z + (a_b.z - a_a.z) * a_t, a_a.w + (a_b.w - a_a.w) * a_t);
-			float length = Mathf.Sqrt(Dot(result, result));
-			return new Quaternion(result.x / length, result.y / length, result.z / length, result.w / length);
-		}
-
-		public static Quaternion RotateTowards(Quaternion a_from, Quaternion a_to, float a_maxDegreesDelta)
-		{
-			float angle = Angle(a_from, a_to);
-			return angle == 0.0f ? a_to : SlerpUnclamped(a_from, a_to, Mathf.Min(1.0f, a_maxDegreesDelta / angle));
-		}
-
-		public static Quaternion LookRotation(Vector3 a_forward, Vector3 a_up)
-		{
-			Vector3 f = a_forward.normalized;
-			Vector3 r = Vector3.Cross(a_up, f).normalized;
-			Vector3 u = Vector3.Cross(f, r);
-			float trace = r.x + u.y + f.z;
-			if (trace > 0)
-			{
-				float s = Mathf.Sqrt(trace + 1.0f) * 2;
-				return new Quaternion((u.z - f.y) / s, (f.x - r.z) / s, (r.y - u.x) / s, 0.25f * s);
-			}
-			if (r.x > u.y && r.x > f.z)
-			{
-				float s = Mathf.Sqrt(1.0f + r.x - u.y - f.z) * 2;
-				return new Quaternion(0.25f * s, (u.x + r.y) / s, (f.x + r.z) / s, (u.z - f.y) / s);
-			}
-			if (u.y > f.z)
-			{
-				float s = Mathf.Sqrt(1.0f + u.y - r.x - f.z) * 2;
-				return new Quaternion((u.x + r.y) / s, 0.25f * s, (f.y + u.z) / s, (f.x - r.z) / s);
-			}
-			float t = Mathf.Sqrt(1.0f + f.z - r.x - u.y) * 2;
-			return new Quaternion((f.x + r.z) / t, (f.y + u.z) / t, 0.25f * t, (r.y - u.x) / t);
-		}
-
-		public static Quaternion LookRotation(Vector3 a_forward)
-		{
-			return LookRotation(a_forward, Vector3.up);
-		}
-
 		public static Quaternion operator *(Quaternion a_l, Quaternion a_r)
 		{
 			return new Quaternion(
@@ -175,16 +84,6 @@ namespace UnityEngine
 				a_l.w * a_r.z + a_l.z * a_r.w + a_l.x * a_r.y - a_l.y * a_r.x,
 				a_l.w * a_r.w - a_l.x * a_r.x - a_l.y * a_r.y - a_l.z * a_r.z);
 		}
-
-		public static Vector3 operator *(Quaternion a_rotation, Vector3 a_point)
-		{
-			Vector3 u = new Vector3(a_rotation.x, a_rotation.y, a_rotation.z);
-			float s = a_rotation.w;
-			return 2.0f * Vector3.Dot(u, a_point) * u + (s * s - Vector3.Dot(u, u)) * a_point + 2.0f * s * Vector3.Cross(u, a_point);
-		}
-
-		public static bool operator ==(Quaternion a_a, Quaternion a_b) { return Dot(a_a, a_b) > 0.999999f; }
-		public static bool operator !=(Quaternion a_a, Quaternion a_b) { return !(a_a == a_b); }
 
 		public bool Equals(Quaternion a_other) { return x.Equals(a_other.x) && y.Equals(a_other.y) && z.Equals(a_other.z) && w.Equals(a_other.w); }
 		public override bool Equals(object a_other) { return a_other is Quaternion && Equals((Quaternion)a_other); }
@@ -232,16 +131,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Matrix4x4 identity
-		{
-			get
-			{
-				Matrix4x4 m = new Matrix4x4();
-				m.m00 = m.m11 = m.m22 = m.m33 = 1;
-				return m;
-			}
-		}
-
 		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 
 		public static Matrix4x4 TRS(Vector3 a_position, Quaternion a_rotation, Vector3 a_scale)
@@ -264,62 +153,12 @@ namespace UnityEngine
 			return m;
 		}
 
-		public static Matrix4x4 Scale(Vector3 a_scale)
-		{
-			return TRS(Vector3.zero, Quaternion.identity, a_scale);
-		}
-
-		public void SetTRS(Vector3 a_position, Quaternion a_rotation, Vector3 a_scale)
-		{
-			this = TRS(a_position, a_rotation, a_scale);
-		}
-
-		public Vector4 GetColumn(int a_index)
-		{
-			return new Vector4(this[0, a_index], this[1, a_index], this[2, a_index], this[3, a_index]);
-		}
-
-		public Vector4 GetRow(int a_index)
-		{
-			return new Vector4(this[a_index, 0], this[a_index, 1], this[a_index, 2], this[a_index, 3]);
-		}
-
-		public Vector3 MultiplyPoint(Vector3 a_v)
-		{
-			Vector4 r = this * new Vector4(a_v.x, a_v.y, a_v.z, 1);
-			return new Vector3(r.x / r.w, r.y / r.w, r.z / r.w);
-		}
-
 		public Vector3 MultiplyPoint3x4(Vector3 a_v)
 		{
 			return new Vector3(
 				m00 * a_v.x + m01 * a_v.y + m02 * a_v.z + m03,
 				m10 * a_v.x + m11 * a_v.y + m12 * a_v.z + m13,
 				m20 * a_v.x + m21 * a_v.y + m22 * a_v.z + m23);
-		}
-
-		public Vector3 MultiplyVector(Vector3 a_v)
-		{
-			return new Vector3(
-				m00 * a_v.x + m01 * a_v.y + m02 * a_v.z,
-				m10 * a_v.x + m11 * a_v.y + m12 * a_v.z,
-				m20 * a_v.x + m21 * a_v.y + m22 * a_v.z);
-		}
-
-		public Matrix4x4 transpose
-		{
-			get
-			{
-				Matrix4x4 t = new Matrix4x4();
-				for (int r = 0; r < 4; ++r)
-				{
-					for (int c = 0; c < 4; ++c)
-					{
-						t[r, c] = this[c, r];
-					}
-				}
-				return t;
-			}
 		}
 
 		public Matrix4x4 inverse

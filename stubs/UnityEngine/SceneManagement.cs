@@ -9,19 +9,13 @@ namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode
 	{
-		Single = 0,
-		Additive = 1
+		Single = 0
 	}
 
 	public struct Scene
 	{
 		public string name { get; internal set; }
 		public int buildIndex { get; internal set; }
-
-		public bool isLoaded
-		{
-			get { return name == Application.loadedLevelName; }
-		}
 	}
 
 	public static class SceneManager
@@ -36,11 +30,6 @@ namespace UnityEngine.SceneManagement
 			return BuildScenes.IndexOf(a_name);
 		}
 
-		internal static string NameOf(int a_index)
-		{
-			return a_index >= 0 && a_index < BuildScenes.Count ? BuildScenes[a_index] : "Scene" + a_index;
-		}
-
 		internal static void RaiseSceneLoaded(string a_name, int a_index)
 		{
 			if (sceneLoaded != null)
@@ -49,19 +38,9 @@ namespace UnityEngine.SceneManagement
 			}
 		}
 
-		public static Scene GetActiveScene()
-		{
-			return new Scene { name = Application.loadedLevelName, buildIndex = Application.loadedLevel };
-		}
-
 		public static void LoadScene(string a_name)
 		{
 			Application.LoadLevel(a_name);
-		}
-
-		public static void LoadScene(int a_index)
-		{
-			Application.LoadLevel(a_index);
 		}
 
 		public static AsyncOperation LoadSceneAsync(string a_name)
@@ -76,28 +55,18 @@ namespace UnityEngine.SocialPlatforms
 	public enum UserState
 	{
 		Online = 0,
-		OnlineAndAway = 1,
-		OnlineAndBusy = 2,
-		Offline = 3,
-		Playing = 4
+		Offline = 3
 	}
 
 	public interface IUserProfile
 	{
-		string userName { get; }
 		string id { get; }
-		bool isFriend { get; }
-		UserState state { get; }
-		Texture2D image { get; }
 	}
 
 	public interface ILocalUser : IUserProfile
 	{
-		void Authenticate(Action<bool> a_callback);
-		void LoadFriends(Action<bool> a_callback);
 		IUserProfile[] friends { get; }
 		bool authenticated { get; }
-		bool underage { get; }
 	}
 
 	public interface ISocialPlatform

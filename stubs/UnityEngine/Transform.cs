@@ -1,6 +1,5 @@
 // Engine stand-in: Transform (local position, rotation and scale under a parent, the child list)
 // and RectTransform (anchors, pivot and size of a UI element).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -8,7 +7,6 @@ namespace UnityEngine
 {
 	public enum Space
 	{
-		World = 0,
 		Self = 1
 	}
 
@@ -73,12 +71,6 @@ namespace UnityEngine
 			set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 lossyScale
 		{
 			get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
@@ -98,70 +90,17 @@ namespace UnityEngine
 			get { return localToWorldMatrix.inverse; }
 		}
 
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-
 		public Vector3 TransformPoint(Vector3 a_position) { return localToWorldMatrix.MultiplyPoint3x4(a_position); }
-		public Vector3 TransformPoint(float a_x, float a_y, float a_z) { return TransformPoint(new Vector3(a_x, a_y, a_z)); }
 		public Vector3 InverseTransformPoint(Vector3 a_position) { return worldToLocalMatrix.MultiplyPoint3x4(a_position); }
-		public Vector3 TransformDirection(Vector3 a_direction) { return rotation * a_direction; }
-		public Vector3 InverseTransformDirection(Vector3 a_direction) { return Quaternion.Inverse(rotation) * a_direction; }
-		public Vector3 TransformVector(Vector3 a_vector) { return localToWorldMatrix.MultiplyVector(a_vector); }
-
-		public void Translate(Vector3 a_translation, Space a_relativeTo = Space.Self)
-		{
-			position += a_relativeTo == Space.World ? a_translation : TransformDirection(a_translation);
-		}
-
-		public void Translate(float a_x, float a_y, float a_z, Space a_relativeTo = Space.Self)
-		{
-			Translate(new Vector3(a_x, a_y, a_z), a_relativeTo);
-		}
 
 		public void Rotate(Vector3 a_eulerAngles, Space a_relativeTo = Space.Self)
 		{
-			Quaternion delta = Quaternion.Euler(a_eulerAngles);
-			if (a_relativeTo == Space.Self)
-			{
-				m_localRotation = m_localRotation * delta;
-			}
-			else
-			{
-				rotation = delta * rotation;
-			}
+			m_localRotation = m_localRotation * Quaternion.Euler(a_eulerAngles);
 		}
 
 		public void Rotate(float a_x, float a_y, float a_z, Space a_relativeTo = Space.Self)
 		{
 			Rotate(new Vector3(a_x, a_y, a_z), a_relativeTo);
-		}
-
-		public void Rotate(Vector3 a_axis, float a_angle, Space a_relativeTo = Space.Self)
-		{
-			Quaternion delta = Quaternion.AngleAxis(a_angle, a_axis);
-			if (a_relativeTo == Space.Self)
-			{
-				m_localRotation = m_localRotation * delta;
-			}
-			else
-			{
-				rotation = delta * rotation;
-			}
-		}
-
-		public void LookAt(Vector3 a_worldPosition)
-		{
-			Vector3 direction = a_worldPosition - position;
-			if (direction.sqrMagnitude > 0)
-			{
-				rotation = Quaternion.LookRotation(direction);
-			}
-		}
-
-		public void LookAt(Transform a_target)
-		{
-			LookAt(a_target.position);
 		}
 
 		public Transform parent
@@ -280,18 +219,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool IsChildOf(Transform a_parent)
-		{
-			for (Transform current = this; current != null; current = current.m_parent)
-			{
-				if (current == a_parent)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		/// <summary>Finds a child by name, or a descendant by a path of names split by '/'.</summary>
 		public Transform Find(string a_name)
 		{
@@ -333,20 +260,6 @@ namespace UnityEngine
 
 	public class RectTransform : Transform
 	{
-		public enum Edge
-		{
-			Left = 0,
-			Right = 1,
-			Top = 2,
-			Bottom = 3
-		}
-
-		public enum Axis
-		{
-			Horizontal = 0,
-			Vertical = 1
-		}
-
 		public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
 		public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
@@ -418,29 +331,6 @@ namespace UnityEngine
 				sizeDelta += offset;
 				anchoredPosition += Vector2.Scale(offset, pivot);
 			}
-		}
-
-		public void SetSizeWithCurrentAnchors(Axis a_axis, float a_size)
-		{
-			Vector2 parentSize = ParentSize;
-			Vector2 delta = sizeDelta;
-			delta[(int)a_axis] = a_size - parentSize[(int)a_axis] * (anchorMax[(int)a_axis] - anchorMin[(int)a_axis]);
-			sizeDelta = delta;
-		}
-
-		public void SetInsetAndSizeFromParentEdge(Edge a_edge, float a_inset, float a_size)
-		{
-			int axis = (a_edge == Edge.Top || a_edge == Edge.Bottom) ? 1 : 0;
-			bool end = a_edge == Edge.Top || a_edge == Edge.Right;
-			float anchor = end ? 1 : 0;
-			anchorMin[axis] = anchor;
-			anchorMax[axis] = anchor;
-			Vector2 size = sizeDelta;
-			size[axis] = a_size;
-			sizeDelta = size;
-			Vector2 position = anchoredPosition;
-			position[axis] = end ? -a_inset - a_size * (1 - pivot[axis]) : a_inset + a_size * pivot[axis];
-			anchoredPosition = position;
 		}
 
 		/// <summary>Fills the four corners of the rect in world space, clockwise from the bottom left.</summary>

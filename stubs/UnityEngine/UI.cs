@@ -1,6 +1,5 @@
 // Engine stand-in: the UI components as state (Text, Image, Button, Toggle, Slider, InputField,
-// ScrollRect, layout groups, Mask, Shadow). Pointer handlers act as a touch would; a Graphic's quad
-// goes through its vertex effects (Shadow.ModifyVertices) in GetVertices.
+// ScrollRect, the grid layout group, Shadow). Pointer handlers act as a touch would.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -13,8 +12,6 @@ namespace UnityEngine.UI
 		public Vector3 position;
 		public Vector3 normal;
 		public Color32 color;
-		public Vector2 uv0;
-		public Vector2 uv1;
 		public Vector4 tangent;
 
 		public static UIVertex simpleVert
@@ -35,92 +32,24 @@ namespace UnityEngine.UI
 		[SerializeField]
 		protected Color m_Color = Color.white;
 
-		public Material material;
-		public bool raycastTarget = true;
-
 		public virtual Color color
 		{
 			get { return m_Color; }
 			set { m_Color = value; }
 		}
-
-		public RectTransform rectTransform
-		{
-			get { return transform as RectTransform; }
-		}
-
-		public Canvas canvas
-		{
-			get { return GetComponentInParent<Canvas>(); }
-		}
-
-		/// <summary>Fades at once: no animation is computed, so the graphic takes the end alpha now.</summary>
-		public void CrossFadeAlpha(float a_alpha, float a_duration, bool a_ignoreTimeScale)
-		{
-			Color c = m_Color;
-			c.a = a_alpha;
-			m_Color = c;
-		}
-
-		public void CrossFadeColor(Color a_targetColor, float a_duration, bool a_ignoreTimeScale, bool a_useAlpha)
-		{
-			m_Color = a_useAlpha ? a_targetColor : new Color(a_targetColor.r, a_targetColor.g, a_targetColor.b, m_Color.a);
-		}
-
-		public void SetAllDirty()
-		{
-		}
-
-		public virtual void SetNativeSize()
-		{
-		}
-
-		/// <summary>The graphic's quad in its rect, run through the vertex effects on its object, as a mesh rebuild does.</summary>
-		public List<UIVertex> GetVertices()
-		{
-			List<UIVertex> vertices = new List<UIVertex>();
-			Rect r = rectTransform != null ? rectTransform.rect : new Rect(0, 0, 0, 0);
-			Vector3[] corners = { new Vector3(r.xMin, r.yMin), new Vector3(r.xMin, r.yMax), new Vector3(r.xMax, r.yMax), new Vector3(r.xMax, r.yMin) };
-			foreach (Vector3 corner in corners)
-			{
-				UIVertex vertex = UIVertex.simpleVert;
-				vertex.position = corner;
-				vertex.color = m_Color;
-				vertices.Add(vertex);
-			}
-			foreach (BaseVertexEffect effect in GetComponents<BaseVertexEffect>())
-			{
-				if (effect.isActiveAndEnabled)
-				{
-					effect.ModifyVertices(vertices);
-				}
-			}
-			return vertices;
-		}
 	}
 
 	public abstract class MaskableGraphic : Graphic
 	{
-		public bool maskable = true;
-	}
-
-	public enum FontStyle
-	{
-		Normal = 0,
-		Bold = 1,
-		Italic = 2,
-		BoldAndItalic = 3
 	}
 
 	public enum HorizontalWrapMode
 	{
-		Wrap = 0,
 		Overflow = 1
 	}
 
 	public enum VerticalWrapMode
 	{
-		Truncate = 0,
 		Overflow = 1
 	}
 
@@ -131,10 +60,6 @@ namespace UnityEngine.UI
 
 		public Font font;
 		public int fontSize = 14;
-		public FontStyle fontStyle;
-		public float lineSpacing = 1.0f;
-		public bool supportRichText = true;
-		public bool resizeTextForBestFit;
 		public TextAnchor alignment = TextAnchor.UpperLeft;
 		public HorizontalWrapMode horizontalOverflow;
 		public VerticalWrapMode verticalOverflow;
@@ -157,11 +82,6 @@ namespace UnityEngine.UI
 				}
 				return longest * fontSize * 0.5f;
 			}
-		}
-
-		public float preferredHeight
-		{
-			get { return m_Text.Split('\n').Length * fontSize * lineSpacing; }
 		}
 	}
 
@@ -186,14 +106,7 @@ namespace UnityEngine.UI
 
 		public enum OriginHorizontal
 		{
-			Left = 0,
 			Right = 1
-		}
-
-		public enum OriginVertical
-		{
-			Bottom = 0,
-			Top = 1
 		}
 
 		[SerializeField]
@@ -206,8 +119,6 @@ namespace UnityEngine.UI
 		public Type type;
 		public FillMethod fillMethod = FillMethod.Radial360;
 		public int fillOrigin;
-		public bool fillClockwise = true;
-		public bool preserveAspect;
 
 		public Sprite sprite
 		{
@@ -220,22 +131,6 @@ namespace UnityEngine.UI
 			get { return m_FillAmount; }
 			set { m_FillAmount = Mathf.Clamp01(value); }
 		}
-
-		/// <summary>Sizes the rect to the sprite's pixels.</summary>
-		public override void SetNativeSize()
-		{
-			Sprite shown = overrideSprite != null ? overrideSprite : m_Sprite;
-			if (shown != null && rectTransform != null)
-			{
-				rectTransform.sizeDelta = new Vector2(shown.rect.width, shown.rect.height);
-			}
-		}
-	}
-
-	public class RawImage : MaskableGraphic
-	{
-		public Texture texture;
-		public Rect uvRect = new Rect(0, 0, 1, 1);
 	}
 
 	[Serializable]
@@ -276,10 +171,8 @@ namespace UnityEngine.UI
 	{
 		public enum Transition
 		{
-			None = 0,
 			ColorTint = 1,
-			SpriteSwap = 2,
-			Animation = 3
+			SpriteSwap = 2
 		}
 
 		protected enum SelectionState
@@ -301,7 +194,6 @@ namespace UnityEngine.UI
 		bool m_pointerInside;
 		bool m_pointerDown;
 		bool m_selected;
-		SelectionState m_state = SelectionState.Normal;
 
 		public bool interactable
 		{
@@ -319,11 +211,6 @@ namespace UnityEngine.UI
 			set { targetGraphic = value; }
 		}
 
-		protected SelectionState currentSelectionState
-		{
-			get { return m_state; }
-		}
-
 		public virtual bool IsInteractable()
 		{
 			return m_Interactable;
@@ -333,7 +220,6 @@ namespace UnityEngine.UI
 		{
 			SelectionState state = !IsInteractable() ? SelectionState.Disabled
 				: (m_pointerDown ? SelectionState.Pressed : (m_pointerInside || m_selected ? SelectionState.Highlighted : SelectionState.Normal));
-			m_state = state;
 			DoStateTransition(state, a_instant);
 		}
 
@@ -391,11 +277,6 @@ namespace UnityEngine.UI
 			m_selected = false;
 			UpdateState(false);
 		}
-
-		public virtual void Select()
-		{
-			OnSelect(new BaseEventData(EventSystem.current));
-		}
 	}
 
 	public class Button : Selectable, IPointerClickHandler
@@ -424,11 +305,6 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class ToggleGroup : UIBehaviour
-	{
-		public bool allowSwitchOff;
-	}
-
 	public class Toggle : Selectable, IPointerClickHandler
 	{
 		[Serializable]
@@ -441,7 +317,6 @@ namespace UnityEngine.UI
 
 		public ToggleEvent onValueChanged = new ToggleEvent();
 		public Graphic graphic;
-		public ToggleGroup group;
 
 		public bool isOn
 		{
@@ -503,12 +378,6 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(clamped);
 			}
 		}
-
-		public float normalizedValue
-		{
-			get { return Mathf.Approximately(minValue, maxValue) ? 0 : Mathf.InverseLerp(minValue, maxValue, m_Value); }
-			set { this.value = Mathf.Lerp(minValue, maxValue, value); }
-		}
 	}
 
 	public class InputField : Selectable, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
@@ -527,7 +396,6 @@ namespace UnityEngine.UI
 		protected string m_Text = "";
 
 		public Text textComponent;
-		public Graphic placeholder;
 		public int characterLimit;
 		public SubmitEvent onEndEdit = new SubmitEvent();
 		public OnChangeEvent onValueChange = new OnChangeEvent();
@@ -555,11 +423,6 @@ namespace UnityEngine.UI
 				}
 				onValueChange.Invoke(m_Text);
 			}
-		}
-
-		public bool isFocused
-		{
-			get { return m_focused; }
 		}
 
 		public void ActivateInputField()
@@ -613,7 +476,6 @@ namespace UnityEngine.UI
 		public RectTransform viewport;
 		public bool horizontal = true;
 		public bool vertical = true;
-		public bool inertia = true;
 		public Vector2 velocity;
 
 		bool m_dragging;
@@ -660,26 +522,10 @@ namespace UnityEngine.UI
 			content.anchoredPosition = position;
 		}
 
-		public float horizontalNormalizedPosition
-		{
-			get { return NormalizedPosition(0); }
-			set { SetNormalizedPosition(value, 0); }
-		}
-
 		public float verticalNormalizedPosition
 		{
 			get { return NormalizedPosition(1); }
 			set { SetNormalizedPosition(value, 1); }
-		}
-
-		public Vector2 normalizedPosition
-		{
-			get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-			set
-			{
-				horizontalNormalizedPosition = value.x;
-				verticalNormalizedPosition = value.y;
-			}
 		}
 
 		public void StopMovement()
@@ -710,57 +556,26 @@ namespace UnityEngine.UI
 		}
 	}
 
-	[Serializable]
-	public class RectOffset
-	{
-		public int left;
-		public int right;
-		public int top;
-		public int bottom;
-	}
-
 	public abstract class LayoutGroup : UIBehaviour
 	{
-		public RectOffset padding = new RectOffset();
 		public TextAnchor childAlignment = TextAnchor.UpperLeft;
-	}
-
-	public class HorizontalOrVerticalLayoutGroup : LayoutGroup
-	{
-		public float spacing;
-		public bool childForceExpandWidth = true;
-		public bool childForceExpandHeight = true;
-	}
-
-	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-	{
-	}
-
-	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-	{
 	}
 
 	public class GridLayoutGroup : LayoutGroup
 	{
 		public enum Corner
 		{
-			UpperLeft = 0,
-			UpperRight = 1,
-			LowerLeft = 2,
-			LowerRight = 3
+			UpperLeft = 0
 		}
 
 		public enum Axis
 		{
-			Horizontal = 0,
-			Vertical = 1
+			Horizontal = 0
 		}
 
 		public enum Constraint
 		{
-			Flexible = 0,
-			FixedColumnCount = 1,
-			FixedRowCount = 2
+			FixedColumnCount = 1
 		}
 
 		public Corner startCorner;
@@ -769,11 +584,6 @@ namespace UnityEngine.UI
 		public Vector2 spacing;
 		public Constraint constraint;
 		public int constraintCount = 2;
-	}
-
-	public class Mask : UIBehaviour
-	{
-		public bool showMaskGraphic = true;
 	}
 
 	public class GraphicRaycaster : UIBehaviour
@@ -812,12 +622,6 @@ namespace UnityEngine.UI
 			set { m_EffectDistance = value; }
 		}
 
-		public bool useGraphicAlpha
-		{
-			get { return m_UseGraphicAlpha; }
-			set { m_UseGraphicAlpha = value; }
-		}
-
 		/// <summary>For each vertex in [a_start, a_end): a copy of it is appended, and the vertex itself becomes the shadow, moved by (a_x, a_y) and tinted.</summary>
 		protected void ApplyShadow(List<UIVertex> a_verts, Color32 a_color, int a_start, int a_end, float a_x, float a_y)
 		{
@@ -848,30 +652,6 @@ namespace UnityEngine.UI
 			ApplyShadow(a_verts, effectColor, 0, a_verts.Count, effectDistance.x, effectDistance.y);
 		}
 	}
-
-	public class Outline : Shadow
-	{
-		protected Outline()
-		{
-		}
-
-		public override void ModifyVertices(List<UIVertex> a_verts)
-		{
-			if (!IsActive())
-			{
-				return;
-			}
-			int start = 0;
-			int end = a_verts.Count;
-			float[,] offsets = { { 1, 1 }, { 1, -1 }, { -1, 1 }, { -1, -1 } };
-			for (int i = 0; i < 4; ++i)
-			{
-				ApplyShadow(a_verts, effectColor, start, a_verts.Count, effectDistance.x * offsets[i, 0], effectDistance.y * offsets[i, 1]);
-				start = end;
-				end = a_verts.Count;
-			}
-		}
-	}
 }
 
 namespace UnityEngine
@@ -879,13 +659,6 @@ namespace UnityEngine
 	public enum TextAnchor
 	{
 		UpperLeft = 0,
-		UpperCenter = 1,
-		UpperRight = 2,
-		MiddleLeft = 3,
-		MiddleCenter = 4,
-		MiddleRight = 5,
-		LowerLeft = 6,
-		LowerCenter = 7,
-		LowerRight = 8
+		MiddleCenter = 4
 	}
 }

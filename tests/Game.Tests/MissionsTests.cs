@@ -496,8 +496,8 @@ public class MissionsTests : SceneTest, IDisposable
 		AssertReady(tutorials, false);
 
 		StarMapUI starMap = Object.Instantiate(Prefab("StarMap", "{\"components\": [{\"type\": \"StarMapInitStateManager\"}, {\"type\": \"StarMapUI\", \"fields\": {\"m_pLaunchUISpawnPoint\": {\"ref\": \"Launch\"},"
-			+ " \"m_zones\": [{\"ref\": \"Zone\", \"type\": \"EncounterMapZone\"}], \"m_buttonDock\": {\"ref\": \"Dock\", \"type\": \"RolloutButtonUI\"}, \"m_initState\": {\"ref\": \"\", \"type\": \"StarMapInitStateManager\"}}}],"
-			+ " \"children\": [{\"name\": \"Launch\"}, {\"name\": \"Dock\", \"components\": [{\"type\": \"Button\"}, {\"type\": \"RolloutButtonUI\", \"fields\": {\"m_button\": {\"ref\": \"Dock\", \"type\": \"Button\"}, \"m_alert\": {\"ref\": \"Dock\"}}}]},"
+			+ " \"m_zones\": [{\"ref\": \"Zone\", \"type\": \"EncounterMapZone\"}], \"m_buttonDock\": {\"ref\": \"Dock\", \"type\": \"RolloutButtonUI\"}, \"m_initState\": {\"ref\": \"\", \"type\": \"StarMapInitStateManager\"}, \"m_catalogInstance\": {\"ref\": \"Catalog\", \"type\": \"UI.Crew.CrewCatalogUI\"}}}],"
+			+ " \"children\": [{\"name\": \"Catalog\", \"components\": [{\"type\": \"UI.Crew.CrewCatalogUI\", \"fields\": {\"m_grid\": {\"ref\": \"Catalog/Grid\"}, \"m_gridItemPrefab\": {\"resource\": \"ui/CompanionCard\"}}}], \"children\": [{\"name\": \"Grid\"}]}, {\"name\": \"Launch\"}, {\"name\": \"Dock\", \"components\": [{\"type\": \"Button\"}, {\"type\": \"RolloutButtonUI\", \"fields\": {\"m_button\": {\"ref\": \"Dock\", \"type\": \"Button\"}, \"m_alert\": {\"ref\": \"Dock\"}}}]},"
 			+ " {\"name\": \"Zone\", \"components\": [{\"type\": \"EncounterMapZone\", \"fields\": {\"m_nZoneID\": 1}}], \"children\": [{\"name\": \"Planet\", \"rect\": true, \"components\": [{\"type\": \"EncounterMapNode\", \"fields\": {\"m_iEncounterMap\": 1475126001}}]}]}]}")).GetComponent<StarMapUI>();
 		Frames(5);
 		AssertReady(tutorials.Take(2).ToList(), true);

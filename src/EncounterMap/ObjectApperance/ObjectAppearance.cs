@@ -18,16 +18,12 @@ namespace EncounterMap.ObjectApperance
 		[SerializeField]
 		private GameObject[] m_difficultyPips = new GameObject[0];
 
-		private Sprite m_hiddenSprite;
-
 		public Image HeadImage { get { return m_headImage; } }
 		public Transform ShieldDropAttachPoint { get { return m_shieldDropAttachPoint; } }
-		public Sprite HiddenSprite { get { return m_hiddenSprite; } }
 
 		public void SetHeadImage(Sprite a_sprite, Sprite a_hiddenSprite)
 		{
 			m_headImage.sprite = a_sprite;
-			m_hiddenSprite = a_hiddenSprite;
 		}
 
 		/// <summary>Shows as many pips as a_level.</summary>

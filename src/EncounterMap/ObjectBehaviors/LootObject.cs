@@ -14,10 +14,6 @@ namespace EncounterMap.ObjectBehaviors
 		[PropertyFlags(PropertyFlags.PF_SAVE)]
 		public class LootObjectSpawnData : GenericSpawnData
 		{
-			public override Type GetSpawnedObjectType()
-			{
-				return typeof(LootObject);
-			}
 		}
 
 		private List<GameObject> m_loot = new List<GameObject>();

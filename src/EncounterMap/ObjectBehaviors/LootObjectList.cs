@@ -13,10 +13,6 @@ namespace EncounterMap.ObjectBehaviors
 		[PropertyFlags(PropertyFlags.PF_SAVE)]
 		public class LootObjectListSpawnData : GenericSpawnData
 		{
-			public override Type GetSpawnedObjectType()
-			{
-				return typeof(LootObjectList);
-			}
 		}
 
 		protected override List<GameObject> GetLoot(List<GameObject> a_containers)

@@ -15,8 +15,6 @@ namespace EncounterMap.Objectives
 
 		public bool TimePaused { get; set; }
 
-		public double TimeLeft { get { return m_timeLeft; } }
-
 		private void Awake()
 		{
 			m_timeLeft = m_timeLimitSeconds;

@@ -4,35 +4,14 @@ using System.Collections.Generic;
 namespace Platform.Logging
 {
 	/// <summary>
-	/// The game's log. Each call builds a LogRecord, writes it to standard output when it reaches
-	/// ConsoleLevel, and hands it to every active LogReactor, which filters it by subsystem.
+	/// The game's log. Each call builds a LogRecord, writes it to standard output from Status up,
+	/// and hands it to every active LogReactor, which filters it by subsystem.
 	/// </summary>
 	public static class Logger
 	{
 		private static List<LogReactor>	s_reactors				= new List<LogReactor>();
 		private static LogLevel			s_consoleLevel			= LogLevel.Status;
 		private static LogLevel			s_globalTriggerLevel	= LogLevel.Status;
-
-		/// <summary>
-		/// The lowest level written to standard output.
-		/// </summary>
-		public static LogLevel ConsoleLevel
-		{
-			get { return s_consoleLevel; }
-			set
-			{
-				s_consoleLevel = value;
-				UpdateGlobalTriggerLevel();
-			}
-		}
-
-		/// <summary>
-		/// The lowest level that the console or any reactor takes; records below it are not built.
-		/// </summary>
-		public static LogLevel GlobalTriggerLevel
-		{
-			get { return s_globalTriggerLevel; }
-		}
 
 		/// <summary>
 		/// Activates a reactor and sends it the records from now on.

@@ -18,14 +18,11 @@ namespace UI.Crew
 		[SerializeField] private Animator m_animator;
 		[SerializeField] private float m_upgradeAnimationTime = 1.0f;
 
-		private System.Action m_onPurchase;
-
 		/// <summary>
 		/// Shows a_ability at the option's level plus a_levelOffset; a_costText null hides the cost.
 		/// </summary>
 		public void SetAbility(Ability a_ability, ActionOption a_option, int a_levelOffset, Character a_character, string a_costText, System.Action a_onPurchase)
 		{
-			m_onPurchase = a_onPurchase;
 			if (a_ability == null)
 			{
 				return;
@@ -50,17 +47,6 @@ namespace UI.Crew
 			{
 				m_costText.gameObject.SetActive(a_costText != null);
 				m_costText.text = a_costText;
-			}
-		}
-
-		/// <summary>
-		/// The purchase button.
-		/// </summary>
-		public void OnPurchaseClicked()
-		{
-			if (m_onPurchase != null)
-			{
-				m_onPurchase();
 			}
 		}
 
