@@ -1,43 +1,8 @@
-using System.Collections.Generic;
-using Platform.Logging;
 using UnityEngine;
 using Xunit;
 
 public class FoundationTests : SceneTest
 {
-	class RecordingReactor : LogReactor
-	{
-		public readonly List<LogRecord> Records = new List<LogRecord>();
-
-		public RecordingReactor() : base("Recorder", LogLevel.Status) { }
-		protected override bool OnActivate() { return true; }
-		protected override bool OnDeactivate() { return true; }
-		protected override bool DoProcessLog(LogRecord a_record) { Records.Add(a_record); return true; }
-	}
-
-	[Fact]
-	public void LogReactorFiltersWhatLoggerSendsBySubsystem()
-	{
-		RecordingReactor reactor = new RecordingReactor();
-		Logger.AddReactor(reactor);
-		try
-		{
-			reactor.AddFilter("Noisy", LogLevel.Error);
-			Logger.LogStatus("Noisy", "muted");
-			Logger.LogError("Noisy", "passes");
-			Logger.LogStatus("Battle", "default level passes");
-			reactor.RemoveFilter("Noisy");
-			Logger.LogStatus("Noisy", "unmuted");
-
-			Assert.Equal(new[] { "passes", "default level passes", "unmuted" }, reactor.Records.ConvertAll(r => r.Message));
-			Assert.Contains("[ERRO] Noisy", reactor.Records[0].ToString());
-		}
-		finally
-		{
-			Logger.RemoveReactor(reactor);
-		}
-	}
-
 	[Fact]
 	public void GeneratedTemplateIDsArePositiveAndDistinct()
 	{

@@ -336,7 +336,7 @@ public class InfraTests : SceneTest, IDisposable
 		}
 
 		string log = File.ReadAllText(reactor.FilePath);
-		Assert.Contains("one", log);
+		Assert.Contains("[STAT] Bundles         one", log);
 		Assert.DoesNotContain("two", log);
 		Assert.Contains("three", log);
 	}

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using EncounterMap;
 using EncounterMap.ObjectBehaviors;
+using EncounterMap.Objectives;
 using EncounterMap.Tiles;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,7 +15,7 @@ using Object = UnityEngine.Object;
 
 public class MapTests : SceneTest, IDisposable
 {
-	const int MAP = 1475126001, ROOM = 1475126099, MOB = 1475126005, JAMMER = 1475126007, LOOT = 1475126008, ENCOUNTER = 1475126009, GAS = 368905163;
+	const int MAP = 1475126001, ROOM = 1475126099, MOB = 1475126005, JAMMER = 1475126007, LOOT = 1475126008, KEY = 1475126011, ENCOUNTER = 1475126009, GAS = 368905163;
 
 	// An invasion map of one open 7x7 room (no exit: its boss ends it) and no objects of its own, to
 	// place them by hand; the battle scene that opens the map of the map run; the HUD and the star map.
@@ -30,10 +31,10 @@ public class MapTests : SceneTest, IDisposable
 			+ "\"m_BattleMapSpawn\": {\"ref\": \"MapSpawn\"}, \"m_backpackObject\": {\"ref\": \"Top\"}, \"m_MapUI\": {\"ref\": \"MapSpawn\", \"type\": \"MapUI\"}}}],"
 			+ "\"children\": [{\"name\": \"Board\", \"components\": [{\"type\": \"BoardBehavior\", \"fields\": {\"m_TilePrefabs\": [{\"resource\": \"Battle/TileRed\"}, {\"resource\": \"Battle/TileBlue\"}]}}]},"
 			+ "{\"name\": \"Ground\", \"children\": [{\"name\": \"SmallSpawn1\"}, {\"name\": \"HeroSpawn\", \"children\": [{\"name\": \"Hero\", \"components\": [{\"type\": \"HeroCharacter\", \"fields\": {\"m_LevelTable\": {\"resource\": \"map/EnemyLevels\"}}}],"
-			+ "\"children\": [{\"name\": \"Skeleton\", \"components\": [{\"type\": \"Animator\"}]}]}]}]}, {\"name\": \"Top\"}, {\"name\": \"MapSpawn\", \"components\": [{\"type\": \"MapUI\"}]}]}" },
+			+ "\"children\": [{\"name\": \"Skeleton\", \"components\": [{\"type\": \"Animator\"}]}]}]}]}, {\"name\": \"Top\", \"children\": [{\"name\": \"Backpack\", \"active\": false, \"components\": [{\"type\": \"BackpackUI\", \"fields\": {\"m_onLootCollect\": {}}}]}]}, {\"name\": \"MapSpawn\", \"components\": [{\"type\": \"MapUI\"}]}]}" },
 		new[] { "Hud", "{\"components\": [{\"type\": \"HudController\", \"enabled\": false, \"fields\": {\"m_BackButtonAnchor\": {\"ref\": \"Back\"}, \"m_StoreButtonAnchor\": {\"ref\": \"Back\"}, \"m_HomeButtonAnchor\": {\"ref\": \"Back\"},"
-			+ "\"m_LeaveMapButtonAnchor\": {\"ref\": \"Back\"}, \"m_StoreUI\": {\"ref\": \"Store\", \"type\": \"StoreUI\"}}}, {\"type\": \"CurrencyDisplayUI\"}],"
-			+ "\"children\": [{\"name\": \"Back\"}, {\"name\": \"Store\", \"active\": false, \"components\": [{\"type\": \"StoreUI\"}]}, {\"name\": \"Fuel\", \"components\": [{\"type\": \"Animator\"}, {\"type\": \"FuelBarUI\", \"fields\": {"
+			+ "\"m_LeaveMapButtonAnchor\": {\"ref\": \"Back\"}, \"m_StoreUI\": {\"ref\": \"Store\", \"type\": \"StoreUI\"}, \"m_UIBarSpawnPoint\": {\"ref\": \"Bar\"}}}, {\"type\": \"CurrencyDisplayUI\"}],"
+			+ "\"children\": [{\"name\": \"Back\"}, {\"name\": \"Bar\", \"position\": [0, 500, 0]}, {\"name\": \"Store\", \"active\": false, \"components\": [{\"type\": \"StoreUI\"}]}, {\"name\": \"Fuel\", \"components\": [{\"type\": \"Animator\"}, {\"type\": \"FuelBarUI\", \"fields\": {"
 			+ "\"m_FuelTankText\": {\"ref\": \"Fuel/Tank\", \"type\": \"Text\"}, \"m_FuelRefillText\": {\"ref\": \"Fuel/Refill\", \"type\": \"Text\"}, \"m_fuelGlowAnimator\": {\"ref\": \"Fuel\", \"type\": \"Animator\"},"
 			+ "\"m_fuelBarButton\": {\"ref\": \"Fuel/Buy\", \"type\": \"Button\"}, \"m_fillImage\": {\"ref\": \"Fuel\", \"type\": \"Image\"}}}, {\"type\": \"Image\"}], \"children\": [{\"name\": \"Tank\", \"components\": [{\"type\": \"Text\"}]}, {\"name\": \"Refill\", \"components\": [{\"type\": \"Text\"}]},"
 			+ "{\"name\": \"Buy\", \"components\": [{\"type\": \"Button\", \"fields\": {\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": {\"ref\": \"Fuel\", \"type\": \"FuelBarUI\"}, \"m_MethodName\": \"OnOpenStoreButton\"}]}}}]}]}]}" },
@@ -285,6 +286,32 @@ public class MapTests : SceneTest, IDisposable
 		Assert.False(map.GetTile(new Point(6, 5)).HasJammers());
 		SignalJammerSerializedData saved = (SignalJammerSerializedData)PersistManager.Instance().GetPlayerData().m_pEncounterMap.m_itemData.Values.Single(a_data => a_data is SignalJammerSerializedData);
 		Assert.True(saved.m_removed);
+	}
+
+	[Fact]
+	public void OnARescueMapAKeyThePlayerStepsOnFliesToTheHudsKeyCounterAndCounts()
+	{
+		HudController.instance = Load<HudController>("MapTests/Hud");
+		Map map = StartRoom();
+		Object.DestroyImmediate(map.Objective);
+		RescueObjective rescue = map.gameObject.AddComponent<RescueObjective>();
+		KeyObject key = Spawn<KeyObject>(map, KEY, 3, 4, null);
+		RescueObjectiveUI counter = HudController.instance.GetRescueObjectiveUI();
+		Vector3 target = counter.GetKeysImage().transform.position;
+
+		// The key leaves the map at once; its icon flies from it to the counter.
+		Tap(map, 3, 4, 1);
+		Assert.DoesNotContain(key, key.ParentTile.ObjectsOnTile);
+		Transform icon = GameObject.Find("KeyIcon").transform;
+		float start = Vector2.Distance(icon.position, target);
+		Frames(2);
+		Assert.InRange(Vector2.Distance(icon.position, target), 0f, start / 2f);
+		Assert.Equal(0, rescue.KeyCount);
+
+		Frames(2);
+		Assert.True(key == null && icon == null);
+		Assert.Equal(1, rescue.KeyCount);
+		Assert.Equal("1", counter.GetComponentInChildren<Text>().text);
 	}
 
 	[Fact]
