@@ -10,20 +10,6 @@ public class AbilityTests : SceneTest
 {
 	static int s_nextTID = 77000;
 
-	static void Set(object a_target, string a_field, object a_value)
-	{
-		for (System.Type type = a_target.GetType(); type != null; type = type.BaseType)
-		{
-			FieldInfo field = type.GetField(a_field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-			if (field != null)
-			{
-				field.SetValue(a_target, a_value);
-				return;
-			}
-		}
-		throw new System.MissingFieldException(a_field);
-	}
-
 	/// <summary>The battle as its scene holds it: the TurnManager and its battleground.</summary>
 	static TurnManager Battle()
 	{

@@ -42,8 +42,7 @@ public class BattleTests : SceneTest, IDisposable
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			File.WriteAllText(path, resource[1]);
 		}
-		Dictionary<int, AssetPath> manifest = (Dictionary<int, AssetPath>)typeof(AssetManifest)
-			.GetField("m_assetPaths", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AssetFactory.Instance().Assets);
+		Dictionary<int, AssetPath> manifest = Manifest();
 		manifest[ENEMY_TID] = new AssetPath("BattleTests/Enemy.prefab");
 		manifest[FREEZE_TID] = new AssetPath("BattleTests/Freeze.prefab");
 		manifest[GAIN_AP_TID] = new AssetPath("BattleTests/GainAP.prefab");
@@ -109,20 +108,6 @@ public class BattleTests : SceneTest, IDisposable
 		GameObject child = new GameObject(a_name);
 		child.transform.SetParent(a_parent.transform, false);
 		return child;
-	}
-
-	static void Set(object a_target, string a_field, object a_value)
-	{
-		for (Type type = a_target.GetType(); type != null; type = type.BaseType)
-		{
-			FieldInfo field = type.GetField(a_field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-			if (field != null)
-			{
-				field.SetValue(a_target, a_value);
-				return;
-			}
-		}
-		throw new MissingFieldException(a_field);
 	}
 
 	/// <summary>

@@ -5,20 +5,6 @@ using Xunit;
 
 public class CoreCharacterTests : SceneTest
 {
-	static void Set(object a_target, string a_field, object a_value)
-	{
-		for (System.Type type = a_target.GetType(); type != null; type = type.BaseType)
-		{
-			FieldInfo field = type.GetField(a_field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-			if (field != null)
-			{
-				field.SetValue(a_target, a_value);
-				return;
-			}
-		}
-		throw new System.MissingFieldException(a_field);
-	}
-
 	static LevelTable.Level Level(int a_level, int a_xp, float a_health, float a_shield)
 	{
 		LevelTable.Level level = new LevelTable.Level();

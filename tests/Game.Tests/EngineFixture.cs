@@ -1,5 +1,7 @@
 // Every test drives the one engine stand-in, so tests run one at a time, each on a fresh scene.
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -26,5 +28,26 @@ public abstract class SceneTest : IDisposable
 	{
 		Engine.Run(a_count);
 		Assert.Empty(Engine.Exceptions);
+	}
+
+	/// <summary>Sets a field of the object or of one of its base classes, as a scene's saved values would.</summary>
+	protected static void Set(object a_target, string a_field, object a_value)
+	{
+		for (Type type = a_target.GetType(); type != null; type = type.BaseType)
+		{
+			FieldInfo field = type.GetField(a_field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+			if (field != null)
+			{
+				field.SetValue(a_target, a_value);
+				return;
+			}
+		}
+		throw new MissingFieldException(a_field);
+	}
+
+	/// <summary>The loaded asset manifest's template ID to path map, where a test adds its own prefabs.</summary>
+	protected static Dictionary<int, AssetPath> Manifest()
+	{
+		return (Dictionary<int, AssetPath>)typeof(AssetManifest).GetField("m_assetPaths", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AssetFactory.Instance().Assets);
 	}
 }

@@ -60,8 +60,7 @@ public class MapTests : SceneTest, IDisposable
 			File.WriteAllText(Path.Combine(Resources.RootPath, "MapTests", resource[0] + ".json"), resource[1]);
 		}
 		Resources.UnloadUnusedAssets();
-		((Dictionary<int, AssetPath>)typeof(AssetManifest).GetField("m_assetPaths", BindingFlags.NonPublic | BindingFlags.Instance)
-			.GetValue(AssetFactory.Instance().Assets))[ROOM] = new AssetPath("MapTests/RoomMap.prefab");
+		Manifest()[ROOM] = new AssetPath("MapTests/RoomMap.prefab");
 		Wallet.Instance().Initialize();
 		// A step of the player takes one frame.
 		Engine.FrameTime = 0.3f;

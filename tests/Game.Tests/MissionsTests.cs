@@ -511,7 +511,7 @@ public class MissionsTests : SceneTest, IDisposable
 	{
 		TurnManager battle = Battle();
 		BoardBehavior board = battle.BoardBehaviorScript;
-		((Dictionary<int, AssetPath>)typeof(AssetManifest).GetField("m_assetPaths", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AssetFactory.Instance().Assets))[77]
+		Manifest()[77]
 			= new AssetPath(Write("Runestone", "{\"components\": [{\"type\": \"TileBehavior\"}, {\"type\": \"Animator\"}, {\"type\": \"TemplateID\", \"fields\": {\"m_TemplateID\": {\"m_uniqueID\": 77}}}]}") + ".prefab");
 		for (int i = 0; i < 30; ++i)
 		{

@@ -49,11 +49,6 @@ public class OnlineTests : SceneTest
 		HudController.instance = null;
 	}
 
-	static void Set(object a_target, string a_field, object a_value)
-	{
-		a_target.GetType().GetField(a_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(a_target, a_value);
-	}
-
 	static void Click(Component a_target)
 	{
 		ExecuteEvents.Execute(a_target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);

@@ -108,7 +108,7 @@ public class RewardsTests : SceneTest, IDisposable
 		TurnManager.sm_Instance = battle.AddComponent<TurnManager>();
 		foreach ((string field, object value) in a_fields.Append(("m_pPlayerData", Player)).Append(("m_BoardBehavior", battle.AddComponent<BoardBehavior>())))
 		{
-			typeof(TurnManager).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(TurnManager.sm_Instance, value);
+			Set(TurnManager.sm_Instance, field, value);
 		}
 		return TurnManager.sm_Instance;
 	}

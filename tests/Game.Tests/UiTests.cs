@@ -94,20 +94,6 @@ public class UiTests : SceneTest, IDisposable
 		Application.persistentDataPath = m_previousPath;
 	}
 
-	static void Set(object a_target, string a_field, object a_value)
-	{
-		for (Type type = a_target.GetType(); type != null; type = type.BaseType)
-		{
-			FieldInfo field = type.GetField(a_field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-			if (field != null)
-			{
-				field.SetValue(a_target, a_value);
-				return;
-			}
-		}
-		throw new MissingFieldException(a_field);
-	}
-
 	static SpecificSoundGroup Group(string a_name)
 	{
 		SpecificSoundGroup group = new SpecificSoundGroup();
