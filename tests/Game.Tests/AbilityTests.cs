@@ -8,6 +8,7 @@ using Xunit;
 
 public class AbilityTests : SceneTest
 {
+	const int RUNESTONE = 1475128008;
 	static int s_nextTID = 77000;
 
 	/// <summary>The battle as its scene holds it: the TurnManager and its battleground.</summary>
@@ -466,7 +467,7 @@ public class AbilityTests : SceneTest
 		CompanionCharacter user = Spawn<CompanionCharacter>("FriendSpawn1", 100f);
 
 		Use(user, user, new BoardFreeze { m_numToFreeze = 2, m_duration = 2 }, new BoardBomb { m_color = TileAlignment.RED },
-		    new BoardRunstone { m_runstoneVisualTID = Cache(Resources.Load<GameObject>("Battle/Runestone")) });
+		    new BoardRunstone { m_runstoneVisualTID = RUNESTONE });
 		List<TileBehavior> blues = board.BoardObjects.Where(a_tile => a_tile.TileColor == TileAlignment.BLUE && !a_tile.IsFrozen).ToList();
 		Use(user, user, new DestroyTiles { m_nMinTiles = 2 });
 		Frames(30);

@@ -11,28 +11,27 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// A battle scene as it is laid out: the turn manager with its board, battleground and the hero
-/// (whose combo gives it an action point a destroyed tile), and an encounter of one enemy whose
-/// ability freezes two tiles for two action points.
+/// A battle scene as it is laid out: the turn manager with its board, battleground and the hero,
+/// whose combo runs its shipped attack on a red chain and gives it an action point a tile, in a run
+/// of the shipped map, with the shipped companion in the party; the shipped encounter's enemy.
 /// </summary>
 public class BattleTests : SceneTest, IDisposable
 {
-	const int ENEMY_TID = 1700000001, FREEZE_TID = 1700000002, GAIN_AP_TID = 1700000003, RUNESTONE_TID = 1700000004, BOOST_TID = 1700000005;
+	const int MAP = 1475126001, ENCOUNTER = 1475126009, HERO_ATTACK = 1475128001, COMPANION = 1475128007, BOOST = 1475128006, RUNESTONE = 1475128008, CHAIN_BONUS = 1475128009;
+	const int FREEZE_TID = 1700000002, GAIN_AP_TID = 1700000003;
+	const int RED = 0, GREEN = 1, BLUE = 2;
 
-	// The data of the encounter, written under resources/ for the test's run only.
+	// Abilities the shipped content has no kind of: one that costs two action points and one that
+	// counts its casts, written under resources/ for the test's run only.
 	static readonly string[][] sm_resources =
 	{
-		new[] { "BattleTests/Levels", "{\"type\": \"LevelTable\", \"fields\": {\"m_Levels\": [{\"m_nRewardXP\": 25, \"m_Attributes\": {\"m_health\": 100, \"m_shield\": 10}}, {\"m_nLevel\": 2, \"m_nXP\": 20, \"m_Attributes\": {\"m_health\": 100}}]}}" },
 		new[] { "BattleTests/Freeze", "{\"components\": [{\"type\": \"Ability\", \"fields\": {\"m_fActionPoints\": {\"m_Data\": 2}, \"m_Actions\": {\"m_list\": [{\"$type\": \"BoardFreeze\", \"m_numToFreeze\": 2, \"m_duration\": 2}]}}}]}" },
 		new[] { "BattleTests/GainAP", "{\"components\": [{\"type\": \"Ability\", \"fields\": {\"m_Actions\": {\"m_list\": [{\"$type\": \"ModifyActionPoints\", \"m_bAffectTarget\": false}]}}}]}" },
-		new[] { "BattleTests/Enemy", "{\"components\": [{\"type\": \"EnemyCharacter\", \"fields\": {\"m_LevelTable\": {\"resource\": \"BattleTests/Levels\"}, \"m_ActionOptions\": [{\"m_nAbilityTID\": " + FREEZE_TID + "}]}}], \"children\": [{\"name\": \"Skeleton\", \"components\": [{\"type\": \"Animator\"}]}]}" },
-		new[] { "BattleTests/Boost", "{\"components\": [{\"type\": \"BoardBoost\", \"fields\": {\"m_TileAlignment\": \"RED\", \"m_BoostAbility\": {\"resource\": \"BattleTests/GainAP\"}}}, {\"type\": \"TemplateID\", \"fields\": {\"m_TemplateID\": {\"m_uniqueID\": " + BOOST_TID + "}}}]}" },
 	};
 
 	TurnManager m_turnManager;
 	BoardBehavior m_board;
 	HeroCharacter m_hero;
-	Encounter m_encounter;
 
 	public BattleTests()
 	{
@@ -43,14 +42,16 @@ public class BattleTests : SceneTest, IDisposable
 			File.WriteAllText(path, resource[1]);
 		}
 		Dictionary<int, AssetPath> manifest = Manifest();
-		manifest[ENEMY_TID] = new AssetPath("BattleTests/Enemy.prefab");
 		manifest[FREEZE_TID] = new AssetPath("BattleTests/Freeze.prefab");
 		manifest[GAIN_AP_TID] = new AssetPath("BattleTests/GainAP.prefab");
-		manifest[RUNESTONE_TID] = new AssetPath("Battle/Runestone.prefab");
 
-		PersistManager.Instance().GetPlayerData().m_pEncounterMap = new PersistManager.EncounterMap();
+		PersistManager.Instance().GetPlayerData().m_pEncounterMap = new PersistManager.EncounterMap { m_nEncounterMapID = MAP, m_mapSeed = 5 };
 		Wallet.Instance().Initialize();
 		new GameObject("Audio").AddComponent<AudioManager>();
+		EventParticipant granted = new EventParticipant();
+		granted.AddData(new SpaceCatsAnalytics.AnalyticsParticipantData(0, "txn", Accounting.Ledger.Reason.Reward, CatsItemType.Unknown, EconomyEventReason.OpenContainer, EconomyEventTransactionType.Loot));
+		new AddCompanionResult { m_CompanionTID = COMPANION }.RunResult(granted);
+		PersistManager.Instance().GetPlayerData().Companions[0].SetActiveSlot(0);
 
 		GameObject root = new GameObject("Battle");
 		root.SetActive(false);
@@ -62,17 +63,22 @@ public class BattleTests : SceneTest, IDisposable
 		GameObject heroObject = Child(Child(ground, "HeroSpawn"), "Hero");
 		Child(heroObject, "Skeleton").AddComponent<Animator>();
 		m_hero = heroObject.AddComponent<HeroCharacter>();
-		Set(m_hero, "m_LevelTable", Resources.Load<LevelTable>("BattleTests/Levels"));
+		Set(m_hero, "m_LevelTable", Resources.Load<LevelTable>("Battle/HeroLevels"));
+		m_hero.m_ActionOptions.Add(new ActionOption { m_nOptionID = 1, m_eAbilitySlot = AbilitySlot.BASIC, m_nAbilityTID = HERO_ATTACK });
 		ComboBehavior.ComboRank rank = new ComboBehavior.ComboRank();
-		rank.m_Requirements.m_requirements.Add(new TileRequirement());
+		rank.m_Requirements.m_requirements.Add(new TileRequirement { m_TileAlignment = TileAlignment.RED });
 		rank.m_Results.m_results.Add(new ActionPointResult());
+		rank.m_Results.m_results.Add(new UseAbilitySlotResult());
 		rank.m_sCharacterAnimation = "Combo";
-		heroObject.AddComponent<ComboBehavior>().m_Ranks.Add(rank);
+		ComboBehavior combo = heroObject.AddComponent<ComboBehavior>();
+		combo.m_Ranks.Add(rank);
+		combo.m_bExecuteBoostAbilities = true;
 
 		m_turnManager = root.AddComponent<TurnManager>();
 		Set(m_turnManager, "m_Board", m_board.gameObject);
 		Set(m_turnManager, "m_BattleGround", ground);
 		Set(m_turnManager, "m_HeroSpawnPoint", heroObject.transform.parent.gameObject);
+		Set(m_turnManager, "m_FriendSpawnPoints", new List<GameObject> { Child(ground, "FriendSpawn1") });
 		Set(m_turnManager, "m_ScreenTop", Child(root, "ScreenTop"));
 		Set(m_turnManager, "m_screenTopAnchor", Child(root, "TopAnchor").transform);
 		Set(m_turnManager, "m_screenBottomAnchor", Child(root, "BottomAnchor").transform);
@@ -80,17 +86,9 @@ public class BattleTests : SceneTest, IDisposable
 		Set(m_turnManager, "m_backpackObject", Child(root, "Backpack"));
 		Set(m_turnManager, "m_FuryBotSpawnPoint", Child(ground, "FuryBotSpawn"));
 		Set(m_turnManager, "m_FailureUITID", 1942762274);
-		MapUI mapUI = Child(root, "MapUI").AddComponent<MapUI>();
-		Set(m_turnManager, "m_MapUI", mapUI);
-		GameObject map = Child(root, "Map");
-		map.SetActive(false);
-		mapUI.Map = map.AddComponent<EncounterMap.Map>();
+		Set(m_turnManager, "m_ChainBonusTID", CHAIN_BONUS);
+		Set(m_turnManager, "m_MapUI", Child(root, "MapUI").AddComponent<MapUI>());
 		root.SetActive(true);
-
-		m_encounter = new GameObject("Encounter").AddComponent<Encounter>();
-		Encounter.Wave wave = new Encounter.Wave();
-		wave.m_Enemies = new[] { new Encounter.Spawn { m_mobTID = ENEMY_TID, m_sSpawnPointID = "SmallSpawn1" } };
-		m_encounter.m_Waves = new[] { wave };
 		Frames(1);
 	}
 
@@ -111,22 +109,21 @@ public class BattleTests : SceneTest, IDisposable
 	}
 
 	/// <summary>
-	/// Starts the encounter with red tiles in the bottom row's first three slots and, for the board's
-	/// first refill, in the top row's.
+	/// Starts the shipped encounter with three tiles of a_colour in the bottom row's first three slots.
 	/// </summary>
-	void StartBattle()
+	void StartBattle(int a_colour = RED, bool a_primaryTarget = false)
 	{
-		QueueReds();
-		m_turnManager.StartEncounter(m_encounter, false, 0.0f, 0.0f);
+		Queue(a_colour);
+		m_turnManager.StartEncounter(AssetCacher.Instance().CacheAsset(ENCOUNTER).GetComponent<Encounter>(), a_primaryTarget, 0.0f, 0.0f);
 		Frames(2);
-		QueueReds();
 	}
 
-	void QueueReds()
+	/// <summary>The next three empty slots filled take tiles of a_colour.</summary>
+	void Queue(int a_colour)
 	{
 		for (int i = 0; i < 3; ++i)
 		{
-			m_board.QueueTile(m_board.TilePrefabs[0]);
+			m_board.QueueTile(m_board.TilePrefabs[a_colour]);
 		}
 	}
 
@@ -138,10 +135,12 @@ public class BattleTests : SceneTest, IDisposable
 	}
 
 	/// <summary>
-	/// Drags over the first three tiles of a_row and lets go, then lets the turns play out.
+	/// Drags over the first three tiles of a_row and lets go, the refill putting three tiles of a_next
+	/// first in the top row, then lets the turns play out.
 	/// </summary>
-	void ChainOfThree(int a_row)
+	void ChainOfThree(int a_row, int a_next = RED)
 	{
+		Queue(a_next);
 		Pointer(0, a_row, ExecuteEvents.pointerDownHandler);
 		Pointer(1, a_row, ExecuteEvents.dragHandler);
 		Pointer(2, a_row, ExecuteEvents.dragHandler);
@@ -161,9 +160,11 @@ public class BattleTests : SceneTest, IDisposable
 	}
 
 	[Fact]
-	public void ReleasingAChainOfThreeDestroysItRefillsTheBoardAndRunsTheHerosCombo()
+	public void AChainOfTheHerosColourIsDestroyedRefilledAndHurtsTheEnemyThroughTheHerosAttack()
 	{
 		StartBattle();
+		EnemyCharacter enemy = m_turnManager.EnemiesList[0];
+		StatusBarUI bar = enemy.GetComponentInChildren<StatusBarUI>();
 		TileBehavior[] chain = { m_board.GetTileAt(0, 0), m_board.GetTileAt(1, 0), m_board.GetTileAt(2, 0) };
 		Pointer(0, 0, ExecuteEvents.pointerDownHandler);
 		Pointer(1, 0, ExecuteEvents.dragHandler);
@@ -172,70 +173,87 @@ public class BattleTests : SceneTest, IDisposable
 		Assert.True(m_hero.GetComponentInChildren<Animator>().IsTriggerSet("Combo"));
 
 		Pointer(2, 0, ExecuteEvents.pointerUpHandler);
-		Frames(60);
+		Frames(240);
 
 		Assert.All(chain, a_tile => Assert.True(a_tile == null));
 		Assert.Equal(30, Count(a_tile => true));
 		Assert.Equal(3, m_hero.CurrActionPoints);
 		Assert.True(m_turnManager.CanPlayerInteract);
+		Assert.Equal((0f, 70f), (enemy.CurrentShield, enemy.CurrentHealth));
+		Assert.Equal(0.7f, bar.m_HealthFill.fillAmount, 3);
 	}
 
 	[Fact]
-	public void TheStatusBarOverAnEnemyFollowsItsHealth()
+	public void TheCompanionJoinsTheBattleAndItsColourShowsItsChainBonusAndPoisonsTheEnemy()
 	{
-		StartBattle();
+		StartBattle(GREEN);
+		CompanionCharacter companion = Assert.Single(m_turnManager.CompanionsList);
+		Assert.Equal("FriendSpawn1", companion.transform.parent.name);
 		EnemyCharacter enemy = m_turnManager.EnemiesList[0];
-		StatusBarUI bar = enemy.GetComponentInChildren<StatusBarUI>();
-		enemy.TakeDamage(40.0f, AttackType.PHYSICAL, null, AttackResult.HIT);
-		Frames(240);
-		Assert.Equal(0.6f, bar.m_HealthFill.fillAmount, 3);
+
+		Pointer(0, 0, ExecuteEvents.pointerDownHandler);
+		Pointer(1, 0, ExecuteEvents.dragHandler);
+		Pointer(2, 0, ExecuteEvents.dragHandler);
+		Assert.Equal("Green", m_turnManager.ScreenTop.GetComponentInChildren<Text>().text);
+		Queue(RED);
+		Pointer(2, 0, ExecuteEvents.pointerUpHandler);
+		Frames(60);
+
+		Assert.Equal((0f, 95f), (enemy.CurrentShield, enemy.CurrentHealth));
+		Assert.Equal("Poison", Assert.Single(enemy.m_Debuffs).m_pBuff.name);
 	}
 
 	[Fact]
-	public void AnEnemyUsesItsAbilityOnTheTurnItsActionPointsReachTheCost()
+	public void AnEnemyAttacksThePartyOnItsTurnAndWaitsForTheActionPointsOfACostlierAbility()
 	{
-		StartBattle();
+		StartBattle(BLUE);
 		EnemyCharacter enemy = m_turnManager.EnemiesList[0];
-		ChainOfThree(0);
+		Character[] party = { m_hero, m_turnManager.CompanionsList[0] };
+		ChainOfThree(0, BLUE);
+		Assert.True(enemy.m_pAnimator.IsTriggerSet("Attack"));
+		Assert.Single(party, a_member => a_member.CurrentHealth == 0.8f * a_member.MaxHealth);
+		Assert.Equal(0, enemy.CurrActionPoints);
+
+		enemy.m_ActionOptions = new List<ActionOption> { new ActionOption { m_nAbilityTID = FREEZE_TID } };
+		ChainOfThree(4, BLUE);
 		Assert.Equal(0, enemy.CurrActionPoints);
 		Assert.Equal(0, Count(a_tile => a_tile.IsFrozen));
 
 		enemy.SetActionPoints(1);
-		ChainOfThree(4);
+		ChainOfThree(4, BLUE);
 
 		Assert.Equal(2, Count(a_tile => a_tile.IsFrozen));
 		Assert.Equal(0, enemy.CurrActionPoints);
 	}
 
 	[Fact]
-	public void DefeatingEveryEnemyWinsTheEncounterAndPaysItsXPWhenTheVictoryScreenCloses()
+	public void ChainsOfTheHerosColourWinTheEncounterAndPayItsXPWhenTheVictoryScreenCloses()
 	{
 		StartBattle();
 		string won = null;
 		m_turnManager.OnEncounterEndWon += (a_name, a_id, a_primary, a_wave) => won = a_name;
-		m_turnManager.EnemiesList[0].TakeDamage(1000.0f, AttackType.PHYSICAL, null, AttackResult.HIT);
-		Frames(2);
+		ChainOfThree(0);
+		ChainOfThree(4);
+		ChainOfThree(4);
 
 		Assert.Equal("Encounter(Clone)", won);
-		Assert.Equal(25, m_hero.QueuedXP);
+		Assert.Equal(10, m_hero.QueuedXP);
 		Frames(120);
 		Assert.False(m_turnManager.IsEncounterActive);
 		Assert.False(m_turnManager.IsInBattle());
 
 		m_turnManager.ReturnFromVictoryScreenAndAwardXP();
 		Assert.Equal(0, m_hero.QueuedXP);
-		Assert.Equal(2, m_hero.m_pLevel.LevelVal);
+		Assert.Equal(10, PersistManager.Instance().GetPlayerData().m_nXP);
 	}
 
 	[Fact]
 	public void KillingAChosenPrimaryTargetCountsForKillAndPrimaryTargetMissionsAndMeetsHitAndSelectTutorials()
 	{
 		List<Platform.MissionSystem.MissionArcProgress> arcs = MissionsTests.StartDailyArcs("missions/arcs/DefeatEnemies", "missions/arcs/DefeatPrimaryTargets");
-		PopupCondition[] conditions = { new CharacterHitCondition { m_characterName = "Enemy" }, new ColliderCharacterSelectCondition { m_colliderName = "Enemy" } };
+		PopupCondition[] conditions = { new CharacterHitCondition { m_characterName = "Enemy1" }, new ColliderCharacterSelectCondition { m_colliderName = "Enemy1" } };
 		Array.ForEach(conditions, a_condition => a_condition.Start(m_turnManager.gameObject));
-		QueueReds();
-		m_turnManager.StartEncounter(m_encounter, true, 0.0f, 0.0f);
-		Frames(2);
+		StartBattle(RED, true);
 		EnemyCharacter enemy = m_turnManager.EnemiesList[0];
 
 		m_turnManager.SetEnemyTarget(enemy, true, false);
@@ -247,40 +265,46 @@ public class BattleTests : SceneTest, IDisposable
 	}
 
 	[Fact]
-	public void LosingOffersARetryAndGivingUpEndsTheMap()
+	public void LosingThePartyByPlayingKnocksTheCompanionOutOffersARetryAndGivingUpEndsTheMap()
 	{
-		StartBattle();
+		StartBattle(BLUE);
+		CompanionCharacter companion = m_turnManager.CompanionsList[0];
 		bool lost = false;
 		int endedMap = -1;
 		m_turnManager.OnEncounterMapLost += (a_invasion, a_enemiesAlive) => lost = a_enemiesAlive;
 		m_turnManager.OnMapEnd += a_mapID => endedMap = a_mapID;
 
-		m_hero.TakeDamage(1000.0f, AttackType.PHYSICAL, null, AttackResult.HIT);
-		Frames(2);
+		for (int turn = 0; turn < 12 && !lost; ++turn)
+		{
+			ChainOfThree(turn == 0 ? 0 : 4, BLUE);
+		}
 		Assert.True(lost);
+		Assert.NotNull(companion.KOIndicator);
 		Assert.False(m_turnManager.CanPlayerInteract);
 		ExecuteEvents.Execute(GameObject.Find("Retry"), new PointerEventData(null), ExecuteEvents.pointerClickHandler);
 		Frames(1);
-		Assert.True(m_hero.IsAlive());
+		Assert.True(m_hero.IsAlive() && companion.IsAlive());
+		Assert.True(companion.KOIndicator == null);
 		Assert.True(m_turnManager.CanPlayerInteract);
 		Assert.Null(Object.FindObjectOfType<FailureUI>());
 
 		m_hero.TakeDamage(1000.0f, AttackType.PHYSICAL, null, AttackResult.HIT);
+		companion.TakeDamage(1000.0f, AttackType.PHYSICAL, null, AttackResult.HIT);
 		Frames(2);
 		ExecuteEvents.Execute(GameObject.Find("GiveUp"), new PointerEventData(null), ExecuteEvents.pointerClickHandler);
-		Assert.Equal(0, endedMap);
+		Assert.Equal(MAP, endedMap);
 		Assert.Null(PersistManager.Instance().GetPlayerData().m_pEncounterMap);
 	}
 
 	[Fact]
 	public void ABoardBoostGoesOnATileOfItsColour()
 	{
-		PersistManager.Instance().GetPlayerData().m_pEncounterMap.m_boostsCollected.Add("TID:" + BOOST_TID);
+		PersistManager.Instance().GetPlayerData().m_pEncounterMap.m_boostsCollected.Add("TID:" + BOOST);
 		BoostButtonUI button = new GameObject("BoostButton").AddComponent<BoostButtonUI>();
 		button.gameObject.AddComponent<Button>().onClick.AddPersistentCall(button, "OnUseBoost");
 		Text count = button.gameObject.AddComponent<Text>();
 		Set(button, "m_countText", count);
-		button.BoostPrefab = Resources.Load<GameObject>("BattleTests/Boost").GetComponent<BoardBoost>();
+		button.BoostPrefab = Resources.Load<GameObject>("Battle/RedBoost").GetComponent<BoardBoost>();
 		StartBattle();
 		Assert.Equal("1", count.text);
 
@@ -333,7 +357,7 @@ public class BattleTests : SceneTest, IDisposable
 		StartBattle();
 		EnemyCharacter enemy = m_turnManager.EnemiesList[0];
 		int actionPoints = enemy.CurrActionPoints;
-		m_board.CreateRunestone(30, RUNESTONE_TID, GAIN_AP_TID, 0);
+		m_board.CreateRunestone(30, RUNESTONE, GAIN_AP_TID, 0);
 		Assert.Equal(30, Count(a_tile => a_tile.IsRunestone));
 		Frames(1);
 

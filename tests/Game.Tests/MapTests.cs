@@ -30,7 +30,7 @@ public class MapTests : SceneTest, IDisposable
 			+ "\"m_FuryBotSpawnPoint\": {\"ref\": \"Ground\"}, \"m_ScreenTop\": {\"ref\": \"Top\"}, \"m_screenTopAnchor\": {\"ref\": \"Top\", \"type\": \"Transform\"}, \"m_screenBottomAnchor\": {\"ref\": \"Top\", \"type\": \"Transform\"},"
 			+ "\"m_BattleMapSpawn\": {\"ref\": \"MapSpawn\"}, \"m_backpackObject\": {\"ref\": \"Top\"}, \"m_MapUI\": {\"ref\": \"MapSpawn\", \"type\": \"MapUI\"}}}],"
 			+ "\"children\": [{\"name\": \"Board\", \"components\": [{\"type\": \"BoardBehavior\", \"fields\": {\"m_TilePrefabs\": [{\"resource\": \"Battle/TileRed\"}, {\"resource\": \"Battle/TileBlue\"}]}}]},"
-			+ "{\"name\": \"Ground\", \"children\": [{\"name\": \"SmallSpawn1\"}, {\"name\": \"HeroSpawn\", \"children\": [{\"name\": \"Hero\", \"components\": [{\"type\": \"HeroCharacter\", \"fields\": {\"m_LevelTable\": {\"resource\": \"map/EnemyLevels\"}}}],"
+			+ "{\"name\": \"Ground\", \"children\": [{\"name\": \"SmallSpawn1\"}, {\"name\": \"HeroSpawn\", \"children\": [{\"name\": \"Hero\", \"components\": [{\"type\": \"HeroCharacter\", \"fields\": {\"m_LevelTable\": {\"resource\": \"Battle/HeroLevels\"}}}],"
 			+ "\"children\": [{\"name\": \"Skeleton\", \"components\": [{\"type\": \"Animator\"}]}]}]}]}, {\"name\": \"Top\", \"children\": [{\"name\": \"Backpack\", \"active\": false, \"components\": [{\"type\": \"BackpackUI\", \"fields\": {\"m_onLootCollect\": {}}}]}]}, {\"name\": \"MapSpawn\", \"components\": [{\"type\": \"MapUI\"}]}]}" },
 		new[] { "Hud", "{\"components\": [{\"type\": \"HudController\", \"enabled\": false, \"fields\": {\"m_BackButtonAnchor\": {\"ref\": \"Back\"}, \"m_StoreButtonAnchor\": {\"ref\": \"Back\"}, \"m_HomeButtonAnchor\": {\"ref\": \"Back\"},"
 			+ "\"m_LeaveMapButtonAnchor\": {\"ref\": \"Back\"}, \"m_StoreUI\": {\"ref\": \"Store\", \"type\": \"StoreUI\"}, \"m_UIBarSpawnPoint\": {\"ref\": \"Bar\"}}}, {\"type\": \"CurrencyDisplayUI\"}],"
@@ -102,9 +102,9 @@ public class MapTests : SceneTest, IDisposable
 		return (T)a_map.SpawnObject(a_map.GetLevelInfo(0), a_map.GetTile(new Point(a_x, a_y)), Prefab(a_tid), a_spawnData, true);
 	}
 
-	static Mob SpawnMob(Map a_map, Mob.MobType a_type, int a_sightRange, int a_x, int a_y)
+	static Mob SpawnMob(Map a_map, Mob.MobType a_type, int a_sightRange, int a_x, int a_y, bool a_playSpawnEffect = false)
 	{
-		Mob.MobSpawnData spawnData = new Mob.MobSpawnData { m_Type = a_type, m_SightRange = a_sightRange };
+		Mob.MobSpawnData spawnData = new Mob.MobSpawnData { m_Type = a_type, m_SightRange = a_sightRange, m_playSpawnEffect = a_playSpawnEffect };
 		spawnData.GameObjectParameters = new List<GameObject> { Prefab(ENCOUNTER) };
 		return Spawn<Mob>(a_map, MOB, a_x, a_y, spawnData);
 	}
@@ -240,6 +240,21 @@ public class MapTests : SceneTest, IDisposable
 		Assert.True(hunter == null);
 		Assert.Equal(new Point(3, 4), At(map.PlayerComponent));
 		Assert.Equal(Point.invalid, map.PlayerComponent.TargetWorldMovePoint);
+	}
+
+	[Fact]
+	public void AMobWhoseSpawnDataPlaysTheSpawnEffectTeleportsIn()
+	{
+		Map map = StartRoom();
+		Mob mob = SpawnMob(map, Mob.MobType.GUARD, 0, 5, 5, true);
+		TeleportEffect effect = mob.GetComponentInChildren<TeleportEffect>();
+		Image head = mob.GetComponentInChildren<EncounterMap.ObjectApperance.ObjectAppearance>().HeadImage;
+		Assert.Same(head.sprite, effect.transform.Find("MinimapIcon").GetComponent<Image>().sprite);
+		Assert.False(head.enabled);
+
+		Frames(4);
+		Assert.True(effect == null);
+		Assert.True(head.enabled);
 	}
 
 	[Fact]
