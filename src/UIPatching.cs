@@ -139,6 +139,7 @@ public abstract class UIPatching : MonoBehaviour
 				yield return StartCoroutine(Prompt(MessagePromptType.RESTART_REQUIRED));
 			}
 			yield return StartCoroutine(Prompt(PromptForError(a_patcher.Bundles.LastErrorCode)));
+			yield return StartCoroutine(RunState(a_patcher, AssetFactoryPatcher.PatcherProcessState.LoadPlayerBundles));
 		}
 	}
 

@@ -246,6 +246,27 @@ public class InfraTests : SceneTest, IDisposable
 	}
 
 	[Fact]
+	public void PatchScreenRetriesAfterAMissingPatchFileIsBack()
+	{
+		string served = Path.Combine(Path.GetTempPath(), "cdn-" + Guid.NewGuid().ToString("N"));
+		string starMap = Path.Combine(served, "1.0.0", "StarMap.ab");
+		Directory.CreateDirectory(Path.Combine(served, "1.0.0", "Root.ab"));
+		File.Copy(Path.Combine(Resources.RootPath, "infra", "cdn", "versions.txt"), Path.Combine(served, "versions.txt"));
+		File.Copy(Path.Combine(Resources.RootPath, "infra", "cdn", "1.0.0", "Root.ab", "BundleManifest.bytes"), Path.Combine(served, "1.0.0", "Root.ab", "BundleManifest.bytes"));
+		WWW.ServedFolders["content.local"] = served;
+
+		GameObject screen = StartPatchScreen();
+		Text error = screen.transform.Find("Error").GetComponent<Text>();
+		RunUntil(() => error.gameObject.activeSelf);
+		Assert.StartsWith("The game data could not be found", error.text);
+
+		Directory.CreateDirectory(starMap);
+		Click(screen, "Confirm");
+		RunUntil(() => Application.loadedLevelName == "Title");
+		Directory.Delete(served, true);
+	}
+
+	[Fact]
 	public void PatchScreenWaitsForThePrivacyPolicyInAnOptInCountry()
 	{
 		CultureInfo culture = CultureInfo.CurrentCulture;
