@@ -875,7 +875,8 @@ public partial class TurnManager
 		EndEncounter(a_encounterLeaveReason, a_restart);
 		if (a_leaveReason == BattleLeaveReason.WIN)
 		{
-			if (!m_pPlayerData.m_completedEncounterMaps.Contains(m_MapTID))
+			bool firstWin = !m_pPlayerData.HasCompletedEncounter(m_MapTID);
+			if (firstWin)
 			{
 				m_pPlayerData.m_completedEncounterMaps.Add(m_MapTID);
 			}
@@ -900,6 +901,11 @@ public partial class TurnManager
 			GameObject rewardsPrefab = a_showVictoryRewards ? AssetCacher.Instance().CacheAsset(VICTORY_REWARDS_TID) : null;
 			if (rewardsPrefab != null)
 			{
+				if (firstWin)
+				{
+					// The screen pays the map's bonus while the map is not yet completed; LeaveMap records it.
+					m_pPlayerData.m_completedEncounterMaps.Remove(m_MapTID);
+				}
 				GameObject rewards = Instantiate(rewardsPrefab) as GameObject;
 				rewards.transform.SetParent(m_ScreenTop.transform, false);
 				return;
@@ -933,6 +939,10 @@ public partial class TurnManager
 
 	private void LeaveMap()
 	{
+		if (m_LeaveReason == BattleLeaveReason.WIN && !m_pPlayerData.HasCompletedEncounter(m_MapTID))
+		{
+			m_pPlayerData.m_completedEncounterMaps.Add(m_MapTID);
+		}
 		if (OnMapEnd != null)
 		{
 			OnMapEnd(m_MapTID);

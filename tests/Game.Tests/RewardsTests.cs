@@ -313,4 +313,37 @@ public class RewardsTests : SceneTest, IDisposable
 		Assert.True(screen == null);
 		Assert.All(tutorials, a_condition => Assert.True(a_condition.IsSatisfied()));
 	}
+
+	[Fact]
+	public void WinningAMapThroughEndMapPaysItsBonusOnceAndItsMissionsSeeTheCompletion()
+	{
+		const int MAP = 9011;
+		File.WriteAllText(Path.Combine(Resources.RootPath, "RewardsTests", "MapArc.json"), "{\"type\": \"Platform.MissionSystem.MissionArcTemplate\", \"fields\": {\"m_repeatType\": \"DAILY\", \"m_missions\": [{\"m_goals\": [{\"m_eventName\": \"CompleteEncounterMap\", \"m_eventCount\": 2,"
+			+ "\"m_requirements\": {\"m_requirements\": {\"m_list\": [{\"$type\": \"CompletedEncounterMapRequirement\", \"m_encounterMapID\": " + MAP + "}]}}}]}]}}");
+		List<Platform.MissionSystem.MissionArcProgress> arcs = MissionsTests.StartDailyArcs("RewardsTests/MapArc");
+		decimal bucks = Wallet.Instance().SpaceBucks.Balance, gems = Wallet.Instance().SpaceGems.Balance;
+		for (int win = 1; win <= 2; ++win)
+		{
+			Object.Instantiate(Resources.Load<GameObject>("RewardsTests/Hud"));
+			GameObject center = new GameObject("CenterSpawn");
+			Image fade = new GameObject("Fade").AddComponent<Image>();
+			fade.transform.SetParent(new GameObject("FadeOverlays").transform);
+			Player.m_pEncounterMap = new PersistManager.EncounterMap { m_nEncounterMapID = MAP };
+			Battle(("m_MapTID", MAP), ("m_pHeroCharacter", new GameObject("Hero").AddComponent<HeroCharacter>()), ("m_MapUI", new GameObject("MapUI").AddComponent<MapUI>()), ("m_ScreenTop", new GameObject("ScreenTop")), ("m_TreasureSpawnPoints", new List<GameObject>()),
+				("m_centerMostSpawnPoint", center), ("m_FadeOverlays", new[] { fade, fade }), ("m_MapWinSC", 20f), ("m_MapWinHC", 3f)).EndMap(BattleLeaveReason.WIN, false, true, BattleLeaveReason.WIN);
+			Assert.Equal(win, MissionsTests.FirstGoalCounts(arcs)[0]);
+			Frames(10);
+			for (int bonus = 0; bonus < 2 && center.GetComponentInChildren<LootContainer>() != null; ++bonus)
+			{
+				Click(center.GetComponentInChildren<LootContainer>());
+				Frames(100);
+				Click(Object.FindObjectOfType<VictoryRewardsUI>().GetComponentInChildren<Button>(true));
+				Frames(40);
+			}
+			Frames(200);
+			Assert.Null(Object.FindObjectOfType<VictoryRewardsUI>());
+			Assert.Equal((bucks + 20, gems + 3), (Wallet.Instance().SpaceBucks.Balance, Wallet.Instance().SpaceGems.Balance));
+			Assert.True(Player.HasCompletedEncounter(MAP));
+		}
+	}
 }
