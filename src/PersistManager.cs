@@ -133,10 +133,16 @@ public partial class PersistManager : MonoSingleton<PersistManager>
 		}
 	}
 
+	/// <summary>Writes the player data to the file and, with remote storage on, to the cloud save.</summary>
 	private void WritePlayerData()
 	{
 		m_saveQueued = false;
-		File.WriteAllText(m_savePath, JsonConvert.SerializeObject(m_playerData, sm_settings));
+		string data = JsonConvert.SerializeObject(m_playerData, sm_settings);
+		File.WriteAllText(m_savePath, data);
+		if (PersistClient.Instance().RemoteStorageEnabled)
+		{
+			PersistClient.Instance().SaveObject(PersistenceLoginManager.PLAYER_DATA_CONTEXT, data);
+		}
 	}
 
 	/// <summary>

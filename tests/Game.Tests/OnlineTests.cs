@@ -143,6 +143,25 @@ public class OnlineTests : SceneTest
 	}
 
 	[Fact]
+	public void ASocialAccountsCloudSaveLoadsOnAFreshDevice()
+	{
+		string user = FB.UserId;
+		FB.UserId = "fb-" + Guid.NewGuid().ToString("N");
+		LoginClient.Instance().Login(AuthenProvider.AP_FACEBOOK, false, false);
+		PersistManager.Instance().SetupPersistence(AuthenProvider.AP_FACEBOOK, LoginResult.LR_SUCCESS, false);
+		PersistManager.Instance().GetPlayerData().m_nLevel = 21;
+		PersistManager.Instance().SavePlayerData();
+
+		Engine.Reset();
+		PlayerPrefs.DeleteAll();
+		File.Delete(Path.Combine(Application.persistentDataPath, "PlayerData.json"));
+		LoginClient.Instance().Login(AuthenProvider.AP_FACEBOOK, false, false);
+		PersistManager.Instance().SetupPersistence(AuthenProvider.AP_FACEBOOK, LoginResult.LR_SUCCESS, false);
+		FB.UserId = user;
+		Assert.Equal(21, PersistManager.Instance().GetPlayerData().m_nLevel);
+	}
+
+	[Fact]
 	public void ASaveConflictOffersYesAndNo()
 	{
 		PersistManager persist = PersistManager.Instance();
