@@ -28,7 +28,7 @@ public partial class PersistManager
 		public bool m_hasEvolved;
 		public bool m_seenFacebookPrompt;
 		public bool m_merchantRescued;
-		public bool m_pushNotificationsEnabled;
+		public bool m_pushNotificationsEnabled = true;
 		public bool m_enableTestMap;
 		public bool m_enableButtonDock;
 		public int m_lastCompletedEncounterZone;

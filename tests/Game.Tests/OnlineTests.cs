@@ -391,6 +391,30 @@ public class OnlineTests : SceneTest
 	}
 
 	[Fact]
+	public void TheShippedGlobalScriptsScheduleANewPlayersNotesAndShowFriendPopupsWithTheirTexts()
+	{
+		Object.DestroyImmediate(GameObject.Find("_GlobalScripts"));
+		Object.Instantiate(AssetFactory.Instance().LoadAsset<GameObject>("GlobalScripts.prefab")).name = "_GlobalScripts";
+		PersistManager.Instance().GetPlayerData().m_markAllTutorialsSeen = true;
+		LogIn();
+		MissionManager.Instance.ValidateBonusMission(false);
+
+		MonoSingleton<PushNotificationManager>.Instance.OnApplicationPause(true);
+		Dictionary<int, KIClientPN.LocalNotification> notes = KIClientPN.Instance().Scheduled;
+		Assert.Equal(("PlayReminderTitle", "PlayReminderBody"), (notes[PushNotificationManager.PLAY_GAME_REMINDER_ID].Title, notes[PushNotificationManager.PLAY_GAME_REMINDER_ID].Body));
+		Assert.Equal(("QuestTimerTitle", "QuestTimerBody"), (notes[PushNotificationManager.QUEST_TIMER_EXPIRATION_ID].Title, notes[PushNotificationManager.QUEST_TIMER_EXPIRATION_ID].Body));
+
+		WithHandle();
+		KIWrapUser bob = null;
+		FriendManager.Instance.LoadUser(SocialServer.AddPlayer("Bob", "Bob" + Guid.NewGuid().ToString("N")).PID, null, a_user => bob = a_user);
+		FriendManager.Instance.SendFriendRequest(bob);
+		SocialServer.MaximumFriends = 1;
+		FriendManager.Instance.SendFriendRequest(bob);
+		SocialServer.MaximumFriends = 50;
+		Assert.Equal(new[] { "FriendsListFull" }, Prompts());
+	}
+
+	[Fact]
 	public void AnalyticsEventsReachTheAnalyticsServiceWithTheirFields()
 	{
 		LogIn();
