@@ -80,6 +80,13 @@ public class OnlineTests : SceneTest
 		return SocialServer.FindByPID(Social.localUser.id);
 	}
 
+	/// <summary>The game's own _GlobalScripts, from the shipped prefab, in place of the test's rules.</summary>
+	static void ShippedGlobalScripts()
+	{
+		Object.DestroyImmediate(GameObject.Find("_GlobalScripts"));
+		Object.Instantiate(AssetFactory.Instance().LoadAsset<GameObject>("GlobalScripts.prefab")).name = "_GlobalScripts";
+	}
+
 	static void Hud()
 	{
 		HudController.instance = Object.Instantiate(Resources.Load<GameObject>("OnlineTestsHud")).GetComponent<HudController>();
@@ -367,6 +374,24 @@ public class OnlineTests : SceneTest
 	}
 
 	[Fact]
+	public void AnInvasionsEntryShowsItsTeleporterWhoseWarCryButtonWorksOnceLoggedIn()
+	{
+		ShippedGlobalScripts();
+		LogIn();
+		CreateInvasionRequest create = new CreateInvasionRequest { m_userHandleID = WithHandle().HandleID };
+		create.m_mobData.Add(new InvasionMobBattleData { m_uniqueId = 0 });
+		InvasionNetworkCalls.CreateInvasion(create, null);
+		InvasionManager.Instance.RefreshInvasions(null);
+		InvasionManager.Instance.Invasions.ForEach(a_invasion => a_invasion.GetInvasion(null));
+
+		GlobalRules.Instance().InvasionGlobalData.CreateInvasionListUI(new GameObject("Canvas").transform);
+		Frames(2);
+		InvasionTeleporterView teleporter = Object.FindObjectOfType<InvasionEventEntry>().GetComponentInChildren<InvasionTeleporterView>(true);
+		Assert.True(teleporter.gameObject.activeInHierarchy);
+		Assert.True(teleporter.GetComponentInChildren<Button>().interactable);
+	}
+
+	[Fact]
 	public void PushAndLocalNotesAreScheduled()
 	{
 		LoginClient.Instance().Login(AuthenProvider.AP_ANON, false, false);
@@ -393,8 +418,7 @@ public class OnlineTests : SceneTest
 	[Fact]
 	public void TheShippedGlobalScriptsScheduleANewPlayersNotesAndShowFriendPopupsWithTheirTexts()
 	{
-		Object.DestroyImmediate(GameObject.Find("_GlobalScripts"));
-		Object.Instantiate(AssetFactory.Instance().LoadAsset<GameObject>("GlobalScripts.prefab")).name = "_GlobalScripts";
+		ShippedGlobalScripts();
 		PersistManager.Instance().GetPlayerData().m_markAllTutorialsSeen = true;
 		LogIn();
 		MissionManager.Instance.ValidateBonusMission(false);
