@@ -80,6 +80,13 @@ public class OnlineTests : SceneTest
 		return SocialServer.FindByPID(Social.localUser.id);
 	}
 
+	/// <summary>The game's own _GlobalScripts, from the shipped prefab, in place of the test's rules.</summary>
+	static void ShippedGlobalScripts()
+	{
+		Object.DestroyImmediate(GameObject.Find("_GlobalScripts"));
+		Object.Instantiate(AssetFactory.Instance().LoadAsset<GameObject>("GlobalScripts.prefab")).name = "_GlobalScripts";
+	}
+
 	static void Hud()
 	{
 		HudController.instance = Object.Instantiate(Resources.Load<GameObject>("OnlineTestsHud")).GetComponent<HudController>();
@@ -140,6 +147,25 @@ public class OnlineTests : SceneTest
 		Assert.Equal(flushes + 2, PersistClient.Instance().Flushes);
 		Assert.True(LoginClient.Instance().IsLoggedIn());
 		Assert.Equal(AuthenProvider.AP_FACEBOOK, LoginClient.Instance().GetAuthenProvider());
+	}
+
+	[Fact]
+	public void ASocialAccountsCloudSaveLoadsOnAFreshDevice()
+	{
+		string user = FB.UserId;
+		FB.UserId = "fb-" + Guid.NewGuid().ToString("N");
+		LoginClient.Instance().Login(AuthenProvider.AP_FACEBOOK, false, false);
+		PersistManager.Instance().SetupPersistence(AuthenProvider.AP_FACEBOOK, LoginResult.LR_SUCCESS, false);
+		PersistManager.Instance().GetPlayerData().m_nLevel = 21;
+		PersistManager.Instance().SavePlayerData();
+
+		Engine.Reset();
+		PlayerPrefs.DeleteAll();
+		File.Delete(Path.Combine(Application.persistentDataPath, "PlayerData.json"));
+		LoginClient.Instance().Login(AuthenProvider.AP_FACEBOOK, false, false);
+		PersistManager.Instance().SetupPersistence(AuthenProvider.AP_FACEBOOK, LoginResult.LR_SUCCESS, false);
+		FB.UserId = user;
+		Assert.Equal(21, PersistManager.Instance().GetPlayerData().m_nLevel);
 	}
 
 	[Fact]
@@ -348,6 +374,24 @@ public class OnlineTests : SceneTest
 	}
 
 	[Fact]
+	public void AnInvasionsEntryShowsItsTeleporterWhoseWarCryButtonWorksOnceLoggedIn()
+	{
+		ShippedGlobalScripts();
+		LogIn();
+		CreateInvasionRequest create = new CreateInvasionRequest { m_userHandleID = WithHandle().HandleID };
+		create.m_mobData.Add(new InvasionMobBattleData { m_uniqueId = 0 });
+		InvasionNetworkCalls.CreateInvasion(create, null);
+		InvasionManager.Instance.RefreshInvasions(null);
+		InvasionManager.Instance.Invasions.ForEach(a_invasion => a_invasion.GetInvasion(null));
+
+		GlobalRules.Instance().InvasionGlobalData.CreateInvasionListUI(new GameObject("Canvas").transform);
+		Frames(2);
+		InvasionTeleporterView teleporter = Object.FindObjectOfType<InvasionEventEntry>().GetComponentInChildren<InvasionTeleporterView>(true);
+		Assert.True(teleporter.gameObject.activeInHierarchy);
+		Assert.True(teleporter.GetComponentInChildren<Button>().interactable);
+	}
+
+	[Fact]
 	public void PushAndLocalNotesAreScheduled()
 	{
 		LoginClient.Instance().Login(AuthenProvider.AP_ANON, false, false);
@@ -369,6 +413,29 @@ public class OnlineTests : SceneTest
 		Assert.Equal("ComeBack", note.Body);
 		push.OnApplicationPause(false);
 		Assert.Empty(KIClientPN.Instance().Scheduled);
+	}
+
+	[Fact]
+	public void TheShippedGlobalScriptsScheduleANewPlayersNotesAndShowFriendPopupsWithTheirTexts()
+	{
+		ShippedGlobalScripts();
+		PersistManager.Instance().GetPlayerData().m_markAllTutorialsSeen = true;
+		LogIn();
+		MissionManager.Instance.ValidateBonusMission(false);
+
+		MonoSingleton<PushNotificationManager>.Instance.OnApplicationPause(true);
+		Dictionary<int, KIClientPN.LocalNotification> notes = KIClientPN.Instance().Scheduled;
+		Assert.Equal(("PlayReminderTitle", "PlayReminderBody"), (notes[PushNotificationManager.PLAY_GAME_REMINDER_ID].Title, notes[PushNotificationManager.PLAY_GAME_REMINDER_ID].Body));
+		Assert.Equal(("QuestTimerTitle", "QuestTimerBody"), (notes[PushNotificationManager.QUEST_TIMER_EXPIRATION_ID].Title, notes[PushNotificationManager.QUEST_TIMER_EXPIRATION_ID].Body));
+
+		WithHandle();
+		KIWrapUser bob = null;
+		FriendManager.Instance.LoadUser(SocialServer.AddPlayer("Bob", "Bob" + Guid.NewGuid().ToString("N")).PID, null, a_user => bob = a_user);
+		FriendManager.Instance.SendFriendRequest(bob);
+		SocialServer.MaximumFriends = 1;
+		FriendManager.Instance.SendFriendRequest(bob);
+		SocialServer.MaximumFriends = 50;
+		Assert.Equal(new[] { "FriendsListFull" }, Prompts());
 	}
 
 	[Fact]
