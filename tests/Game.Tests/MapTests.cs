@@ -164,10 +164,12 @@ public class MapTests : SceneTest, IDisposable
 			}
 		}
 
-		// The player starts in the entry chunk, the mob elsewhere; the exit can be walked to.
+		// The player starts in the entry chunk, the mob elsewhere, showing one difficulty pip for its one small enemy; the exit can be walked to.
 		Point entry = level.EntryChunkPoints[0];
 		Assert.Equal(entry, level.GetChunkPointFromMapPoint(At(map.PlayerComponent)));
-		Assert.NotEqual(entry, level.GetChunkPointFromMapPoint(At(Assert.Single(Objects<Mob>(level)))));
+		Mob mob = Assert.Single(Objects<Mob>(level));
+		Assert.NotEqual(entry, level.GetChunkPointFromMapPoint(At(mob)));
+		Assert.Equal(new[] { true, false, false }, new[] { "Pip1", "Pip2", "Pip3" }.Select(a_pip => mob.transform.Find("MobAppearance(Clone)/" + a_pip).gameObject.activeSelf));
 		Assert.Single(Objects<LootObject>(level));
 		Exit exit = Assert.Single(Objects<Exit>(level));
 		Assert.Equal(level.ExitChunkPoints[0], level.GetChunkPointFromMapPoint(At(exit)));
@@ -192,7 +194,7 @@ public class MapTests : SceneTest, IDisposable
 	[Fact]
 	public void PickingUpLootAndLeavingAnExploreMapByItsLastExitMeetTheirTutorialAndMissions()
 	{
-		Load<MissionManager>("missions/MissionManager");
+		GlobalRules.Instance(); // the _GlobalScripts, with their MissionManager
 		List<Platform.MissionSystem.MissionArcProgress> arcs = MissionsTests.StartDailyArcs("missions/arcs/Explore");
 		TreasureCollectedCondition treasure = new TreasureCollectedCondition();
 		Map map = StartMap(MAP);
@@ -201,6 +203,7 @@ public class MapTests : SceneTest, IDisposable
 
 		map.MoveObjectToTile(first, At(Objects<LootObject>(first).Single()), map.PlayerComponent, false);
 		Assert.True(treasure.IsSatisfied());
+		Assert.Equal(new[] { "TID:1475127011" }, PersistManager.Instance().GetPlayerData().m_pEncounterMap.m_lootCollected);
 		map.MoveObjectToTile(first, At(Objects<Exit>(first).Single()), map.PlayerComponent, false);
 		map.MoveObjectToTile(last, At(Objects<Exit>(last).Single()), map.PlayerComponent, false);
 		Frames(1);
@@ -319,7 +322,7 @@ public class MapTests : SceneTest, IDisposable
 		PersistManager.PlayerData player = PersistManager.Instance().GetPlayerData();
 		player.m_merchantRescued = true;
 		player.m_markAllTutorialsSeen = true;
-		MissionManager missions = Load<MissionManager>("missions/MissionManager");
+		MissionManager missions = GlobalRules.Instance().GetComponentInChildren<MissionManager>();
 		missions.ValidateBonusMission(false);
 		EventParticipant participant = new EventParticipant();
 		participant.AddData(new MapGameObjectData(123));

@@ -190,7 +190,7 @@ public class MissionsTests : SceneTest, IDisposable
 	[Fact]
 	public void TheQuestWindowShowsTheMissionsAndItsButtonsClaimThem()
 	{
-		MissionManager manager = Object.Instantiate(Resources.Load<GameObject>("missions/MissionManager")).GetComponent<MissionManager>();
+		MissionManager manager = Object.Instantiate(Resources.Load<GameObject>("GlobalScripts")).GetComponentInChildren<MissionManager>();
 		manager.ValidateBonusMission(false);
 		GoalTemplate goal = Daily.MissionArc.missions[0].goals[0];
 		for (int i = 0; i < goal.eventCount; ++i)
@@ -222,6 +222,17 @@ public class MissionsTests : SceneTest, IDisposable
 		Assert.Equal(start, SoftCurrency);
 		Frames(130);
 		Assert.Equal("Hatchling", story.m_MainMissionObjText.text);
+	}
+
+	[Fact]
+	public void TheShippedGrabBagsDrawNoDailyArcThatNothingAdvances()
+	{
+		MissionManager manager = Object.Instantiate(Resources.Load<GameObject>("GlobalScripts")).GetComponentInChildren<MissionManager>();
+		for (int day = 0; day < 20; ++day)
+		{
+			manager.ValidateBonusMission(true);
+			Assert.All(m_player.MissionContainer.GetDailyMissionArcs(), a_arc => Assert.NotEqual(new StardustCreatedEvent().GetEventName(), a_arc.MissionArc.missions[0].goals[0].eventName));
+		}
 	}
 
 	[Fact]
@@ -293,8 +304,8 @@ public class MissionsTests : SceneTest, IDisposable
 	public void LootRequirementsTellWhichContainerWasOpened()
 	{
 		LootContainer egg = new GameObject("Egg").AddComponent<EggContainer>();
-		LootContainer chest = new GameObject("Chest").AddComponent<TreasureContainer>();
-		LootContainer platter = new GameObject("Platter").AddComponent<TreatContainer>();
+		LootContainer chest = AssetCacher.Instance().CacheAsset(1475127011).GetComponent<LootContainer>();
+		LootContainer platter = AssetCacher.Instance().CacheAsset(1475127013).GetComponent<LootContainer>();
 		RequirementList eggs = new RequirementList();
 		eggs.m_requirements.Add(new OpenAnyEggRequirement());
 

@@ -16,8 +16,7 @@ using Object = UnityEngine.Object;
 
 public class OnlineTests : SceneTest
 {
-	// The game's rules and the HUD as a scene holds them.
-	const string RULES = "{\"name\": \"_GlobalScripts\", \"components\": [{\"type\": \"GlobalRules\", \"fields\": {\"m_salvageSettings\": {\"m_gemBoost\": {\"m_id\": 3, \"m_upgradeInfo\": [{}]}}}}]}";
+	// The HUD as a scene holds it.
 	const string HUD = "{\"name\": \"Hud\", \"active\": false, \"components\": [{\"type\": \"HudController\", \"fields\": {\"m_BackButtonAnchor\": {\"ref\": \"Back\"}, \"m_HomeButtonAnchor\": {\"ref\": \"Home\"}, \"m_StoreButtonAnchor\": {\"ref\": \"Store\"}, \"m_LeaveMapButtonAnchor\": {\"ref\": \"Leave\"}, \"m_loginWindow\": {\"ref\": \"Login\", \"type\": \"LoginWindow\"}}}], \"children\": [{\"name\": \"Back\"}, {\"name\": \"Home\"}, {\"name\": \"Store\"}, {\"name\": \"Leave\"}, {\"name\": \"Login\", \"components\": [{\"type\": \"LoginWindow\", \"fields\": {\"m_infoPrefab\": {\"resource\": \"online/LoginWindowInfoUI\"}}}]}]}";
 
 	readonly string m_previousPath = Application.persistentDataPath;
@@ -28,9 +27,8 @@ public class OnlineTests : SceneTest
 		Directory.CreateDirectory(Application.persistentDataPath);
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		File.WriteAllText(Path.Combine(Resources.RootPath, "OnlineTestsHud.json"), HUD);
-		File.WriteAllText(Path.Combine(Resources.RootPath, "OnlineTestsRules.json"), RULES);
 		Resources.UnloadUnusedAssets();
-		Object.Instantiate(Resources.Load<GameObject>("OnlineTestsRules")).name = "_GlobalScripts";
+		GlobalRules.Instance();
 		if (!Wallet.Instance().IsReady)
 		{
 			Wallet.Instance().Initialize();
@@ -41,7 +39,6 @@ public class OnlineTests : SceneTest
 	{
 		base.Dispose();
 		File.Delete(Path.Combine(Resources.RootPath, "OnlineTestsHud.json"));
-		File.Delete(Path.Combine(Resources.RootPath, "OnlineTestsRules.json"));
 		Directory.Delete(Application.persistentDataPath, true);
 		Application.persistentDataPath = m_previousPath;
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -250,17 +247,48 @@ public class OnlineTests : SceneTest
 		mailbox.OnFriendTab();
 		Frames(1);
 		Assert.Equal(2, mailbox.GetComponentsInChildren<MailboxFriend>().Length);
+		decimal hearts = Wallet.Instance().Social.Balance;
 		Click(mailbox.transform.Find("Friends/SendAll"));
 		Frames(1);
 		Assert.Equal(1, Client.Inbox(carol.PID).Count + Client.Inbox(dave.PID).Count);
 		Frames(3);
 		Assert.Single(Client.Inbox(carol.PID));
 		Assert.Single(Client.Inbox(dave.PID));
+		Assert.Equal(hearts + 2 * mailbox.m_sendSocialAmount, Wallet.Instance().Social.Balance);
 		Assert.All(mailbox.m_sendMailUI.Friends, f => Assert.False(f.m_canSend));
 		Click(mailbox.transform.Find("Friends/SendAll"));
 		Frames(2);
 		Assert.Single(Client.Inbox(carol.PID));
 		Assert.True(mailbox.GetComponentsInChildren<MailboxFriend>()[0].transform.Find("Countdown").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ClaimingHeartsTreatAndEggGiftsPaysWhatTheCatalogGives()
+	{
+		Hud();
+		LogIn();
+		string me = Social.localUser.id;
+		foreach ((string action, string key) in new[] { ("currency", (string)SpaceCatsCurrency.BasicSocial), ("COMPANION_TREAT", "amount"), ("EGG_ITEM", "amount") })
+		{
+			Client.Inbox(me).Add(new Message { Key = action, Subject = action, DaysUntilExpiration = 7, Attachments = { new Attachment { Action = action, JSON = { new JObject(new JProperty(key, 2)) } } } });
+		}
+		decimal hearts = Wallet.Instance().Social.Balance;
+		MailboxUI.OpenMailbox(null);
+		Frames(1);
+
+		foreach (MailboxItem row in MailboxUI.Instance.GetComponentsInChildren<MailboxItem>())
+		{
+			Click(row);
+			Click(Object.FindObjectOfType<MailboxItemZoom>().transform.Find("Accept"));
+			Frames(1);
+			Click(LootWindowUI.Instance.GetComponentInChildren<Button>());
+			Frames(1);
+		}
+
+		PersistManager.PlayerData player = PersistManager.Instance().GetPlayerData();
+		Assert.Equal(hearts + 2, Wallet.Instance().Social.Balance);
+		Assert.Equal(2, player.Snacks.Single(a_snack => a_snack.m_sPrefabID == "TID:1475127004").m_nQuantity);
+		Assert.Equal(2, player.Eggs.Single(a_egg => a_egg.m_sPrefabID == "TID:1475127002").m_nQuantity);
 	}
 
 	[Fact]

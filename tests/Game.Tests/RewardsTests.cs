@@ -12,46 +12,23 @@ using Object = UnityEngine.Object;
 
 public class RewardsTests : SceneTest, IDisposable
 {
-	const int COMPANION = 9001, EGG = 9002, NAMES = 9003, SNACK = 9004, QUEST_ITEM = 9005, EGG_TABLE = 9006, EGG_CHEST = 9007, SNACK_TABLE = 9008, PACK = 9009, DAILY = 9010;
+	// The shipped companion, egg, snack, quest item, chest and treat loot table; a daily reward the shipped content has none of.
+	const int COMPANION = 1475127000, EGG = 1475127002, SNACK = 1475127004, QUEST_ITEM = 1475127009, CHEST = 1475127011, TREATS = 1475127012, DAILY = 9010;
 
-	// Content prefabs as the game's data would hold them, written beside the shipped resources for a test's run.
+	// A quest-item arc, a daily reward and the scene objects that the tests need, written beside the shipped resources for a test's run.
 	static readonly string[][] sm_resources =
 	{
-		new[] { "Icon", "{\"type\": \"Sprite\"}" },
-		new[] { "Rules", "{\"components\": [{\"type\": \"GlobalRules\", \"fields\": {\"m_salvageSettings\": {\"m_gemBoost\": {\"m_id\": 3, \"m_upgradeInfo\": [{}, {\"m_upgradeModifier\": 2}]}}}}]}" },
-		new[] { "Companion", "{\"components\": [{\"type\": \"CompanionCharacter\", \"fields\": {\"m_Icon\": {\"resource\": \"RewardsTests/Icon\"}, \"m_eRarity\": \"RARE\", \"m_sDisplayName\": {\"m_localizationKey\": \"Whiskers\"}}}]}" },
-		new[] { "Egg", "{\"components\": [" + Tid(EGG) + ", {\"type\": \"CompanionEgg\", \"fields\": {\"m_eRarity\": \"EPIC\", \"m_iNameList\": " + NAMES + ", \"m_Prefabs\": [{\"m_iCompanionPrefab\": " + COMPANION + ", \"m_nChance\": 1, \"m_nEvolution\": 2}]}}]}" },
-		new[] { "Names", "{\"components\": [{\"type\": \"NameList\", \"fields\": {\"m_names\": [{\"m_localizationSection\": \"Names\", \"m_localizationKey\": \"Tom\"}]}}]}" },
-		new[] { "Snack", "{\"components\": [" + Tid(SNACK) + ", {\"type\": \"Snack\", \"fields\": {\"m_snackIcon\": {\"resource\": \"RewardsTests/Icon\"}, \"m_rarity\": \"COMMON\"}}]}" },
-		new[] { "QuestItem", "{\"components\": [" + Tid(QUEST_ITEM) + ", {\"type\": \"QuestItemBehavior\"}]}" },
 		new[] { "QuestArc", "{\"type\": \"Platform.MissionSystem.MissionArcTemplate\", \"fields\": {\"m_repeatType\": \"DAILY\", \"m_missions\": [{\"m_goals\": [{\"m_eventName\": \"QuestItem\", \"m_eventCount\": 3,"
 			+ "\"m_requirements\": {\"m_requirements\": {\"m_list\": [{\"$type\": \"QuestItemRequirement\", \"m_QuestItemTID\": " + QUEST_ITEM + "}]}}}]}]}}" },
-		new[] { "EggTable", "{\"components\": [{\"type\": \"LootTable\", \"fields\": {\"m_loot\": {\"m_results\": {\"m_list\": [{\"$type\": \"AddEggResult\", \"m_eggTID\": " + EGG + "}]}}}}]}" },
-		new[] { "EggChest", "{\"components\": [" + Tid(EGG_CHEST) + ", {\"type\": \"LootContainer\", \"fields\": {\"m_lootTableTID\": " + EGG_TABLE + "}}]}" },
-		new[] { "SnackTable", "{\"components\": [{\"type\": \"LootTable\", \"fields\": {\"m_loot\": {\"m_results\": {\"m_list\": [{\"$type\": \"AddResourceResult\", \"m_resourceTID\": " + SNACK + "}]}}}}]}" },
-		new[] { "Pack", "{\"components\": [" + Tid(PACK) + ", {\"type\": \"ResultObject\", \"fields\": {\"m_ResultList\": {\"m_results\": {\"m_list\": [{\"$type\": \"AddSCResult\", \"m_nMinSoftCurrency\": 7, \"m_nMaxSoftCurrency\": 7}]}}}}]}" },
 		new[] { "Daily", "{\"components\": [{\"type\": \"DailyRewardResultObject\", \"fields\": {\"m_dailyRewardObjects\": [{}, {\"m_ResultList\": {\"m_results\": {\"m_list\": [{\"$type\": \"AddFuelResult\", \"m_nFuel\": 3}]}}}]}}]}" },
 		new[] { "Hud", "{\"components\": [{\"type\": \"HudController\", \"enabled\": false, \"fields\": {\"m_BackButtonAnchor\": {\"ref\": \"Back\"}, \"m_StoreButtonAnchor\": {\"ref\": \"Store\"}, \"m_HomeButtonAnchor\": {\"ref\": \"Home\"}, \"m_LeaveMapButtonAnchor\": {\"ref\": \"Leave\"}, \"m_TreasureWidget\": {\"ref\": \"Treasure\", \"type\": \"TreasureWidgetUI\"}}}, {\"type\": \"CurrencyDisplayUI\"}], \"children\": [{\"name\": \"Back\"}, {\"name\": \"Store\"}, {\"name\": \"Home\"}, {\"name\": \"Leave\"}, {\"name\": \"Treasure\", \"components\": [{\"type\": \"TreasureWidgetUI\", \"enabled\": false}]}]}" },
-		new[] { "VendingMachine", "{\"components\": [{\"type\": \"VendingMachineWindow\", \"fields\": {\"m_lootWheelPrefab\": {\"resource\": \"rewards/LootWheel\"}, \"m_spinCost\": 5, \"m_lootTableTIDs\": [" + string.Join(", ", Enumerable.Repeat(SNACK_TABLE, 5)) + "]}}]}" },
+		new[] { "VendingMachine", "{\"components\": [{\"type\": \"VendingMachineWindow\", \"fields\": {\"m_lootWheelPrefab\": {\"resource\": \"rewards/LootWheel\"}, \"m_spinCost\": 5, \"m_lootTableTIDs\": [" + string.Join(", ", Enumerable.Repeat(TREATS, 5)) + "]}}]}" },
 	};
-	static readonly int[] sm_tids = { COMPANION, EGG, NAMES, SNACK, QUEST_ITEM, EGG_TABLE, EGG_CHEST, SNACK_TABLE, PACK, DAILY };
-	static readonly string[] sm_prefabs = { "Companion", "Egg", "Names", "Snack", "QuestItem", "EggTable", "EggChest", "SnackTable", "Pack", "Daily" };
 
 	readonly string m_previousPath = Application.persistentDataPath;
-	readonly string m_manifest = File.ReadAllText(ManifestPath);
 	readonly GlobalRules m_rules;
 	readonly EventParticipant m_participant = new EventParticipant();
 	readonly RewardData m_granted = new RewardData();
-
-	static string ManifestPath
-	{
-		get { return Path.Combine(Resources.RootPath, "AssetManifestJSON.txt"); }
-	}
-
-	static string Tid(int a_tid)
-	{
-		return "{\"type\": \"TemplateID\", \"fields\": {\"m_TemplateID\": {\"m_uniqueID\": " + a_tid + "}}}";
-	}
 
 	public RewardsTests()
 	{
@@ -61,14 +38,10 @@ public class RewardsTests : SceneTest, IDisposable
 		{
 			File.WriteAllText(Path.Combine(Resources.RootPath, "RewardsTests", resource[0] + ".json"), resource[1]);
 		}
-		File.WriteAllText(ManifestPath, m_manifest.TrimEnd().TrimEnd('}') + string.Concat(sm_tids.Select((a_tid, a_i) => ",\"" + a_tid + "\": \"RewardsTests/" + sm_prefabs[a_i] + ".prefab\"")) + "}");
 		Resources.UnloadUnusedAssets();
+		Manifest()[DAILY] = new AssetPath("RewardsTests/Daily.prefab");
 
-		m_rules = Object.Instantiate(Resources.Load<GameObject>("RewardsTests/Rules")).GetComponent<GlobalRules>();
-		foreach (string icon in new[] { "m_SoftCurrencyIcon", "m_HardCurrencyIcon", "m_SocialCurrencyIcon", "m_PawCoinsIcon", "m_WarCryIcon", "m_FuelIcon", "m_HealthVialCurrencyIcon", "m_RocketBootsCurrencyIcon" })
-		{
-			typeof(GlobalRules).GetField(icon).SetValue(m_rules, new Sprite { name = icon });
-		}
+		m_rules = GlobalRules.Instance();
 		if (!Wallet.Instance().IsReady)
 		{
 			Wallet.Instance().Initialize();
@@ -80,7 +53,6 @@ public class RewardsTests : SceneTest, IDisposable
 	public override void Dispose()
 	{
 		base.Dispose();
-		File.WriteAllText(ManifestPath, m_manifest);
 		Directory.Delete(Path.Combine(Resources.RootPath, "RewardsTests"), true);
 		Resources.UnloadUnusedAssets();
 		if (Directory.Exists(Application.persistentDataPath))
@@ -100,13 +72,15 @@ public class RewardsTests : SceneTest, IDisposable
 		ExecuteEvents.Execute(a_target.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
 	}
 
-	/// <summary>The battle's TurnManager with the fields its battle set-up would give it, and the player's data.</summary>
+	/// <summary>The battle's TurnManager with the fields its battle set-up would give it, its hero and the player's data.</summary>
 	static TurnManager Battle(params (string, object)[] a_fields)
 	{
 		GameObject battle = new GameObject("Battle");
 		battle.SetActive(false);
 		TurnManager.sm_Instance = battle.AddComponent<TurnManager>();
-		foreach ((string field, object value) in a_fields.Append(("m_pPlayerData", Player)).Append(("m_BoardBehavior", battle.AddComponent<BoardBehavior>())))
+		GameObject hero = new GameObject("Hero");
+		hero.transform.SetParent(battle.transform);
+		foreach ((string field, object value) in a_fields.Append(("m_pPlayerData", Player)).Append(("m_BoardBehavior", battle.AddComponent<BoardBehavior>())).Append(("m_pHeroCharacter", hero.AddComponent<HeroCharacter>())))
 		{
 			Set(TurnManager.sm_Instance, field, value);
 		}
@@ -134,7 +108,7 @@ public class RewardsTests : SceneTest, IDisposable
 			Assert.True(((Result)result).RunResult(m_participant));
 
 			Assert.Equal(result.GetQuantity(), currency().Balance - before);
-			Assert.Equal(icon, result.GetIcon().name);
+			Assert.Same(Assert.IsType<Sprite>(typeof(GlobalRules).GetField(icon).GetValue(m_rules)), result.GetIcon());
 			Assert.False(string.IsNullOrEmpty(result.GetName()));
 			Ledger.Entry entry = Exchange.Ledger.Entries.Last();
 			Assert.Equal((Ledger.Reason.Reward, ledgerTag), (entry.m_info.reason, entry.m_info.gameDetails));
@@ -156,10 +130,10 @@ public class RewardsTests : SceneTest, IDisposable
 		new AddQuestItemResult { m_questItemTID = QUEST_ITEM, m_amount = 2 }.RunResult(m_participant);
 		new AddBeaconResult { m_nBeacons = 2 }.RunResult(m_participant);
 		new AddWarPlansResult { m_invasionTID = 77 }.RunResult(m_participant);
-		new AddContainerResult { m_containerTID = EGG_CHEST, m_quantity = 2 }.RunResult(m_participant);
+		new AddContainerResult { m_containerTID = CHEST, m_quantity = 2 }.RunResult(m_participant);
 		new AddXPResult { m_nXP = 6, m_bQueueXP = true }.RunResult(m_participant);
 
-		Assert.Equal((RarityTier.RARE, "TID:" + COMPANION), (Player.Companions.Single().m_eRarity, Player.Companions.Single().m_sPrefabID));
+		Assert.Equal((RarityTier.COMMON, "TID:" + COMPANION), (Player.Companions.Single().m_eRarity, Player.Companions.Single().m_sPrefabID));
 		Assert.Equal(1, Player.Eggs.Single(a_egg => a_egg.m_sPrefabID == "TID:" + EGG).m_nQuantity);
 		Assert.Equal(3, Player.Snacks.Single().m_nQuantity);
 		Assert.Equal(2, Player.GetQuestItemCount(QUEST_ITEM));
@@ -168,7 +142,7 @@ public class RewardsTests : SceneTest, IDisposable
 		Assert.Equal(6, heroCharacter.QueuedXP);
 		Assert.Equal(new[] { 1, 1, 3, 2, 2, 1, 2, 6 }, m_granted.m_rewards.Select(a_reward => a_reward.m_quantity));
 		IRewardResult companion = m_granted.m_rewards[0].m_result;
-		Assert.Equal(("Icon", "Whiskers", RarityTier.RARE), (companion.GetIcon().name, companion.GetName(), companion.GetRarity()));
+		Assert.Equal(("Blank", "Companion", RarityTier.COMMON), (companion.GetIcon().name, companion.GetName(), companion.GetRarity()));
 	}
 
 	[Fact]
@@ -204,7 +178,8 @@ public class RewardsTests : SceneTest, IDisposable
 		PersistManager.Companion companion = CompanionEgg.HatchEgg("TID:" + EGG, 0);
 
 		Assert.Same(companion, Player.Companions.Single());
-		Assert.Equal(("TID:" + COMPANION, RarityTier.EPIC, 2, "Names/Tom"), (companion.m_sPrefabID, companion.m_eRarity, companion.CurrentEvolution, companion.m_sDisplayName));
+		Assert.Equal(("TID:" + COMPANION, RarityTier.COMMON, CharacterType.HEALER), (companion.m_sPrefabID, companion.m_eRarity, companion.m_eCharacterType));
+		Assert.StartsWith("Names/", companion.m_sDisplayName);
 		Assert.Empty(Player.Eggs);
 	}
 
@@ -212,19 +187,16 @@ public class RewardsTests : SceneTest, IDisposable
 	public void StoreCreatorsFromTheCatalogMakeTheirProducts()
 	{
 		Factory factory = Store.Manager.ItemFactory;
-		factory.LoadCatalog("[{\"Sku\": \"pack\", \"Creator\": \"ResultObjectCreator\", \"Fields\": {\"m_resultId\": " + PACK + "}},"
-			+ "{\"Sku\": \"daily\", \"Creator\": \"DailyRewardObjectCreator\", \"Fields\": {\"m_resultId\": " + DAILY + "}},"
-			+ "{\"Sku\": \"boost\", \"Creator\": \"UpgradeCreator\", \"Fields\": {\"m_type\": \"GEMBOOSTER\", \"m_id\": 3}}]");
-		decimal bucks = Wallet.Instance().SpaceBucks.Balance, fuel = Wallet.Instance().Fuel.Balance, gems = Wallet.Instance().SpaceGems.Balance;
+		factory.LoadCatalog("[{\"Sku\": \"daily\", \"Creator\": \"DailyRewardObjectCreator\", \"Fields\": {\"m_resultId\": " + DAILY + "}}]");
+		decimal fuel = Wallet.Instance().Fuel.Balance, gems = Wallet.Instance().SpaceGems.Balance;
 
-		ResultObject pack = (ResultObject)factory.GetCreator<Store.Creator>("pack").Create(new Store.Creator.StoreCreateParams(2, new object[] { "ref" }));
 		factory.GetCreator<Store.Creator>("daily").Create(1, string.Empty, Ledger.Reason.Reward, "daily", 1);
-		factory.GetCreator<Store.Creator>("boost").Create(new Store.Creator.StoreCreateParams(1, null));
-		factory.GetCreator<Store.Creator>("spacecats.gems.100").Create(new Store.Creator.StoreCreateParams(1, new object[] { "ref" }));
+		factory.GetCreator<Store.Creator>("spacecats.upgrade.gemboost").Create(new Store.Creator.StoreCreateParams(1, null));
+		ResultObject pack = (ResultObject)factory.GetCreator<Store.Creator>("spacecats.gems.100").Create(new Store.Creator.StoreCreateParams(2, new object[] { "ref" }));
 
-		Assert.Equal((14m, 3m, 200m), (Wallet.Instance().SpaceBucks.Balance - bucks, Wallet.Instance().Fuel.Balance - fuel, Wallet.Instance().SpaceGems.Balance - gems));
+		Assert.Equal(1, m_rules.m_salvageSettings.GetUpgradePlayerIndex(3));
+		Assert.Equal((3m, 250m), (Wallet.Instance().Fuel.Balance - fuel, Wallet.Instance().SpaceGems.Balance - gems));
 		Assert.Equal(2, pack.Rewards.m_rewards.Count);
-		Assert.Equal(2.0f, m_rules.m_salvageSettings.GetPlayerGemBoostUpgrade().UpgradeModifier);
 	}
 
 	[Fact]
@@ -236,7 +208,7 @@ public class RewardsTests : SceneTest, IDisposable
 		starMap.transform.SetParent(canvas.transform, false);
 		StarMapUI.Instance = starMap.AddComponent<StarMapUI>();
 		SerializedList story = new SerializedList(typeof(Result));
-		story.Add(new AddContainerResult { m_containerTID = EGG_CHEST });
+		story.Add(new AddContainerResult { m_containerTID = CHEST });
 		story.Add(new AddFuelResult { m_nFuel = 4 });
 		bool closed = false;
 
@@ -249,7 +221,7 @@ public class RewardsTests : SceneTest, IDisposable
 
 		Assert.Same(canvas.transform, window.transform.parent);
 		Assert.Equal(new[] { "x1", "x4" }, window.GetComponentsInChildren<Text>().Where(a_text => a_text.text.StartsWith("x")).Select(a_text => a_text.text));
-		Assert.Equal(RarityTier.EPIC, Player.Companions.Single().m_eRarity);
+		Assert.Equal("TID:" + COMPANION, Player.Companions.Single().m_sPrefabID);
 		Assert.Empty(Player.Eggs);
 		Click(window.GetComponentInChildren<Button>());
 		Frames(1);
@@ -290,7 +262,7 @@ public class RewardsTests : SceneTest, IDisposable
 		fade.transform.SetParent(new GameObject("FadeOverlays").transform);
 		Battle(("m_TreasureSpawnPoints", new List<GameObject> { spot }), ("m_centerMostSpawnPoint", center), ("m_FadeOverlays", new[] { fade, fade }), ("m_MapWinSC", 20f), ("m_MapWinHC", 3f));
 		Player.m_pEncounterMap = new PersistManager.EncounterMap();
-		Player.m_pEncounterMap.m_lootCollected.Add("TID:" + EGG_CHEST);
+		Player.m_pEncounterMap.m_lootCollected.Add("TID:" + CHEST);
 		decimal bucks = Wallet.Instance().SpaceBucks.Balance, gems = Wallet.Instance().SpaceGems.Balance;
 		GameObject screen = Object.Instantiate(AssetCacher.Instance().CacheAsset(972554478));
 		Button proceed = screen.GetComponentInChildren<Button>(true);
@@ -306,7 +278,7 @@ public class RewardsTests : SceneTest, IDisposable
 			Frames(40);
 		}
 
-		Assert.Equal(RarityTier.EPIC, Player.Companions.Single().m_eRarity);
+		Assert.Equal("TID:" + COMPANION, Player.Companions.Single().m_sPrefabID);
 		Assert.Equal((bucks + 20, gems + 3), (Wallet.Instance().SpaceBucks.Balance, Wallet.Instance().SpaceGems.Balance));
 		Assert.True(Player.m_pEncounterMap.m_mapCompleteRewardsGiven);
 		Assert.Empty(Player.m_pEncounterMap.m_lootCollected);

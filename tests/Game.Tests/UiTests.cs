@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 
 public class UiTests : SceneTest, IDisposable
 {
-	const int PAW_SWIPE = 9101, PAW_SWIPE_2 = 9102, WHISKERS = 9103, CHEST = 9104, BOOST = 9105;
+	const int PAW_SWIPE = 9101, PAW_SWIPE_2 = 9102, WHISKERS = 9103, CHEST = 1475127011, BOOST = 9105;
 
 	static string Tid(int a_tid)
 	{
@@ -26,11 +26,6 @@ public class UiTests : SceneTest, IDisposable
 		return "{\"m_localizationSection\": \"UiTests\", \"m_localizationKey\": \"" + a_key + "\"}";
 	}
 
-	static string Research(int a_id, string a_upgrades)
-	{
-		return "{\"m_id\": " + a_id + ", \"m_showUpgrade\": true, \"m_title\": " + Loc("Title" + a_id) + ", \"m_description\": " + Loc("Desc" + a_id) + ", \"m_upgradeInfo\": [" + a_upgrades + "]}";
-	}
-
 	// Content prefabs as the game's data would hold them, written beside the shipped resources for a test's run.
 	static readonly string[][] sm_content =
 	{
@@ -38,13 +33,7 @@ public class UiTests : SceneTest, IDisposable
 		new[] { "PawSwipe2", PAW_SWIPE_2.ToString(), "{\"components\": [" + Tid(PAW_SWIPE_2) + ", {\"type\": \"Ability\", \"fields\": {\"m_sName\": " + Loc("PawSwipe") + ", \"m_upgradeCost\": {\"m_Data\": 50}, \"m_abilityUpgradeTIDs\": [" + PAW_SWIPE + ", " + PAW_SWIPE_2 + "]}}]}" },
 		new[] { "Levels", null, "{\"type\": \"LevelTable\", \"fields\": {\"m_Levels\": [{\"m_nLevel\": 1, \"m_nXP\": 0}, {\"m_nLevel\": 2, \"m_nXP\": 100}, {\"m_nLevel\": 3, \"m_nXP\": 200}, {\"m_nLevel\": 4, \"m_nXP\": 300}, {\"m_nLevel\": 5, \"m_nXP\": 400}, {\"m_nLevel\": 6, \"m_nXP\": 500}, {\"m_nLevel\": 7, \"m_nXP\": 600}]}}" },
 		new[] { "Whiskers", WHISKERS.ToString(), "{\"components\": [" + Tid(WHISKERS) + ", {\"type\": \"CompanionCharacter\", \"fields\": {\"m_LevelTable\": {\"resource\": \"UiTests/Levels\"}, \"m_eType\": \"HEALER\", \"m_sDisplayName\": " + Loc("Whiskers") + ", \"m_ActionOptions\": [{\"m_nOptionID\": 1, \"m_eAbilitySlot\": \"BASIC\", \"m_nAbilityTID\": " + PAW_SWIPE + "}]}}]}" },
-		new[] { "Chest", CHEST.ToString(), "{\"components\": [" + Tid(CHEST) + ", {\"type\": \"LootContainer\", \"fields\": {\"m_description\": {\"m_text\": " + Loc("Chest") + "}}}]}" },
 		new[] { "Boost", BOOST.ToString(), "{\"components\": [" + Tid(BOOST) + ", {\"type\": \"BoardBoost\", \"fields\": {\"m_BoostAbility\": {\"ref\": \"Ability\", \"type\": \"Ability\"}}}], \"children\": [{\"name\": \"Ability\", \"components\": [{\"type\": \"Ability\", \"fields\": {\"m_sName\": " + Loc("Boost") + "}}]}]}" },
-		new[] { "Slot", null, "{\"components\": [{\"type\": \"LootContainerSlotUI\", \"fields\": {\"m_descriptionText\": {\"ref\": \"Description\", \"type\": \"Text\"}, \"m_amountText\": {\"ref\": \"Amount\", \"type\": \"Text\"}, \"m_iconImage\": {\"ref\": \"\", \"type\": \"Image\"}}}, {\"type\": \"Image\"}], \"children\": [{\"name\": \"Description\", \"components\": [{\"type\": \"Text\"}]}, {\"name\": \"Amount\", \"components\": [{\"type\": \"Text\"}]}]}" },
-		new[] { "Rules", null, "{\"components\": [{\"type\": \"GlobalRules\", \"fields\": {\"m_salvageSettings\": {\"m_furyBot\": " + Research(1, "{}, {\"m_upgradeModifier\": 1.5, \"m_upgradeCost\": 20}, {\"m_upgradeModifier\": 2, \"m_upgradeCost\": 40}") + ", \"m_combatXP\": " + Research(2, "{}, {\"m_upgradeCost\": 10}") + ", \"m_gemBoost\": " + Research(3, "{}, {\"m_upgradeCost\": 10}") + ", \"m_stardustBoost\": " + Research(4, "{}, {\"m_upgradeCost\": 10}") + ", \"m_secondChance\": " + Research(5, "{}, {\"m_upgradeCost\": 10}") + "}}}]}" },
-		new[] { "ResearchRow", null, "{\"components\": [{\"type\": \"ResearchEntry\", \"fields\": {\"m_icon\": {\"ref\": \"Icon\", \"type\": \"Image\"}, \"m_currencyIcon\": {\"ref\": \"Currency\", \"type\": \"Image\"}, \"m_title\": {\"ref\": \"Title\", \"type\": \"Text\"}, \"m_description\": {\"ref\": \"Description\", \"type\": \"Text\"}, \"m_costAmountText\": {\"ref\": \"Buy/Cost\", \"type\": \"Text\"}, \"m_upgradeAmountText\": {\"ref\": \"Amount\", \"type\": \"Text\"}, \"m_purchaseButton\": {\"ref\": \"Buy\", \"type\": \"Button\"}, \"m_upgradeTextSpawn\": {\"ref\": \"Spawn\"}, \"m_upgradeText\": " + Loc("Upgraded") + "}}], "
-			+ "\"children\": [{\"name\": \"Icon\", \"components\": [{\"type\": \"Image\"}]}, {\"name\": \"Currency\", \"components\": [{\"type\": \"Image\"}]}, {\"name\": \"Title\", \"components\": [{\"type\": \"Text\"}]}, {\"name\": \"Description\", \"components\": [{\"type\": \"Text\"}]}, {\"name\": \"Amount\", \"components\": [{\"type\": \"Text\"}]}, {\"name\": \"Spawn\"}, "
-			+ "{\"name\": \"Buy\", \"components\": [{\"type\": \"Image\"}, {\"type\": \"Button\", \"fields\": {\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": {\"ref\": \"\", \"type\": \"ResearchEntry\"}, \"m_MethodName\": \"OnPurchaseUpgrade\"}]}}}], \"children\": [{\"name\": \"Cost\", \"components\": [{\"type\": \"Text\"}]}]}]}" },
 	};
 
 	static string ManifestPath
@@ -76,7 +65,7 @@ public class UiTests : SceneTest, IDisposable
 	{
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "UiTests-" + Guid.NewGuid());
 		WriteContent(m_manifest);
-		Object.Instantiate(Resources.Load<GameObject>("UiTests/Rules"));
+		GlobalRules.Instance();
 		if (!Wallet.Instance().IsReady)
 		{
 			Wallet.Instance().Initialize();
@@ -117,12 +106,11 @@ public class UiTests : SceneTest, IDisposable
 		return sounds;
 	}
 
+	/// <summary>The audio plugin's objects that the _GlobalScripts hold.</summary>
 	static MasterAudio AudioScene(out PlaylistController a_playlist)
 	{
-		MasterAudio audio = new GameObject("MasterAudio", typeof(MasterAudio)).GetComponent<MasterAudio>();
-		a_playlist = new GameObject("PlaylistController", typeof(PlaylistController)).GetComponent<PlaylistController>();
-		new GameObject("AudioManager", typeof(AudioManager));
-		return audio;
+		a_playlist = GlobalRules.Instance().GetComponentInChildren<PlaylistController>();
+		return GlobalRules.Instance().GetComponentInChildren<MasterAudio>();
 	}
 
 	static void Press<T>(GameObject a_target, ExecuteEvents.EventFunction<T> a_event) where T : IEventSystemHandler
@@ -456,18 +444,20 @@ public class UiTests : SceneTest, IDisposable
 		GameObject screen = new GameObject("Research");
 		screen.SetActive(false);
 		ResearchUI research = screen.AddComponent<ResearchUI>();
-		Set(research, "m_entryPrefab", Resources.Load<ResearchEntry>("UiTests/ResearchRow"));
+		Set(research, "m_entryPrefab", Resources.Load<ResearchEntry>("ui/ResearchEntry"));
 		Set(research, "m_entryParent", screen.transform);
 		screen.SetActive(true);
 		Frames(1);
-		ResearchEntry furyBot = System.Array.Find(screen.GetComponentsInChildren<ResearchEntry>(), a_row => a_row.SalvageInfo.Id == 1);
+		ResearchEntry[] rows = screen.GetComponentsInChildren<ResearchEntry>();
+		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, System.Array.ConvertAll(rows, a_row => a_row.SalvageInfo.Id));
+		ResearchEntry furyBot = rows[0];
 		Assert.Equal("x20", furyBot.transform.Find("Buy/Cost").GetComponent<Text>().text);
 
 		Press(furyBot.transform.Find("Buy").gameObject, ExecuteEvents.pointerClickHandler);
 		Assert.Equal(1, GlobalRules.Instance().m_salvageSettings.GetUpgradePlayerIndex(1));
 		Assert.Equal(10m, coins.Balance);
 		Assert.Equal("x40", furyBot.transform.Find("Buy/Cost").GetComponent<Text>().text);
-		Assert.Equal("1/2", furyBot.transform.Find("Amount").GetComponent<Text>().text);
+		Assert.Equal("1/3", furyBot.transform.Find("Amount").GetComponent<Text>().text);
 		Assert.NotNull(furyBot.transform.Find("Spawn/FloatFanfareText"));
 
 		Press(furyBot.transform.Find("Buy").gameObject, ExecuteEvents.pointerClickHandler);
@@ -535,7 +525,7 @@ public class UiTests : SceneTest, IDisposable
 		GameObject grid = new GameObject("Grid");
 		grid.transform.SetParent(window.transform, false);
 		Set(backpack, "m_containerGrid", grid);
-		Set(backpack, "m_lootContainerSlotPrefab", Resources.Load<GameObject>("UiTests/Slot"));
+		Set(backpack, "m_lootContainerSlotPrefab", Resources.Load<GameObject>("ui/LootContainerSlot"));
 		Set(backpack, "m_noItemsText", new GameObject("NoItems").AddComponent<Text>());
 		Set(backpack, "m_onLootCollect", Group("Loot_Collect"));
 		Set(backpack, "m_onLootInBag", Group("Loot_InBag"));
@@ -545,7 +535,7 @@ public class UiTests : SceneTest, IDisposable
 		Assert.True(window.activeSelf);
 		Assert.Equal(2, grid.transform.childCount);
 		Text[] first = grid.transform.GetChild(0).GetComponentsInChildren<Text>();
-		Assert.Equal(new LocalizationText("UiTests", "Chest").Text, first[0].text);
+		Assert.Equal(new LocalizationText("Rewards", "Chest").Text, first[0].text);
 		Assert.Equal(" x2", first[1].text);
 		Assert.Equal(" x1", grid.transform.GetChild(1).GetComponentsInChildren<Text>()[1].text);
 		backpack.LootCollected();
