@@ -14,69 +14,15 @@ using Object = UnityEngine.Object;
 
 public class UiTests : SceneTest, IDisposable
 {
-	const int PAW_SWIPE = 9101, PAW_SWIPE_2 = 9102, WHISKERS = 9103, CHEST = 9104, BOOST = 9105;
+	const int CHEST = 1475127011;
+	const int HERO_ATTACK = 1475128001, COMPANION_ATTACK = 1475128003, BOOST = 1475128006, COMPANION = 1475128007;
 
-	static string Tid(int a_tid)
-	{
-		return "{\"type\": \"TemplateID\", \"fields\": {\"m_TemplateID\": {\"m_uniqueID\": " + a_tid + "}}}";
-	}
-
-	static string Loc(string a_key)
-	{
-		return "{\"m_localizationSection\": \"UiTests\", \"m_localizationKey\": \"" + a_key + "\"}";
-	}
-
-	static string Research(int a_id, string a_upgrades)
-	{
-		return "{\"m_id\": " + a_id + ", \"m_showUpgrade\": true, \"m_title\": " + Loc("Title" + a_id) + ", \"m_description\": " + Loc("Desc" + a_id) + ", \"m_upgradeInfo\": [" + a_upgrades + "]}";
-	}
-
-	// Content prefabs as the game's data would hold them, written beside the shipped resources for a test's run.
-	static readonly string[][] sm_content =
-	{
-		new[] { "PawSwipe", PAW_SWIPE.ToString(), "{\"components\": [" + Tid(PAW_SWIPE) + ", {\"type\": \"Ability\", \"fields\": {\"m_sName\": " + Loc("PawSwipe") + ", \"m_upgradeTID\": " + PAW_SWIPE_2 + ", \"m_upgradeCost\": {\"m_Data\": 50}, \"m_abilityUpgradeTIDs\": [" + PAW_SWIPE + ", " + PAW_SWIPE_2 + "]}}]}" },
-		new[] { "PawSwipe2", PAW_SWIPE_2.ToString(), "{\"components\": [" + Tid(PAW_SWIPE_2) + ", {\"type\": \"Ability\", \"fields\": {\"m_sName\": " + Loc("PawSwipe") + ", \"m_upgradeCost\": {\"m_Data\": 50}, \"m_abilityUpgradeTIDs\": [" + PAW_SWIPE + ", " + PAW_SWIPE_2 + "]}}]}" },
-		new[] { "Levels", null, "{\"type\": \"LevelTable\", \"fields\": {\"m_Levels\": [{\"m_nLevel\": 1, \"m_nXP\": 0}, {\"m_nLevel\": 2, \"m_nXP\": 100}, {\"m_nLevel\": 3, \"m_nXP\": 200}, {\"m_nLevel\": 4, \"m_nXP\": 300}, {\"m_nLevel\": 5, \"m_nXP\": 400}, {\"m_nLevel\": 6, \"m_nXP\": 500}, {\"m_nLevel\": 7, \"m_nXP\": 600}]}}" },
-		new[] { "Whiskers", WHISKERS.ToString(), "{\"components\": [" + Tid(WHISKERS) + ", {\"type\": \"CompanionCharacter\", \"fields\": {\"m_LevelTable\": {\"resource\": \"UiTests/Levels\"}, \"m_eType\": \"HEALER\", \"m_sDisplayName\": " + Loc("Whiskers") + ", \"m_ActionOptions\": [{\"m_nOptionID\": 1, \"m_eAbilitySlot\": \"BASIC\", \"m_nAbilityTID\": " + PAW_SWIPE + "}]}}]}" },
-		new[] { "Chest", CHEST.ToString(), "{\"components\": [" + Tid(CHEST) + ", {\"type\": \"LootContainer\", \"fields\": {\"m_description\": {\"m_text\": " + Loc("Chest") + "}}}]}" },
-		new[] { "Boost", BOOST.ToString(), "{\"components\": [" + Tid(BOOST) + ", {\"type\": \"BoardBoost\", \"fields\": {\"m_BoostAbility\": {\"ref\": \"Ability\", \"type\": \"Ability\"}}}], \"children\": [{\"name\": \"Ability\", \"components\": [{\"type\": \"Ability\", \"fields\": {\"m_sName\": " + Loc("Boost") + "}}]}]}" },
-		new[] { "Slot", null, "{\"components\": [{\"type\": \"LootContainerSlotUI\", \"fields\": {\"m_descriptionText\": {\"ref\": \"Description\", \"type\": \"Text\"}, \"m_amountText\": {\"ref\": \"Amount\", \"type\": \"Text\"}, \"m_iconImage\": {\"ref\": \"\", \"type\": \"Image\"}}}, {\"type\": \"Image\"}], \"children\": [{\"name\": \"Description\", \"components\": [{\"type\": \"Text\"}]}, {\"name\": \"Amount\", \"components\": [{\"type\": \"Text\"}]}]}" },
-		new[] { "Rules", null, "{\"components\": [{\"type\": \"GlobalRules\", \"fields\": {\"m_salvageSettings\": {\"m_furyBot\": " + Research(1, "{}, {\"m_upgradeModifier\": 1.5, \"m_upgradeCost\": 20}, {\"m_upgradeModifier\": 2, \"m_upgradeCost\": 40}") + ", \"m_combatXP\": " + Research(2, "{}, {\"m_upgradeCost\": 10}") + ", \"m_gemBoost\": " + Research(3, "{}, {\"m_upgradeCost\": 10}") + ", \"m_stardustBoost\": " + Research(4, "{}, {\"m_upgradeCost\": 10}") + ", \"m_secondChance\": " + Research(5, "{}, {\"m_upgradeCost\": 10}") + "}}}]}" },
-		new[] { "ResearchRow", null, "{\"components\": [{\"type\": \"ResearchEntry\", \"fields\": {\"m_icon\": {\"ref\": \"Icon\", \"type\": \"Image\"}, \"m_currencyIcon\": {\"ref\": \"Currency\", \"type\": \"Image\"}, \"m_title\": {\"ref\": \"Title\", \"type\": \"Text\"}, \"m_description\": {\"ref\": \"Description\", \"type\": \"Text\"}, \"m_costAmountText\": {\"ref\": \"Buy/Cost\", \"type\": \"Text\"}, \"m_upgradeAmountText\": {\"ref\": \"Amount\", \"type\": \"Text\"}, \"m_purchaseButton\": {\"ref\": \"Buy\", \"type\": \"Button\"}, \"m_upgradeTextSpawn\": {\"ref\": \"Spawn\"}, \"m_upgradeText\": " + Loc("Upgraded") + "}}], "
-			+ "\"children\": [{\"name\": \"Icon\", \"components\": [{\"type\": \"Image\"}]}, {\"name\": \"Currency\", \"components\": [{\"type\": \"Image\"}]}, {\"name\": \"Title\", \"components\": [{\"type\": \"Text\"}]}, {\"name\": \"Description\", \"components\": [{\"type\": \"Text\"}]}, {\"name\": \"Amount\", \"components\": [{\"type\": \"Text\"}]}, {\"name\": \"Spawn\"}, "
-			+ "{\"name\": \"Buy\", \"components\": [{\"type\": \"Image\"}, {\"type\": \"Button\", \"fields\": {\"m_OnClick\": {\"m_PersistentCalls\": [{\"m_Target\": {\"ref\": \"\", \"type\": \"ResearchEntry\"}, \"m_MethodName\": \"OnPurchaseUpgrade\"}]}}}], \"children\": [{\"name\": \"Cost\", \"components\": [{\"type\": \"Text\"}]}]}]}" },
-	};
-
-	static string ManifestPath
-	{
-		get { return Path.Combine(Resources.RootPath, "AssetManifestJSON.txt"); }
-	}
-
-	/// <summary>Writes the test content beside the resources and registers its template IDs.</summary>
-	static void WriteContent(string a_manifest)
-	{
-		Directory.CreateDirectory(Path.Combine(Resources.RootPath, "UiTests"));
-		string entries = "";
-		foreach (string[] content in sm_content)
-		{
-			File.WriteAllText(Path.Combine(Resources.RootPath, "UiTests", content[0] + ".json"), content[2]);
-			if (content[1] != null)
-			{
-				entries += ", \"" + content[1] + "\": \"UiTests/" + content[0] + ".prefab\"";
-			}
-		}
-		File.WriteAllText(ManifestPath, a_manifest.TrimEnd().TrimEnd('}') + entries + "}");
-		Resources.UnloadUnusedAssets();
-	}
-
-	private readonly string m_manifest = File.ReadAllText(ManifestPath);
 	private readonly string m_previousPath = Application.persistentDataPath;
 
 	public UiTests()
 	{
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "UiTests-" + Guid.NewGuid());
-		WriteContent(m_manifest);
-		Object.Instantiate(Resources.Load<GameObject>("UiTests/Rules"));
+		GlobalRules.Instance();
 		if (!Wallet.Instance().IsReady)
 		{
 			Wallet.Instance().Initialize();
@@ -86,7 +32,6 @@ public class UiTests : SceneTest, IDisposable
 	public override void Dispose()
 	{
 		base.Dispose();
-		File.WriteAllText(ManifestPath, m_manifest);
 		if (Directory.Exists(Application.persistentDataPath))
 		{
 			Directory.Delete(Application.persistentDataPath, true);
@@ -117,12 +62,11 @@ public class UiTests : SceneTest, IDisposable
 		return sounds;
 	}
 
+	/// <summary>The audio plugin's objects that the _GlobalScripts hold.</summary>
 	static MasterAudio AudioScene(out PlaylistController a_playlist)
 	{
-		MasterAudio audio = new GameObject("MasterAudio", typeof(MasterAudio)).GetComponent<MasterAudio>();
-		a_playlist = new GameObject("PlaylistController", typeof(PlaylistController)).GetComponent<PlaylistController>();
-		new GameObject("AudioManager", typeof(AudioManager));
-		return audio;
+		a_playlist = GlobalRules.Instance().GetComponentInChildren<PlaylistController>();
+		return GlobalRules.Instance().GetComponentInChildren<MasterAudio>();
 	}
 
 	static void Press<T>(GameObject a_target, ExecuteEvents.EventFunction<T> a_event) where T : IEventSystemHandler
@@ -403,10 +347,10 @@ public class UiTests : SceneTest, IDisposable
 		root.SetActive(false);
 		new GameObject("Skeleton", typeof(Animator)).transform.SetParent(root.transform, false);
 		HeroCharacter hero = root.AddComponent<HeroCharacter>();
-		Set(hero, "m_LevelTable", Resources.Load<LevelTable>("UiTests/Levels"));
+		Set(hero, "m_LevelTable", Resources.Load<LevelTable>("Battle/HeroLevels"));
 		Set(hero, "m_nXP", (a_level - 1) * 100);
 		PersistManager.Instance().GetPlayerData().m_nXP = (a_level - 1) * 100;
-		hero.m_ActionOptions.Add(new ActionOption { m_nOptionID = 1, m_eAbilitySlot = AbilitySlot.BASIC, m_nAbilityTID = PAW_SWIPE });
+		hero.m_ActionOptions.Add(new ActionOption { m_nOptionID = 1, m_eAbilitySlot = AbilitySlot.BASIC, m_nAbilityTID = HERO_ATTACK });
 		root.SetActive(true);
 		return hero;
 	}
@@ -422,7 +366,7 @@ public class UiTests : SceneTest, IDisposable
 		CatsCurrency gems = Wallet.Instance().SpaceGems;
 		gems.Subtract((int)gems.Balance, new Accounting.PurchaseInfo());
 		int upgrades = 0;
-		UpgradeSkillUI window = crew.ShowUpgradeSkill(hero, Content<Ability>(PAW_SWIPE), option, () => upgrades++);
+		UpgradeSkillUI window = crew.ShowUpgradeSkill(hero, Content<Ability>(HERO_ATTACK), option, () => upgrades++);
 		GameObject button = window.transform.Find("UpgradeButton").gameObject;
 		Frames(1);
 
@@ -456,18 +400,20 @@ public class UiTests : SceneTest, IDisposable
 		GameObject screen = new GameObject("Research");
 		screen.SetActive(false);
 		ResearchUI research = screen.AddComponent<ResearchUI>();
-		Set(research, "m_entryPrefab", Resources.Load<ResearchEntry>("UiTests/ResearchRow"));
+		Set(research, "m_entryPrefab", Resources.Load<ResearchEntry>("ui/ResearchEntry"));
 		Set(research, "m_entryParent", screen.transform);
 		screen.SetActive(true);
 		Frames(1);
-		ResearchEntry furyBot = System.Array.Find(screen.GetComponentsInChildren<ResearchEntry>(), a_row => a_row.SalvageInfo.Id == 1);
+		ResearchEntry[] rows = screen.GetComponentsInChildren<ResearchEntry>();
+		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, System.Array.ConvertAll(rows, a_row => a_row.SalvageInfo.Id));
+		ResearchEntry furyBot = rows[0];
 		Assert.Equal("x20", furyBot.transform.Find("Buy/Cost").GetComponent<Text>().text);
 
 		Press(furyBot.transform.Find("Buy").gameObject, ExecuteEvents.pointerClickHandler);
 		Assert.Equal(1, GlobalRules.Instance().m_salvageSettings.GetUpgradePlayerIndex(1));
 		Assert.Equal(10m, coins.Balance);
 		Assert.Equal("x40", furyBot.transform.Find("Buy/Cost").GetComponent<Text>().text);
-		Assert.Equal("1/2", furyBot.transform.Find("Amount").GetComponent<Text>().text);
+		Assert.Equal("1/3", furyBot.transform.Find("Amount").GetComponent<Text>().text);
 		Assert.NotNull(furyBot.transform.Find("Spawn/FloatFanfareText"));
 
 		Press(furyBot.transform.Find("Buy").gameObject, ExecuteEvents.pointerClickHandler);
@@ -477,9 +423,9 @@ public class UiTests : SceneTest, IDisposable
 
 	static PersistManager.Companion Companion(RarityTier a_rarity, int a_xp, int a_level)
 	{
-		PersistManager.Companion companion = new PersistManager.Companion("TID:" + WHISKERS);
+		PersistManager.Companion companion = new PersistManager.Companion("TID:" + COMPANION);
 		companion.m_eRarity = a_rarity;
-		companion.m_eCharacterType = CharacterType.HEALER;
+		companion.m_eCharacterType = CharacterType.ATTACKER;
 		companion.SetXP(a_xp, a_level);
 		PersistManager.Instance().GetPlayerData().AddCompanion(EconomyEventTransactionType.Loot, EconomyEventReason.Unknown, companion);
 		return companion;
@@ -511,8 +457,15 @@ public class UiTests : SceneTest, IDisposable
 		first.SetViewState(CharacterGridItem.ViewState.Stats);
 		Assert.True(first.transform.Find("Stats").gameObject.activeSelf);
 		Assert.Equal(0.5f, first.transform.Find("Stats/XP").GetComponent<Image>().fillAmount, 3);
-		Assert.Equal(PAW_SWIPE, first.transform.Find("Stats/Ability0/Popup").GetComponent<UI.InfoPopups.InfoPopupContent.AbilityInfoPopupSetter>().AbilityPrefab.GetComponent<TemplateID>().TID);
+		Assert.Equal(COMPANION_ATTACK, first.transform.Find("Stats/Ability0/Popup").GetComponent<UI.InfoPopups.InfoPopupContent.AbilityInfoPopupSetter>().AbilityPrefab.GetComponent<TemplateID>().TID);
 		Assert.NotEqual(Snack.Category.NONE, rare.m_likedSnackCategory);
+
+		// Its ability opens the upgrade window over a still copy of the companion.
+		Hud();
+		UpgradeSkillUI window = catalog.ShowUpgradeSkill(first, Content<Ability>(COMPANION_ATTACK), new ActionOption { m_nOptionID = 1, m_nAbilityTID = COMPANION_ATTACK }, null);
+		Frames(1);
+		Assert.True(window.Visible);
+		Assert.False(first.CharacterInstance.GetComponent<ComboBehavior>().enabled);
 	}
 
 	[Fact]
@@ -535,7 +488,7 @@ public class UiTests : SceneTest, IDisposable
 		GameObject grid = new GameObject("Grid");
 		grid.transform.SetParent(window.transform, false);
 		Set(backpack, "m_containerGrid", grid);
-		Set(backpack, "m_lootContainerSlotPrefab", Resources.Load<GameObject>("UiTests/Slot"));
+		Set(backpack, "m_lootContainerSlotPrefab", Resources.Load<GameObject>("ui/LootContainerSlot"));
 		Set(backpack, "m_noItemsText", new GameObject("NoItems").AddComponent<Text>());
 		Set(backpack, "m_onLootCollect", Group("Loot_Collect"));
 		Set(backpack, "m_onLootInBag", Group("Loot_InBag"));
@@ -545,7 +498,7 @@ public class UiTests : SceneTest, IDisposable
 		Assert.True(window.activeSelf);
 		Assert.Equal(2, grid.transform.childCount);
 		Text[] first = grid.transform.GetChild(0).GetComponentsInChildren<Text>();
-		Assert.Equal(new LocalizationText("UiTests", "Chest").Text, first[0].text);
+		Assert.Equal(new LocalizationText("Rewards", "Chest").Text, first[0].text);
 		Assert.Equal(" x2", first[1].text);
 		Assert.Equal(" x1", grid.transform.GetChild(1).GetComponentsInChildren<Text>()[1].text);
 		backpack.LootCollected();
