@@ -52,11 +52,23 @@ public class InvasionListUI : BaseWindow
 			{
 				InvasionEventEntry entry = Instantiate(m_entryPrefab) as InvasionEventEntry;
 				entry.transform.SetParent(m_entryParent, false);
-				entry.Init(invasion, m_infoParent);
 				m_entries.Add(entry);
+				invasion.OnInvasionUpdated += OnInvasionUpdated;
+				entry.Init(invasion, m_infoParent);
 			}
 		}
 		UIUtils.SetActive(m_noInvasionsParent, m_entries.Count == 0);
+	}
+
+	/// <summary>Redraws the entry of an invasion whose data has arrived.</summary>
+	private void OnInvasionUpdated(InvasionInstance a_invasion)
+	{
+		m_entries.Find(e => e.Instance == a_invasion).Refresh();
+	}
+
+	private void OnDestroy()
+	{
+		m_entries.ForEach(e => e.Instance.OnInvasionUpdated -= OnInvasionUpdated);
 	}
 
 	public void OnCloseButton()

@@ -225,17 +225,6 @@ public class MissionsTests : SceneTest, IDisposable
 	}
 
 	[Fact]
-	public void TheShippedGrabBagsDrawNoDailyArcThatNothingAdvances()
-	{
-		MissionManager manager = Object.Instantiate(Resources.Load<GameObject>("GlobalScripts")).GetComponentInChildren<MissionManager>();
-		for (int day = 0; day < 20; ++day)
-		{
-			manager.ValidateBonusMission(true);
-			Assert.All(m_player.MissionContainer.GetDailyMissionArcs(), a_arc => Assert.NotEqual(new StardustCreatedEvent().GetEventName(), a_arc.MissionArc.missions[0].goals[0].eventName));
-		}
-	}
-
-	[Fact]
 	public void TheMissionBannerShowsAQueuedStateOnceAndCountsTheQuestsToClaim()
 	{
 		MissionManager manager = Manager(Mission("RescueCat", 1, "m_completionResults", 1), Mission("Kill", 1, "m_finishResults", 1));

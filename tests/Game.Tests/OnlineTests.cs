@@ -77,13 +77,6 @@ public class OnlineTests : SceneTest
 		return SocialServer.FindByPID(Social.localUser.id);
 	}
 
-	/// <summary>The game's own _GlobalScripts, from the shipped prefab, in place of the test's rules.</summary>
-	static void ShippedGlobalScripts()
-	{
-		Object.DestroyImmediate(GameObject.Find("_GlobalScripts"));
-		Object.Instantiate(AssetFactory.Instance().LoadAsset<GameObject>("GlobalScripts.prefab")).name = "_GlobalScripts";
-	}
-
 	static void Hud()
 	{
 		HudController.instance = Object.Instantiate(Resources.Load<GameObject>("OnlineTestsHud")).GetComponent<HudController>();
@@ -404,58 +397,58 @@ public class OnlineTests : SceneTest
 	[Fact]
 	public void AnInvasionsEntryShowsItsTeleporterWhoseWarCryButtonWorksOnceLoggedIn()
 	{
-		ShippedGlobalScripts();
+		Hud();
 		LogIn();
 		CreateInvasionRequest create = new CreateInvasionRequest { m_userHandleID = WithHandle().HandleID };
 		create.m_mobData.Add(new InvasionMobBattleData { m_uniqueId = 0 });
-		InvasionNetworkCalls.CreateInvasion(create, null);
-		InvasionManager.Instance.RefreshInvasions(null);
-		InvasionManager.Instance.Invasions.ForEach(a_invasion => a_invasion.GetInvasion(null));
+		InvasionOperationResponse created = null;
+		InvasionNetworkCalls.CreateInvasion(create, (a_sent, a_answer) => created = a_answer);
+		CatsCurrency warCries = Wallet.Instance().WarCry;
+		warCries.Subtract((int)warCries.Balance, CatsCurrencyHelper.CreatePurchaseInfo(Accounting.Ledger.Reason.Consume));
+		warCries.Add(1, CatsCurrencyHelper.CreatePurchaseInfo(Accounting.Ledger.Reason.Reward));
 
+		// The list opens before the invasion's data has come; its entry shows the teleporter once it has.
 		GlobalRules.Instance().InvasionGlobalData.CreateInvasionListUI(new GameObject("Canvas").transform);
 		Frames(2);
-		InvasionTeleporterView teleporter = Object.FindObjectOfType<InvasionEventEntry>().GetComponentInChildren<InvasionTeleporterView>(true);
+		InvasionEventEntry entry = Object.FindObjectsOfType<InvasionEventEntry>().Single(e => e.Instance.InvasionRef.m_invasionID == created.m_invasionData.m_invasionRef.m_invasionID);
+		InvasionTeleporterView teleporter = entry.GetComponentInChildren<InvasionTeleporterView>(true);
 		Assert.True(teleporter.gameObject.activeInHierarchy);
-		Assert.True(teleporter.GetComponentInChildren<Button>().interactable);
+		Assert.True(entry.transform.Find("Progress").gameObject.activeSelf);
+		int teleporters = entry.Instance.TeleporterCount;
+
+		Button warCry = teleporter.GetComponentInChildren<Button>();
+		Click(warCry);
+		Assert.Equal(new[] { "ExtendPurchaseText" }, Prompts());
+		Click(Popups()[0].transform.Find("Yes"));
+		Frames(2);
+		Assert.Equal((teleporters + 1, 0m), (entry.Instance.TeleporterCount, warCries.Balance));
+		Click(warCry);
+		Assert.Empty(Prompts());
 	}
 
 	[Fact]
-	public void PushAndLocalNotesAreScheduled()
+	public void ANewPlayersPushNotesAreScheduledOnPauseWithTheirShippedTextsAndCancelledOnResume()
 	{
-		LoginClient.Instance().Login(AuthenProvider.AP_ANON, false, false);
-		PersistManager.PlayerData player = PersistManager.Instance().GetPlayerData();
-		player.m_pushNotificationsEnabled = true;
-		player.m_markAllTutorialsSeen = true;
+		PersistManager.Instance().GetPlayerData().m_markAllTutorialsSeen = true;
+		LogIn();
+		MissionManager.Instance.ValidateBonusMission(false);
 		PushNotificationManager push = MonoSingleton<PushNotificationManager>.Instance;
-		PushNotificationManager.NotificationDisplayData reminder = new PushNotificationManager.NotificationDisplayData { m_title = new LocalizationText("Push", "Title"), m_body = new LocalizationText("Push", "ComeBack") };
-		Set(push, "m_playGameReminderDisplayData", new List<PushNotificationManager.NotificationDisplayData> { reminder });
-		Set(push, "m_enableFuelFilledNotification", false);
-		Set(push, "m_enableQuestTimerExpirationNotification", false);
-		Frames(1);
 		Assert.True(push.PushNotificationsEnabled);
 		Assert.Equal(KIClientPN.Instance().Token, LoginClient.Instance().PushToken);
 
 		push.OnApplicationPause(true);
-		KIClientPN.LocalNotification note = KIClientPN.Instance().Scheduled[PushNotificationManager.PLAY_GAME_REMINDER_ID];
-		Assert.Equal(4 * 24 * 3600, note.Seconds);
-		Assert.Equal("ComeBack", note.Body);
+		Dictionary<int, KIClientPN.LocalNotification> notes = KIClientPN.Instance().Scheduled;
+		KIClientPN.LocalNotification reminder = notes[PushNotificationManager.PLAY_GAME_REMINDER_ID];
+		Assert.Equal((4 * 24 * 3600, "PlayReminderTitle", "PlayReminderBody"), (reminder.Seconds, reminder.Title, reminder.Body));
+		Assert.Equal(("QuestTimerTitle", "QuestTimerBody"), (notes[PushNotificationManager.QUEST_TIMER_EXPIRATION_ID].Title, notes[PushNotificationManager.QUEST_TIMER_EXPIRATION_ID].Body));
 		push.OnApplicationPause(false);
 		Assert.Empty(KIClientPN.Instance().Scheduled);
 	}
 
 	[Fact]
-	public void TheShippedGlobalScriptsScheduleANewPlayersNotesAndShowFriendPopupsWithTheirTexts()
+	public void TheShippedFriendManagerShowsFriendPopupsWithTheirTexts()
 	{
-		ShippedGlobalScripts();
-		PersistManager.Instance().GetPlayerData().m_markAllTutorialsSeen = true;
 		LogIn();
-		MissionManager.Instance.ValidateBonusMission(false);
-
-		MonoSingleton<PushNotificationManager>.Instance.OnApplicationPause(true);
-		Dictionary<int, KIClientPN.LocalNotification> notes = KIClientPN.Instance().Scheduled;
-		Assert.Equal(("PlayReminderTitle", "PlayReminderBody"), (notes[PushNotificationManager.PLAY_GAME_REMINDER_ID].Title, notes[PushNotificationManager.PLAY_GAME_REMINDER_ID].Body));
-		Assert.Equal(("QuestTimerTitle", "QuestTimerBody"), (notes[PushNotificationManager.QUEST_TIMER_EXPIRATION_ID].Title, notes[PushNotificationManager.QUEST_TIMER_EXPIRATION_ID].Body));
-
 		WithHandle();
 		KIWrapUser bob = null;
 		FriendManager.Instance.LoadUser(SocialServer.AddPlayer("Bob", "Bob" + Guid.NewGuid().ToString("N")).PID, null, a_user => bob = a_user);

@@ -301,7 +301,7 @@ public class RewardsTests : SceneTest, IDisposable
 			Image fade = new GameObject("Fade").AddComponent<Image>();
 			fade.transform.SetParent(new GameObject("FadeOverlays").transform);
 			Player.m_pEncounterMap = new PersistManager.EncounterMap { m_nEncounterMapID = MAP };
-			Battle(("m_MapTID", MAP), ("m_pHeroCharacter", new GameObject("Hero").AddComponent<HeroCharacter>()), ("m_MapUI", new GameObject("MapUI").AddComponent<MapUI>()), ("m_ScreenTop", new GameObject("ScreenTop")), ("m_TreasureSpawnPoints", new List<GameObject>()),
+			Battle(("m_MapTID", MAP), ("m_MapUI", new GameObject("MapUI").AddComponent<MapUI>()), ("m_ScreenTop", new GameObject("ScreenTop")), ("m_TreasureSpawnPoints", new List<GameObject>()),
 				("m_centerMostSpawnPoint", center), ("m_FadeOverlays", new[] { fade, fade }), ("m_MapWinSC", 20f), ("m_MapWinHC", 3f)).EndMap(BattleLeaveReason.WIN, false, true, BattleLeaveReason.WIN);
 			Assert.Equal(win, MissionsTests.FirstGoalCounts(arcs)[0]);
 			Frames(10);

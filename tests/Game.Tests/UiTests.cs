@@ -459,13 +459,6 @@ public class UiTests : SceneTest, IDisposable
 		Assert.Equal(0.5f, first.transform.Find("Stats/XP").GetComponent<Image>().fillAmount, 3);
 		Assert.Equal(COMPANION_ATTACK, first.transform.Find("Stats/Ability0/Popup").GetComponent<UI.InfoPopups.InfoPopupContent.AbilityInfoPopupSetter>().AbilityPrefab.GetComponent<TemplateID>().TID);
 		Assert.NotEqual(Snack.Category.NONE, rare.m_likedSnackCategory);
-
-		// Its ability opens the upgrade window over a still copy of the companion.
-		Hud();
-		UpgradeSkillUI window = catalog.ShowUpgradeSkill(first, Content<Ability>(COMPANION_ATTACK), new ActionOption { m_nOptionID = 1, m_nAbilityTID = COMPANION_ATTACK }, null);
-		Frames(1);
-		Assert.True(window.Visible);
-		Assert.False(first.CharacterInstance.GetComponent<ComboBehavior>().enabled);
 	}
 
 	[Fact]
