@@ -69,6 +69,7 @@ public class AddRocketBootsResult : Result, IRewardResult
         else
         {
             Platform.Logging.Logger.LogError("AddRocketBootsResult", "Wallet isn't ready.");
+            return false;
         }
 
         //Make loot aware
