@@ -29,7 +29,7 @@ public class AnyCompanionLevelCondition : PopupCondition
 		var companions = playerData.Companions;
 		if (companions == null || companions.Count == 0)
 		{
-			return false;
+			return m_NOT;
 		}
 		
 		bool hasAnyCompanionAtLevel = false;
