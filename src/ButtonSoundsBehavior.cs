@@ -93,7 +93,10 @@ public class ButtonSoundsBehavior : MonoBehaviour, IPointerDownHandler, IPointer
 		// play the disabled sound if the linked selectable is also disabled
 		if(m_selectable && !m_selectable.interactable)
 		{
-			m_onClickWhileDisabled.Play();
+			if(m_onClickWhileDisabled != null && m_onClickWhileDisabled.m_soundBank != 0)
+			{
+				m_onClickWhileDisabled.Play();
+			}
 		}
 		// otherwise play the default click sound
 		else if(m_onClick != null && m_onClick.m_soundBank != 0)
