@@ -16,7 +16,7 @@ public class CharacterStatDisplayData : ScriptableObject
 	{
 		public RarityTier m_rarity = RarityTier.INVALID;
 		public Vector3 m_offset;
-		public Vector3 m_scaling = new Vector3(1.0f, 10.0f, 1.0f);
+		public Vector3 m_scaling = new Vector3(1.0f, 1.0f, 1.0f);
 		public Sprite[] m_starSprites = new Sprite[5];
 	}
 
