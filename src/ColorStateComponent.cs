@@ -53,7 +53,11 @@ public class ColorStateComponent : MonoBehaviour
 
     public void SetState(string a_stateName)
     {
-        this.SetState(this.FindStateIndex(a_stateName));
+        int stateIndex = this.FindStateIndex(a_stateName);
+        if (stateIndex >= 0)
+        {
+            this.SetState(stateIndex);
+        }
     }
 
     private int FindStateIndex(string a_sateName)
