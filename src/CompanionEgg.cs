@@ -88,7 +88,7 @@ public class CompanionEgg : MonoBehaviour {
         }
 
         Prefab chosen = PickRandomPrefab(a_nSeed);
-        if (chosen.m_iCompanionPrefab == 0) {
+        if (chosen == null || chosen.m_iCompanionPrefab == 0 || chosen.companionCharacter == null) {
             Logger.LogError("CompanionEgg", "Prefab is missing TemplateID component.");
             return null;
         }
