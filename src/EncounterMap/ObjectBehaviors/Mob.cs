@@ -287,6 +287,7 @@ namespace EncounterMap.ObjectBehaviors
 				if ( primarySpawn.GetMob() == null )
 				{
 					Logger.LogError( "Mob", "Spawn: object " + name + " found primary target in encounter " + EncounterData.name + " but the PT char is missing a character component" );
+					return;
 				}
 				if ( primarySpawn.GetMob().GetLevelTable() == null )
 				{
@@ -447,7 +448,7 @@ namespace EncounterMap.ObjectBehaviors
 			if ( m_spawnData.m_playSpawnEffect )
 			{
 				GameObject			o		= GetTeleportEffect();
-				GameObject			obj		= GameObject.Instantiate( o ) as GameObject;
+				GameObject			obj		= o != null ? GameObject.Instantiate( o ) as GameObject : null;
 				if ( obj != null )
 				{
 					TeleportEffect		te		= obj.GetComponent<TeleportEffect>();
@@ -610,6 +611,10 @@ namespace EncounterMap.ObjectBehaviors
 			if ( valid )
 			{
 				m_PersistData.m_pendingHealthDamagePercent += a_percentage;
+				if ( IsPrimaryTargetMob() )
+				{
+					m_PersistData.m_pendingHealthDamagePercent = Mathf.Min( m_PersistData.m_pendingHealthDamagePercent, 1.0f - PRIMARY_ENCOUNTER_MIN_DMG_PERCENTAGE );
+				}
 				if ( m_PersistData.m_pendingHealthDamagePercent >= 1.0f )
 				{
 					//If Spawns on death is set to true then a new 
@@ -880,7 +885,7 @@ namespace EncounterMap.ObjectBehaviors
 				bool useReducedSearch			= false;
 				int	 searchDepth				= 0;	// Search as deep as you can
 
-				if ( m_parentMap.PlayerComponent.ParentTile.MapPoint.Distance( ParentTile.MapPoint ) >= m_reducedAStarDistance )
+				if ( m_parentMap.PlayerComponent.ParentTile != null && m_parentMap.PlayerComponent.ParentTile.MapPoint.Distance( ParentTile.MapPoint ) >= m_reducedAStarDistance )
 				{
 					useReducedSearch			= true;
 					searchDepth					= m_reducedAStarSearchDepth;
