@@ -116,6 +116,7 @@ namespace EncounterMap.ObjectBehaviors
 
 			for (int i = 0; i < m_spawnData.m_startingSize - 1; i++)
 			{
+				m_TurnRatioCounter = -1;
 				OnTurn();
 			}
 		}
@@ -131,7 +132,6 @@ namespace EncounterMap.ObjectBehaviors
 				{
 					surroundingTiles.RemoveAt(i);
 					i--;
-					break;
 				}
 			}
 
