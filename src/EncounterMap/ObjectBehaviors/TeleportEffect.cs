@@ -53,7 +53,9 @@ namespace EncounterMap.ObjectBehaviors
         {
             if(OnFinishedTeleportIn != null)
             {
-                OnFinishedTeleportIn();
+                Action callback = OnFinishedTeleportIn;
+                OnFinishedTeleportIn = null;
+                callback();
             }
 
             Destroy(gameObject);
