@@ -31,7 +31,7 @@ public class EncounterMapPrefabData : ScriptableObject
 		{
 			if(m_EncounterPrefabData[i].m_encounterMapPrefabId == a_templateID)
 			{
-				l_index = i;
+				return i;
 			}
 		}
 
@@ -45,9 +45,10 @@ public class EncounterMapPrefabData : ScriptableObject
 		{
 			for(int inner = outer + 1; inner < m_EncounterPrefabData.Count; inner++)
 			{
-				if(m_EncounterPrefabData[inner] == m_EncounterPrefabData[outer])
+				if(m_EncounterPrefabData[inner].m_encounterMapPrefabId == m_EncounterPrefabData[outer].m_encounterMapPrefabId)
 				{
 					m_EncounterPrefabData.RemoveAt(inner);
+					inner--;
 				}
 			}
 		}
