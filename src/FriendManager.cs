@@ -122,7 +122,7 @@ public class FriendManager : MonoSingleton<FriendManager>
 		get
 		{
 			var localUser = (UnityEngine.Social.localUser as KIWrapLocalUser);
-			return localUser.playerHandle;
+			return localUser != null ? localUser.playerHandle : null;
 		}
 	}
 
@@ -382,6 +382,11 @@ public class FriendManager : MonoSingleton<FriendManager>
                 Logger.LogError(SUBSYSTEM, string.Format("CreateGift - Unable to create ItemAmount[{0}] using ItemCreator[{1}]", a_gift.Quantity, creator));
 				return;
 			}
+		}
+		else
+		{
+			Logger.LogError(SUBSYSTEM, string.Format("CreateGift - No ItemCreator for SKU[{0}]", a_gift.SKU));
+			return;
 		}
 
         Logger.LogStatus(SUBSYSTEM, string.Format("CreateGift - Added Gift - SKU[{0}] Quantity[{1}]", a_gift.SKU, a_gift.Quantity));
