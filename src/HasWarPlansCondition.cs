@@ -10,6 +10,11 @@ public class HasWarPlansCondition : PopupCondition
 
 	public override bool IsSatisfied()
 	{
-		return m_NOT ^ PersistManager.Instance().GetPlayerData().WarPlanRefs.Count >= m_amount;
+		var persist = PersistManager.Instance();
+		if (persist == null || persist.GetPlayerData() == null)
+		{
+			return false;
+		}
+		return m_NOT ^ persist.GetPlayerData().WarPlanRefs.Count >= m_amount;
 	}
 }
