@@ -173,7 +173,10 @@ public class HudController : MonoBehaviour
     
 	private void OnDestroy()
 	{
-		HudController.instance = null;
+		if (HudController.instance == this)
+		{
+			HudController.instance = null;
+		}
 	}
 	
 	public void UpdateUI()
@@ -186,7 +189,7 @@ public class HudController : MonoBehaviour
 		else 
 		{
 			CSRManagerHelper.VerifyCSRManagerCreate();
-			StartCoroutine(DelayShowCSRButton(CSRManager.CSREnabled || Application.isEditor));
+			ShowCSRButton(CSRManager.CSREnabled || Application.isEditor);
 		}	
 
         if (PersistManager.Instance().IsInitialized &&
@@ -296,7 +299,7 @@ public class HudController : MonoBehaviour
 	public void ChangeNavigationFlow(UnityEngine.Object a_owner, OnBackButtonPressedDelegate a_onBackButton, OnFlowReturnDelegate a_onReturnDelegate = null, CanUseBackDelegate a_canUseBack = null)
 	{
 		RemoveNavigationFlow(a_owner);
-		PushNavigationFlow(a_owner, a_onBackButton, a_onReturnDelegate, a_canUseBack);
+		PushNavigationFlow(a_owner, a_onBackButton, a_onReturnDelegate ?? (a_returnedFrom => { }), a_canUseBack ?? (() => true));
 	}
 	
 	public void RemoveNavigationFlow(UnityEngine.Object a_owner, bool a_hideBottomButtons = true)
@@ -378,7 +381,12 @@ public class HudController : MonoBehaviour
 	{
 		while (m_Navigation.Count > 1)
 		{
+			int count = m_Navigation.Count;
 			NavigateBack();
+			if (m_Navigation.Count >= count)
+			{
+				break;
+			}
 		}
 	}
 

@@ -408,5 +408,10 @@ public class BattleTests : SceneTest, IDisposable
 		Assert.False(OptionsUI.IsOpen());
 		Assert.False(m_turnManager.Pause);
 		Assert.Single(hud.NavigationStack);
+
+		// A flow that refuses back stops the unwinding instead of freezing the game.
+		hud.ChangeNavigationFlow(m_hero, () => calls.Add("hero back"), null, () => false);
+		Assert.True(System.Threading.Tasks.Task.Run(hud.NavigateBackUntilEmpty).Wait(5000));
+		Assert.Equal(2, hud.NavigationStack.Count);
 	}
 }
