@@ -31,10 +31,7 @@ public class IsOnlineCondition : PopupCondition
 			m_timeSinceLastCheck = 0;
             GameUtils.PingServer((bool a_success) => 
             {
-				if (a_success)
-				{
-	            	m_wasOnlineLastCheck = a_success;
-				}
+				m_wasOnlineLastCheck = a_success;
             }, false, "IsOnlineCondition::IsSatisfied");
 		}
 
