@@ -19,6 +19,7 @@ public class LaunchUIOpen : PopupCondition
 
 	public override bool IsSatisfied()
 	{
+		m_launchUIOpen = false;
 		if (StarMapUI.Instance != null)
 		{
 			LaunchUI launchUI = StarMapUI.Instance.GetInstancedLaunchUI();
