@@ -94,7 +94,7 @@ public class LootWheelSection : MonoBehaviour
             max -= 360;
         }
 
-        if (max > min)
+        if (max >= min)
         {
             if (a_angle > min && a_angle < max)
             {
