@@ -408,7 +408,9 @@ public class MailboxItemZoom : MonoBehaviour
 					false, Accounting.Ledger.Reason.Gift);
 			}
 			
-			RemoveWindow();
+			// The window may have been closed while the request was pending.
+			if(this != null)
+				RemoveWindow();
 		}
 		else
 		{
