@@ -100,6 +100,14 @@ public class ObjectXYShake : MonoBehaviour {
 	/// </summary>
 	public void CancelAllShake()
 	{
+		if (this.m_fDuration > 0)
+		{
+			Vector3	localPos	= transform.localPosition;
+			localPos.x	= 0;
+			localPos.y	= 0;
+			transform.localPosition		= localPos;
+		}
+
 		this.m_fDuration = 0;
 
 		if (this.ShakeEnd != null)
