@@ -231,6 +231,8 @@ public class PercentageBasedAttack : AbilityAction
 		// Cycle through a roll a result for each valid target.
 		bool				bCrittedSomething	= false;	// Flag that is set if this attack has crited against anyone.
 		GameObject			pLeechEffect		= GetLeechEffect();		// get the leech effect.
+		float				fNextLeechAmount	= 0.0f;		// Total damage passed on to the next leech action.
+		m_attackResult								= AttackResult.MISS;
 		foreach(Character pTarget in pTargets)
 		{
 			// Check to see if we should apply the crit multiplier.
@@ -247,7 +249,10 @@ public class PercentageBasedAttack : AbilityAction
 
 			// Call the attack roll.
 			AttackResult		eResult				= pUser.RollAttack(pTarget, m_bFloatText, m_FloatTextAnchor);
-			m_attackResult							= eResult;
+			if (eResult != AttackResult.MISS)
+			{
+				m_attackResult						= eResult;
+			}
 
 			// Generate the results effect.
 			CreateEffect(pTarget, eResult);
@@ -384,7 +389,8 @@ public class PercentageBasedAttack : AbilityAction
 								pLeech.m_fLeechShieldAmount		= m_fLeechShieldAmount;
 								pLeech.m_LeechEffectTID			= m_LeechEffectTID;
 								pLeech.m_bFloatText				= m_bFloatText;
-								pLeech.m_LeechAmount			= fAmount;
+								fNextLeechAmount				+= fAmount;
+								pLeech.m_LeechAmount			= fNextLeechAmount;
 								pLeech.m_HealOptions			= m_HealOptions;
 							}
 						}
