@@ -90,6 +90,7 @@ public class PlayerHandleIconUI : MonoBehaviour
                 yield break;
             }
 
+            SetImage(null);
             yield break;
         }
 
@@ -115,6 +116,7 @@ public class PlayerHandleIconUI : MonoBehaviour
         if(!a_success)
         {
             Logger.LogError("PlayerHandleIconUI", string.Format("Failed to download avatar image from {0}", AvatarKey));
+            SetImage(null);
             return;
         }
 
