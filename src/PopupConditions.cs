@@ -239,6 +239,10 @@ public class AbilityUsedCondition : PopupCondition
 	public override void Cleanup ()
 	{
 		m_eventManager.UnregisterEvent(Events.EVENT_ON_ABILITY_USE, OnAbilityUsed);
+		if(!m_allowMatches && !m_abilityUsed)
+		{
+			m_board.MinComboSize = 3;
+		}
 		m_abilityUsed = false;
 	}
 	
@@ -398,6 +402,7 @@ public class WaveStartedCondition : PopupCondition
 		if(playerData == null)
 		{
 			isEncounterWave = false;
+			return (m_NOT ^ isEncounterWave);
 		}
 
 		PersistManager.EncounterMap encounterMap = playerData.m_pEncounterMap;
