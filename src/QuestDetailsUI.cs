@@ -87,6 +87,8 @@ public class QuestDetailsUI : MonoBehaviour
 
 			if( m_mission != null && m_mission.mission != null )
 			{
+				m_MainMissionObjText.enabled = true;
+				m_MainMissionDescrText.enabled = true;
 				m_MainMissionObjText.text = m_mission.mission.displayName.Text;
 				m_MainMissionDescrText.text = m_mission.mission.description.Text;
 				
@@ -110,6 +112,7 @@ public class QuestDetailsUI : MonoBehaviour
 					{
 						if( m_MainMissionRewardBonusImage != null )
 						{
+							m_MainMissionRewardBonusImage.enabled = true;
 							m_MainMissionRewardBonusImage.sprite = rewards.GetIcon();
 						}
 						
@@ -117,10 +120,12 @@ public class QuestDetailsUI : MonoBehaviour
 						{
 							int quantity = rewards.GetQuantity();
 							
+							m_MainMissionRewardBonusText.enabled = true;
 							m_MainMissionRewardBonusText.text = "x" + quantity.ToString();
 						}
 						if(m_popupContentSetter != null && rewards != null)
 						{
+							m_popupContentSetter.enabled = true;
 							if( (rewards as AddContainerResult) != null && (rewards as AddContainerResult).LootContainerObj != null )
 							{
 								LootContainer lootContainer = (rewards as AddContainerResult).LootContainerObj;
