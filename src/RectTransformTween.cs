@@ -83,6 +83,11 @@ public class RectTransformTween : MonoBehaviour
 		}
 		else
 		{
+			if (m_Elapsed - Time.deltaTime < m_TweenTime)
+			{
+				Tween(1.0f);
+			}
+
 			if (m_destroyObjectOnCompletion)
 			{
 				if (OnFinishedTween != null)
