@@ -383,7 +383,7 @@ public class DamageRequirement : ReqNumeric
 				a_valid = true;
 				if (m_bPercent == true)
 				{
-               return (pPlayer.CurrentHealth / pPlayer.GetAttribute(AttributeType.HEALTH, true)) * 100.0f;
+               return ((pPlayer.GetAttribute(AttributeType.HEALTH, true) - pPlayer.CurrentHealth) / pPlayer.GetAttribute(AttributeType.HEALTH, true)) * 100.0f;
 				}
 				else
 				{

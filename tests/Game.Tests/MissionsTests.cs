@@ -543,6 +543,7 @@ public class MissionsTests : SceneTest, IDisposable
 		Assert.True(new HealthRequirement { m_value = 100 }.TestRequirement(hero));
 		Assert.True(new ShieldRequirement { m_operator = Operator.ROP_LESS_EQUAL, m_value = 100 }.TestRequirement(hero));
 		Assert.True(new DamageRequirement { m_bPercent = false, m_operator = Operator.ROP_EQUAL, m_value = 0 }.TestRequirement(hero));
+		Assert.True(new DamageRequirement { m_operator = Operator.ROP_EQUAL, m_value = 0 }.TestRequirement(hero));
 		Assert.True(new AttributeRequirement { m_eAttribute = AttributeType.HEALTH, m_value = 1 }.TestRequirement(hero));
 		Assert.False(new HealthRequirement().TestRequirement(new EventParticipant()));
 		Assert.True(new ZoneRequirement { m_value = 2 }.TestRequirement(null));
