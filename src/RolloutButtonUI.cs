@@ -58,7 +58,7 @@ public class RolloutButtonUI : MonoBehaviour
 	
 	public void Disable() 
     {
-		if(m_rolloutState == RolloutState.ROLLED_OUT)
+		if(m_rolloutState == RolloutState.ROLLED_OUT || m_rolloutState == RolloutState.FORCED_ROLL_OUT)
 			RollIn();
 		m_rolloutState = RolloutState.DISABLED;
 		m_button.interactable = false;
