@@ -17,7 +17,12 @@ public class ShieldRequirement : ReqNumeric
                 a_valid = true;
                 if (m_bPercent == true)    
                 {
-                    return (pCharacter.CurrentShield / (pCharacter.GetAttribute(AttributeType.SHIELD, true))) * 100.0f;
+                    float fMaxShield = pCharacter.GetAttribute(AttributeType.SHIELD, true);
+                    if (fMaxShield <= 0.0f)
+                    {
+                        return 0.0f;
+                    }
+                    return (pCharacter.CurrentShield / fMaxShield) * 100.0f;
                 }
                 else
                 {
