@@ -47,9 +47,9 @@ namespace SpaceCat.Sound
 
         public void PlaySelectionSound(int a_count)
         {
-            if (m_tileSelectionSounds != null)
+            if (m_tileSelectionSounds != null && m_tileSelectionSounds.Count > 0)
             {
-                SpecificSoundGroup soundGroup = m_tileSelectionSounds[Math.Min((a_count-1), m_tileSelectionSounds.Count -1)];
+                SpecificSoundGroup soundGroup = m_tileSelectionSounds[Math.Max(0, Math.Min((a_count-1), m_tileSelectionSounds.Count -1))];
                 AudioManager.Instance().Play(soundGroup.m_soundGroup, (int)soundGroup.m_soundBank);
             }
         }
