@@ -41,10 +41,11 @@ public	class	SpaceCatsInputField	: InputField
 	/// <param name="eventData">Event data.</param>
     public override void OnPointerUp(PointerEventData eventData) 
     {
+    	bool wasPressed = m_selectionState == SelectionState.Pressed;
     	base.OnPointerUp(eventData);
 
     	// this is to re-enable the string deleted when we select the inputfield
-    	if (m_selectionState == SelectionState.Pressed)
+    	if (wasPressed)
     	{
 	        ActivateInputField();
 	    }
