@@ -199,7 +199,10 @@ public class SpaceCatsMissionContainer
 
     public void SetDailyMissionArcs(Platform.MissionSystem.MissionArcAsset[] a_arcs, bool a_clearDailyList = true)
     {
-        ResetDailyArcs();
+        if (a_clearDailyList || Data.DailyMissionArcs == null)
+        {
+            ResetDailyArcs();
+        }
 
         LogStatus(string.Format("Setting daily mission arcs, with {0} new arcs", a_arcs.Length));
 
@@ -267,11 +270,12 @@ public class SpaceCatsMissionContainer
     {
         List<Platform.MissionSystem.MissionArcProgress> returnList = new List<Platform.MissionSystem.MissionArcProgress>();
 
-        if (Data.StoryMissionArc != null && Data.StoryMissionArc.Active)
+        if (Data.StoryMissionArc != null && (!a_activeOnly || Data.StoryMissionArc.Active))
         {
             returnList.Add(Data.StoryMissionArc);
         }
 
+        if (Data.DailyMissionArcs != null)
         foreach (Platform.MissionSystem.MissionArcProgress arc in Data.DailyMissionArcs)
         {
             if (!a_activeOnly || arc.Active)
