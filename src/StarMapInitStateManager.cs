@@ -78,9 +78,14 @@ public class StarMapInitStateManager : MonoBehaviour
         {
             if( MarketingManager.Instance != null )
             {
+                MarketingManager.Instance.InterstitialWatcherNotification -= InterstitialsClosed;
                 MarketingManager.Instance.InterstitialWatcherNotification += InterstitialsClosed;
                 MarketingManager.Instance.ProcessAllDMTriggers(null);
                 SetState(StarMapInitState.DMHI_OFFER_SHOWING, true);
+            }
+            else
+            {
+                SetState(StarMapInitState.STORY_DIALOGS_SHOWING, true);
             }
         }
         else
@@ -95,7 +100,15 @@ public class StarMapInitStateManager : MonoBehaviour
     
     private void InterstitialsClosed()
     {
+        if( MarketingManager.Instance != null )
+            MarketingManager.Instance.InterstitialWatcherNotification -= InterstitialsClosed;
         StartCoroutine(WaitForDMHILootWindow());
+    }
+
+    private void OnDestroy()
+    {
+        if( MonoSingleton<MarketingManager>.HasInstance )
+            MarketingManager.Instance.InterstitialWatcherNotification -= InterstitialsClosed;
     }
     
     private IEnumerator WaitForDMHILootWindow()
