@@ -87,7 +87,7 @@ public class StatusBarUI : MonoBehaviour
 
 		// Initialize values
 		float maxShields =  m_pCharacter.GetAttribute(AttributeType.SHIELD, true);
-		m_fTargetShieldFill = m_pCharacter.CurrentShield / maxShields;
+		m_fTargetShieldFill = maxShields > 0 ? m_pCharacter.CurrentShield / maxShields : 0f;
 		m_ShieldFill.fillAmount = Mathf.Clamp(m_fTargetShieldFill, 0f, 1f);
 		
 		float maxHealth = m_pCharacter.GetAttribute( AttributeType.HEALTH, true);
@@ -162,7 +162,7 @@ public class StatusBarUI : MonoBehaviour
 			return;
 		}
 		float maxShields =  m_pCharacter.GetAttribute(AttributeType.SHIELD, true);
-		m_fTargetShieldFill = m_pCharacter.CurrentShield / maxShields;
+		m_fTargetShieldFill = maxShields > 0 ? m_pCharacter.CurrentShield / maxShields : 0f;
 		m_ShieldFill.fillAmount = Mathf.Clamp(m_fTargetShieldFill, 0f, 1f);
 		
 		float maxHealth = m_pCharacter.GetAttribute( AttributeType.HEALTH, true);
@@ -216,7 +216,7 @@ public class StatusBarUI : MonoBehaviour
 		}
 
 		float maxShields =  m_pCharacter.GetAttribute(AttributeType.SHIELD, true);
-		float newShields = m_pCharacter.CurrentShield / maxShields;
+		float newShields = maxShields > 0 ? m_pCharacter.CurrentShield / maxShields : 0f;
 		if( newShields < BAR_SLIVER_CLAMP && newShields != 0 ) {
 			newShields = BAR_SLIVER_CLAMP;
 		}
