@@ -37,6 +37,7 @@ public class StatusEffectUI : MonoBehaviour
 		{
 			if( this.IsBuffActive( m_BuffDisplayList[ i ].m_pBuff ) == false )
 			{
+				m_BuffDisplayList[ i ].m_pBuff.OnDurationChanged -= OnBuffDurationChanged;
 				GameObject.DestroyImmediate( m_BuffDisplayList[ i ].m_pIndicator );
 				m_BuffDisplayList.RemoveAt( i );
 			}
@@ -82,6 +83,14 @@ public class StatusEffectUI : MonoBehaviour
 		this.UpdateStatusEffects();
 	}
 	
+	private void OnDestroy()
+	{
+		for( int i = 0; i < m_BuffDisplayList.Count; ++i )
+		{
+			m_BuffDisplayList[ i ].m_pBuff.OnDurationChanged -= OnBuffDurationChanged;
+		}
+	}
+
 	void Update()
 	{
 		for( int i = 0; i < m_BuffDisplayList.Count; ++i )
