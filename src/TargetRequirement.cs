@@ -100,7 +100,7 @@ public class TargetRequirement : Requirement
                 TemplateID pID = pTarget.GetComponent<TemplateID>();
 				if (null == pID)
 				{
-					return (false);
+					continue;
 				}
 				
 				bool bFound = false;
