@@ -346,6 +346,7 @@ public class TileBehavior : MonoBehaviour
 		if(a_kinematic)
 		{
 			// While being controlled by the Board Manager we don't want any sounds being played
+			CancelInvoke("OnEnableSound");
 			m_canPlaySound = false;
 		}
 		else
