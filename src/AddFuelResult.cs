@@ -69,6 +69,7 @@ public class AddFuelResult : Result, IRewardResult
         else
         {
             Logger.LogError("AddFuelResult", "Wallet isn't ready.");
+            return false;
         }
 
         // Set the quanity field of the loot results.

@@ -85,6 +85,7 @@ public class AddHCResult : Result, IRewardResult
         else
         {
             Logger.LogWarning("AddHCResult", "Wallet isn't ready.");
+            return false;
         }
 
         // Set the quanity field of the loot results.

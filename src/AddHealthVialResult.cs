@@ -68,6 +68,7 @@ public class AddHealthVialResult : Result, IRewardResult
         else
         {
             Logger.LogError("AddHealthVialResult", "Wallet isn't ready.");
+            return false;
         }
 
         // Set the quanity field of the loot results.

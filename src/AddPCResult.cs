@@ -88,6 +88,7 @@ public class AddPCResult : Result, IRewardResult
         else
         {
             Logger.LogWarning("AddPCResult", "Wallet isn't ready.");
+            return false;
         }
        
 

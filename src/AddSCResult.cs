@@ -88,6 +88,7 @@ public class AddSCResult : Result, IRewardResult
         else
         {
             Platform.Logging.Logger.LogWarning("AddSCResult", "Wallet isn't ready.");
+            return false;
         }
 
         //Make loot aware

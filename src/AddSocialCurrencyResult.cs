@@ -88,6 +88,7 @@ public class AddSocialCurrencyResult : Result, IRewardResult
         else
         {
             Platform.Logging.Logger.LogWarning("AddSocialCurrencyResult", "Wallet isn't ready.");
+            return false;
         }
 
         //Make loot aware

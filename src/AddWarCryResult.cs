@@ -80,6 +80,7 @@ public class AddWarCryResult : Result, IRewardResult
         else
         {
             Platform.Logging.Logger.LogWarning("AddPCResult", "Wallet isn't ready.");
+            return false;
         }
 
 
