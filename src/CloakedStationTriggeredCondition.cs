@@ -7,6 +7,11 @@ public class CloakedStationTriggeredCondition : PopupCondition
 {
     public override bool IsSatisfied()
     {
-        return m_NOT ^ (PersistManager.Instance().GetPlayerData().Beacons > 0);
+        PersistManager.PlayerData playerData = PersistManager.Instance().GetPlayerData();
+        if (playerData == null)
+        {
+            return false;
+        }
+        return m_NOT ^ (playerData.Beacons > 0);
     }
 }

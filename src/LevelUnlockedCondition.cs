@@ -9,6 +9,11 @@ public class LevelUnlockedCondition : PopupCondition
 
 	public override bool IsSatisfied()
 	{
-		return m_NOT ^ PersistManager.Instance().GetPlayerData().HasCompletedEncounter(m_encounterMapTemplateID);
+		PersistManager.PlayerData playerData = PersistManager.Instance().GetPlayerData();
+		if (playerData == null)
+		{
+			return false;
+		}
+		return m_NOT ^ playerData.HasCompletedEncounter(m_encounterMapTemplateID);
 	}
 }
