@@ -86,12 +86,12 @@ public class SerializerArray : Serializer
 
 		public string Peek(int ahead = 0)
 		{
-			int num = At + ahead;
-			if (num >= Data.Length)
+			int index = At + ahead;
+			if (index >= Data.Length)
 			{
 				return null;
 			}
-			return Data[num];
+			return Data[index];
 		}
 
 		public string Pop(int start, int length)
@@ -212,42 +212,42 @@ public class SerializerArray : Serializer
 	private static object Instantiate(GameObject go, Type type, Type serializedListType, CacheFeed feed)
 	{
 		int at = feed.At;
-		int num = feed.PopInt();
-		if (num <= 1)
+		int lineCount = feed.PopInt();
+		if (lineCount <= 1)
 		{
 			return null;
 		}
 		CacheType cacheType;
-		int result;
-		string value = feed.Pop(at, num);
-		if (int.TryParse(value, out result))
+		int typeNumber;
+		string typeName = feed.Pop(at, lineCount);
+		if (int.TryParse(typeName, out typeNumber))
 		{
-			cacheType = (CacheType)result;
+			cacheType = (CacheType)typeNumber;
 		}
 		else
 		{
-			cacheType = (CacheType)Enum.Parse(typeof(CacheType), value);
+			cacheType = (CacheType)Enum.Parse(typeof(CacheType), typeName);
 		}
 		switch (cacheType)
 		{
 		case CacheType.String:
 		{
-			object result2 = CastPropertyToType(type, feed.Pop(at, num));
-			feed.SkipUnusedLines(at, num);
-			return result2;
+			object converted = CastPropertyToType(type, feed.Pop(at, lineCount));
+			feed.SkipUnusedLines(at, lineCount);
+			return converted;
 		}
 		case CacheType.Class:
 		{
-			ClassInfo classInfo = ClassInfo.FindOrCreate(feed.Pop(at, num));
+			ClassInfo classInfo = ClassInfo.FindOrCreate(feed.Pop(at, lineCount));
 			if (classInfo.ClassType == null)
 			{
-				feed.SkipUnusedLines(at, num);
+				feed.SkipUnusedLines(at, lineCount);
 				return null;
 			}
 			object obj;
 			if (classInfo.IsMonoBehaviour)
 			{
-				if ((UnityEngine.Object)go == (UnityEngine.Object)null)
+				if (go == null)
 				{
 					throw new Exception("No GameObject to add new MonoBehaviour!");
 				}
@@ -270,27 +270,27 @@ public class SerializerArray : Serializer
 			{
 				Serializer.InvokeObjectFunction(obj, "OnPreLoad");
 			}
-			string text = feed.Pop(at, num);
-			int result3 = 0;
-			if (!int.TryParse(text, out result3))
+			string countText = feed.Pop(at, lineCount);
+			int propertyCount = 0;
+			if (!int.TryParse(countText, out propertyCount))
 			{
-				throw new Exception("Unexpected " + cacheType + " count value " + text);
+				throw new Exception("Unexpected " + cacheType + " count value " + countText);
 			}
-			for (int i = 0; i < result3; i++)
+			for (int i = 0; i < propertyCount; i++)
 			{
-				string name = feed.Pop(at, num);
+				string name = feed.Pop(at, lineCount);
 				Serializer.Property propertyByName = Serializer.GetPropertyByName(classInfo.Properties, name);
 				if (propertyByName != null)
 				{
-					Type serializedListType2 = null;
-					object value2 = propertyByName.m_pField.GetValue(obj);
-					if (value2 is SerializedList)
+					Type fieldListType = null;
+					object fieldValue = propertyByName.m_pField.GetValue(obj);
+					if (fieldValue is SerializedList)
 					{
-						SerializedList serializedList = (SerializedList)value2;
-						serializedListType2 = serializedList.GetListType();
+						SerializedList serializedList = (SerializedList)fieldValue;
+						fieldListType = serializedList.GetListType();
 					}
-					object value3 = Instantiate(go, propertyByName.m_pField.FieldType, serializedListType2, feed);
-					propertyByName.m_pField.SetValue(obj, value3);
+					object loaded = Instantiate(go, propertyByName.m_pField.FieldType, fieldListType, feed);
+					propertyByName.m_pField.SetValue(obj, loaded);
 				}
 				else
 				{
@@ -302,97 +302,95 @@ public class SerializerArray : Serializer
 			{
 				Serializer.InvokeObjectFunction(obj, "OnPostLoad");
 			}
-			feed.SkipUnusedLines(at, num);
+			feed.SkipUnusedLines(at, lineCount);
 			return obj;
 		}
 		case CacheType.Template:
 		{
-			string text2 = feed.Pop(at, num);
-			if (text2.StartsWith(Serializer.TID_PREFIX))
+			string templateText = feed.Pop(at, lineCount);
+			if (templateText.StartsWith(Serializer.TID_PREFIX))
 			{
-				text2 = text2.Remove(0, Serializer.TID_PREFIX.Length);
+				templateText = templateText.Remove(0, Serializer.TID_PREFIX.Length);
 			}
-			UnityEngine.Object @object = null;
-			int result4 = 0;
-			if (int.TryParse(text2, out result4) && result4 != 0)
+			UnityEngine.Object asset = null;
+			int templateID = 0;
+			if (int.TryParse(templateText, out templateID) && templateID != 0)
 			{
-				@object = AssetFactory.Instance().LoadAsset<UnityEngine.Object>(result4);
+				asset = AssetFactory.Instance().LoadAsset<UnityEngine.Object>(templateID);
 			}
-			feed.SkipUnusedLines(at, num);
-			return @object;
+			feed.SkipUnusedLines(at, lineCount);
+			return asset;
 		}
 		case CacheType.Array:
 		{
-			int result5 = 0;
-			string text3 = feed.Pop(at, num);
-			if (!int.TryParse(text3, out result5))
+			int elementCount = 0;
+			string countText = feed.Pop(at, lineCount);
+			if (!int.TryParse(countText, out elementCount))
 			{
-				throw new Exception("Unexpected " + cacheType + " count value " + text3);
+				throw new Exception("Unexpected " + cacheType + " count value " + countText);
 			}
 			Type containedType = GetContainedType(type);
-			IList list = Array.CreateInstance(containedType, result5);
-			for (int j = 0; j < result5; j++)
+			IList list = Array.CreateInstance(containedType, elementCount);
+			for (int j = 0; j < elementCount; j++)
 			{
 				list[j] = Instantiate(go, containedType, null, feed);
 			}
-			feed.SkipUnusedLines(at, num);
+			feed.SkipUnusedLines(at, lineCount);
 			return list;
 		}
 		case CacheType.List:
 		{
-			int result6 = 0;
-			string text4 = feed.Pop(at, num);
-			if (!int.TryParse(text4, out result6))
+			int elementCount = 0;
+			string countText = feed.Pop(at, lineCount);
+			if (!int.TryParse(countText, out elementCount))
 			{
-				throw new Exception("Unexpected " + cacheType + " count value " + text4);
+				throw new Exception("Unexpected " + cacheType + " count value " + countText);
 			}
 			if (type.IsArray)
 			{
-				Type containedType2 = GetContainedType(type);
-				Array array = Array.CreateInstance(containedType2, result6);
-				for (int k = 0; k < result6; k++)
+				Type containedType = GetContainedType(type);
+				Array array = Array.CreateInstance(containedType, elementCount);
+				for (int k = 0; k < elementCount; k++)
 				{
-					array.SetValue(Instantiate(go, containedType2, null, feed), k);
+					array.SetValue(Instantiate(go, containedType, null, feed), k);
 				}
-				feed.SkipUnusedLines(at, num);
+				feed.SkipUnusedLines(at, lineCount);
 				return array;
 			}
-			IList list2 = (IList)Activator.CreateInstance(type);
-			Type containedType3 = GetContainedType(type);
-			if (serializedListType != null && list2 is SerializedList)
+			IList list = (IList)Activator.CreateInstance(type);
+			Type elementType = GetContainedType(type);
+			if (serializedListType != null && list is SerializedList)
 			{
-				containedType3 = serializedListType;
-				((SerializedList)list2).SetListType(serializedListType);
+				elementType = serializedListType;
+				((SerializedList)list).SetListType(serializedListType);
 			}
-			for (int l = 0; l < result6; l++)
+			for (int l = 0; l < elementCount; l++)
 			{
-				object value4 = Instantiate(go, containedType3, null, feed);
-				list2.Add(value4);
+				list.Add(Instantiate(go, elementType, null, feed));
 			}
-			feed.SkipUnusedLines(at, num);
-			return list2;
+			feed.SkipUnusedLines(at, lineCount);
+			return list;
 		}
 		case CacheType.Transform:
 		{
 			Transform[] componentsInChildren = go.GetComponentsInChildren<Transform>(true);
-			string b = feed.Pop(at, num);
+			string transformName = feed.Pop(at, lineCount);
 			Transform transform = null;
-			Transform[] array2 = componentsInChildren;
-			foreach (Transform transform2 in array2)
+			foreach (Transform child in componentsInChildren)
 			{
-				if (transform2.name == b)
+				if (child.name == transformName)
 				{
-					transform = transform2;
+					transform = child;
 					break;
 				}
 			}
-			feed.SkipUnusedLines(at, num);
+			feed.SkipUnusedLines(at, lineCount);
 			return transform;
 		}
 		}
 		if (cacheType == CacheType.Null)
 		{
-			feed.SkipUnusedLines(at, num);
+			feed.SkipUnusedLines(at, lineCount);
 			return null;
 		}
 		throw new Exception("SerializedArray CacheType of " + (int)cacheType + " " + cacheType + " not recognized.");
