@@ -217,13 +217,13 @@ public abstract class Buff : MonoBehaviour
 
 	public virtual void CacheGameObjects()
 	{
-		GameObject gameObject = GetAttackedEffect();
-		if (gameObject != null)
+		GameObject effect = GetAttackedEffect();
+		if (effect != null)
 		{
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(gameObject) as GameObject;
-			if (gameObject2 != null)
+			GameObject instance = UnityEngine.Object.Instantiate(effect) as GameObject;
+			if (instance != null)
 			{
-				UnityEngine.Object.DestroyImmediate(gameObject2);
+				UnityEngine.Object.DestroyImmediate(instance);
 			}
 		}
 	}
@@ -247,12 +247,7 @@ public abstract class Buff : MonoBehaviour
 	{
 		if (a_dict.ContainsKey(a_str))
 		{
-			Dictionary<string, float> dictionary;
-			Dictionary<string, float> dictionary2 = (dictionary = a_dict);
-			string key;
-			string key2 = (key = a_str);
-			float num = dictionary[key];
-			dictionary2[key2] = num + a_num;
+			a_dict[a_str] += a_num;
 		}
 		else
 		{

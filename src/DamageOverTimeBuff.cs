@@ -33,13 +33,13 @@ public class DamageOverTimeBuff : Buff
 	public override void CacheGameObjects()
 	{
 		base.CacheGameObjects();
-		GameObject gameObject = GetHitEffect();
-		if (gameObject != null)
+		GameObject effect = GetHitEffect();
+		if (effect != null)
 		{
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(gameObject) as GameObject;
-			if (gameObject2 != null)
+			GameObject instance = UnityEngine.Object.Instantiate(effect) as GameObject;
+			if (instance != null)
 			{
-				UnityEngine.Object.DestroyImmediate(gameObject2);
+				UnityEngine.Object.DestroyImmediate(instance);
 			}
 		}
 	}
@@ -61,29 +61,28 @@ public class DamageOverTimeBuff : Buff
 			a_fDamage *= a_pInstance.GetOriginCharPower();
 		}
 		a_fDamage *= a_pInstance.m_fScale;
-		float num = 0f;
 		Sprite reoccuringSprite = GetReoccuringSprite();
-		num = ((!(reoccuringSprite != null)) ? a_pInstance.m_pTarget.TakeDamage(a_fDamage, m_AttackType, (!(a_pInstance.m_pOrigin != null)) ? null : a_pInstance.m_pOrigin.gameObject, AttackResult.HIT, null, null) : a_pInstance.m_pTarget.TakeDamage(a_fDamage, m_AttackType, (!(a_pInstance.m_pOrigin != null)) ? null : a_pInstance.m_pOrigin.gameObject, AttackResult.HIT, reoccuringSprite));
+		float damageTaken = ((!(reoccuringSprite != null)) ? a_pInstance.m_pTarget.TakeDamage(a_fDamage, m_AttackType, (!(a_pInstance.m_pOrigin != null)) ? null : a_pInstance.m_pOrigin.gameObject, AttackResult.HIT, null, null) : a_pInstance.m_pTarget.TakeDamage(a_fDamage, m_AttackType, (!(a_pInstance.m_pOrigin != null)) ? null : a_pInstance.m_pOrigin.gameObject, AttackResult.HIT, reoccuringSprite));
 		if ((float)m_fLeechHealthAmount > 0f)
 		{
 			if (m_sName != null && !string.IsNullOrEmpty(m_sName.Text) && !string.IsNullOrEmpty(m_sName.Key) && m_sName.Key.CompareTo("??NO_LOCALIZATION_KEY??") != 0)
 			{
-				a_pInstance.m_pOrigin.HealDamage(num * (float)m_fLeechHealthAmount, m_bFloatText, GetReoccuringSprite(), m_sName.Text);
+				a_pInstance.m_pOrigin.HealDamage(damageTaken * (float)m_fLeechHealthAmount, m_bFloatText, GetReoccuringSprite(), m_sName.Text);
 			}
 			else
 			{
-				a_pInstance.m_pOrigin.HealDamage(num * (float)m_fLeechHealthAmount, m_bFloatText);
+				a_pInstance.m_pOrigin.HealDamage(damageTaken * (float)m_fLeechHealthAmount, m_bFloatText);
 			}
 		}
 		if ((float)m_fLeechShieldAmount > 0f)
 		{
 			if (m_sName != null && !string.IsNullOrEmpty(m_sName.Text) && !string.IsNullOrEmpty(m_sName.Key) && m_sName.Key.CompareTo("??NO_LOCALIZATION_KEY??") != 0)
 			{
-				a_pInstance.m_pOrigin.RegenShield(num * (float)m_fLeechShieldAmount, m_bFloatText, GetReoccuringSprite(), m_sName.Text);
+				a_pInstance.m_pOrigin.RegenShield(damageTaken * (float)m_fLeechShieldAmount, m_bFloatText, GetReoccuringSprite(), m_sName.Text);
 			}
 			else
 			{
-				a_pInstance.m_pOrigin.RegenShield(num * (float)m_fLeechShieldAmount, m_bFloatText);
+				a_pInstance.m_pOrigin.RegenShield(damageTaken * (float)m_fLeechShieldAmount, m_bFloatText);
 			}
 		}
 		GameObject hitEffect = GetHitEffect();
@@ -124,43 +123,42 @@ public class DamageOverTimeBuff : Buff
 	public override void GetMadLibBlock(ref Dictionary<string, float> a_dict, Character a_char, Instance a_Instance)
 	{
 		base.GetMadLibBlock(ref a_dict, a_char, a_Instance);
-		float num = (float)m_MinAmount + (float)m_RandomAmount * 0.5f;
+		float amount = (float)m_MinAmount + (float)m_RandomAmount * 0.5f;
 		if (m_bApplyPowerScale)
 		{
 			if (a_Instance != null)
 			{
-				num *= a_Instance.GetOriginCharPower();
+				amount *= a_Instance.GetOriginCharPower();
 			}
 			else
 			{
-				float num2 = Mathf.Max(1f, a_char.GetAttribute(AttributeType.POWER, true));
-				num *= num2;
+				amount *= Mathf.Max(1f, a_char.GetAttribute(AttributeType.POWER, true));
 			}
 		}
-		num *= a_Instance != null ? a_Instance.m_fScale : 1f;
-		AddToDict(ref a_dict, num);
+		amount *= a_Instance != null ? a_Instance.m_fScale : 1f;
+		AddToDict(ref a_dict, amount);
 	}
 
 	public override void GetMadLibBlock(ref Dictionary<string, float> a_dict, CoreAttributes a_attributes, Instance a_Instance)
 	{
 		base.GetMadLibBlock(ref a_dict, a_attributes, a_Instance);
-		float num = (float)m_MinAmount + (float)m_RandomAmount * 0.5f;
+		float amount = (float)m_MinAmount + (float)m_RandomAmount * 0.5f;
 		if (m_bApplyPowerScale)
 		{
 			if (a_Instance != null)
 			{
-				num *= a_Instance.GetOriginCharPower();
+				amount *= a_Instance.GetOriginCharPower();
 			}
 			else
 			{
-				num *= a_attributes.m_power;
+				amount *= a_attributes.m_power;
 			}
 		}
 		if (a_Instance != null)
 		{
-			num *= a_Instance.m_fScale;
+			amount *= a_Instance.m_fScale;
 		}
-		AddToDict(ref a_dict, num);
+		AddToDict(ref a_dict, amount);
 	}
 
 	private void AddToDict(ref Dictionary<string, float> a_dict, float a_amount)

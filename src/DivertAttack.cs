@@ -26,25 +26,25 @@ public class DivertAttack : Buff
 		}
 		if (!m_bDivertAll)
 		{
-			AttributeType attributeType = AttributeType.ABSORB_ENERGY;
-			AttributeType attributeType2 = AttributeType.REFLECT_ENERGY;
+			AttributeType absorbAttribute = AttributeType.ABSORB_ENERGY;
+			AttributeType reflectAttribute = AttributeType.REFLECT_ENERGY;
 			switch (m_eAttackType)
 			{
 			case AttackType.ENERGY:
-				attributeType = AttributeType.ABSORB_ENERGY;
-				attributeType2 = AttributeType.REFLECT_ENERGY;
+				absorbAttribute = AttributeType.ABSORB_ENERGY;
+				reflectAttribute = AttributeType.REFLECT_ENERGY;
 				break;
 			case AttackType.PHYSICAL:
-				attributeType = AttributeType.ABSORB_PHYSICAL;
-				attributeType2 = AttributeType.REFLECT_PHYSICAL;
+				absorbAttribute = AttributeType.ABSORB_PHYSICAL;
+				reflectAttribute = AttributeType.REFLECT_PHYSICAL;
 				break;
 			case AttackType.SHIELD:
-				attributeType = AttributeType.ABSORB_SHIELD;
-				attributeType2 = AttributeType.REFLECT_SHIELD;
+				absorbAttribute = AttributeType.ABSORB_SHIELD;
+				reflectAttribute = AttributeType.REFLECT_SHIELD;
 				break;
 			}
-			a_pInstance.m_pTarget.BuffAttribute(attributeType, (float)m_fDamageReduction);
-			a_pInstance.m_pTarget.BuffAttribute(attributeType2, (float)m_fDamageReflection);
+			a_pInstance.m_pTarget.BuffAttribute(absorbAttribute, (float)m_fDamageReduction);
+			a_pInstance.m_pTarget.BuffAttribute(reflectAttribute, (float)m_fDamageReflection);
 		}
 		else
 		{
@@ -74,25 +74,25 @@ public class DivertAttack : Buff
 	{
 		if (!m_bDivertAll)
 		{
-			AttributeType attributeType = AttributeType.ABSORB_ENERGY;
-			AttributeType attributeType2 = AttributeType.REFLECT_ENERGY;
+			AttributeType absorbAttribute = AttributeType.ABSORB_ENERGY;
+			AttributeType reflectAttribute = AttributeType.REFLECT_ENERGY;
 			switch (m_eAttackType)
 			{
 			case AttackType.ENERGY:
-				attributeType = AttributeType.ABSORB_ENERGY;
-				attributeType2 = AttributeType.REFLECT_ENERGY;
+				absorbAttribute = AttributeType.ABSORB_ENERGY;
+				reflectAttribute = AttributeType.REFLECT_ENERGY;
 				break;
 			case AttackType.PHYSICAL:
-				attributeType = AttributeType.ABSORB_PHYSICAL;
-				attributeType2 = AttributeType.REFLECT_PHYSICAL;
+				absorbAttribute = AttributeType.ABSORB_PHYSICAL;
+				reflectAttribute = AttributeType.REFLECT_PHYSICAL;
 				break;
 			case AttackType.SHIELD:
-				attributeType = AttributeType.ABSORB_SHIELD;
-				attributeType2 = AttributeType.REFLECT_SHIELD;
+				absorbAttribute = AttributeType.ABSORB_SHIELD;
+				reflectAttribute = AttributeType.REFLECT_SHIELD;
 				break;
 			}
-			a_pInstance.m_pTarget.BuffAttribute(attributeType, -(float)m_fDamageReduction);
-			a_pInstance.m_pTarget.BuffAttribute(attributeType2, -(float)m_fDamageReflection);
+			a_pInstance.m_pTarget.BuffAttribute(absorbAttribute, -(float)m_fDamageReduction);
+			a_pInstance.m_pTarget.BuffAttribute(reflectAttribute, -(float)m_fDamageReflection);
 		}
 		else
 		{

@@ -27,13 +27,13 @@ public class HealOverTimeBuff : Buff
 	public override void CacheGameObjects()
 	{
 		base.CacheGameObjects();
-		GameObject gameObject = GetHitEffect();
-		if (gameObject != null)
+		GameObject effect = GetHitEffect();
+		if (effect != null)
 		{
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(gameObject) as GameObject;
-			if (gameObject2 != null)
+			GameObject instance = UnityEngine.Object.Instantiate(effect) as GameObject;
+			if (instance != null)
 			{
-				UnityEngine.Object.DestroyImmediate(gameObject2);
+				UnityEngine.Object.DestroyImmediate(instance);
 			}
 		}
 	}
@@ -102,43 +102,42 @@ public class HealOverTimeBuff : Buff
 	public override void GetMadLibBlock(ref Dictionary<string, float> a_dict, Character a_char, Instance a_Instance)
 	{
 		base.GetMadLibBlock(ref a_dict, a_char, a_Instance);
-		float num = (float)m_MinAmount + (float)m_RandomAmount * 0.5f;
+		float amount = (float)m_MinAmount + (float)m_RandomAmount * 0.5f;
 		if (m_bApplyPowerScale)
 		{
 			if (a_Instance != null)
 			{
-				num *= a_Instance.GetOriginCharPower();
+				amount *= a_Instance.GetOriginCharPower();
 			}
 			else
 			{
-				float num2 = Mathf.Max(1f, a_char.GetAttribute(AttributeType.POWER, true));
-				num *= num2;
+				amount *= Mathf.Max(1f, a_char.GetAttribute(AttributeType.POWER, true));
 			}
 		}
-		num *= a_Instance != null ? a_Instance.m_fScale : 1f;
-		AddToDict(ref a_dict, num);
+		amount *= a_Instance != null ? a_Instance.m_fScale : 1f;
+		AddToDict(ref a_dict, amount);
 	}
 
 	public override void GetMadLibBlock(ref Dictionary<string, float> a_dict, CoreAttributes a_attributes, Instance a_Instance)
 	{
 		base.GetMadLibBlock(ref a_dict, a_attributes, a_Instance);
-		float num = (float)m_MinAmount + (float)m_RandomAmount * 0.5f;
+		float amount = (float)m_MinAmount + (float)m_RandomAmount * 0.5f;
 		if (m_bApplyPowerScale)
 		{
 			if (a_Instance != null)
 			{
-				num *= a_Instance.GetOriginCharPower();
+				amount *= a_Instance.GetOriginCharPower();
 			}
 			else
 			{
-				num *= a_attributes.m_power;
+				amount *= a_attributes.m_power;
 			}
 		}
 		if (a_Instance != null)
 		{
-			num *= a_Instance.m_fScale;
+			amount *= a_Instance.m_fScale;
 		}
-		AddToDict(ref a_dict, num);
+		AddToDict(ref a_dict, amount);
 	}
 
 	private void AddToDict(ref Dictionary<string, float> a_dict, float a_amount)
