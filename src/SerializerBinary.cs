@@ -266,12 +266,12 @@ public class SerializerBinary : Serializer
             }
             else
             {
-                foreach (Serializer.Property property2 in propertyList.m_Properties)
+                foreach (Serializer.Property property in propertyList.m_Properties)
                 {
-                    if ((property2.m_eFlags & a_nFlags) == a_nFlags)
+                    if ((property.m_eFlags & a_nFlags) == a_nFlags)
                     {
-                        FieldInfo field2 = property2.m_pField;
-                        this.SaveProperty(a_pObject, field2.Name, field2.FieldType, field2.GetValue(a_pObject), a_nFlags);
+                        FieldInfo field = property.m_pField;
+                        this.SaveProperty(a_pObject, field.Name, field.FieldType, field.GetValue(a_pObject), a_nFlags);
                     }
                 }
             }
@@ -532,10 +532,10 @@ public class SerializerBinary : Serializer
         {
             // The unversioned layout depends on the property list and its order being identical to
             // those used at save time.
-            foreach (Serializer.Property property2 in propertyList.m_Properties)
+            foreach (Serializer.Property property in propertyList.m_Properties)
             {
-                FieldInfo fieldInfo = property2.m_pField;
-                if ((property2.m_eFlags & a_nFlags) != a_nFlags)
+                FieldInfo fieldInfo = property.m_pField;
+                if ((property.m_eFlags & a_nFlags) != a_nFlags)
                 {
                     continue;
                 }
