@@ -36,9 +36,9 @@ public class EnrageBuff : Buff
 		{
 			RevertBuff(a_pInstance, false);
 		}
-		float num = a_pInstance.m_pTarget.GetAttribute(AttributeType.HEALTH, true) - a_pInstance.m_pTarget.CurrentHealth;
-		num *= a_pInstance.m_fScale;
-		enrageInstance.m_fPowerIncrease = num * (float)m_PowerIncreaseScale;
+		float missingHealth = a_pInstance.m_pTarget.GetAttribute(AttributeType.HEALTH, true) - a_pInstance.m_pTarget.CurrentHealth;
+		missingHealth *= a_pInstance.m_fScale;
+		enrageInstance.m_fPowerIncrease = missingHealth * (float)m_PowerIncreaseScale;
 		enrageInstance.m_pTarget.BuffAttribute(AttributeType.POWER, enrageInstance.m_fPowerIncrease);
 	}
 

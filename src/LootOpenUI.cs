@@ -50,7 +50,7 @@ public class LootOpenUI : MonoBehaviour
 
     private int GetIndexForLootContainer(LootContainer a_lootContainer)
     {
-        int num = 0;
+        int index = 0;
         foreach (LootReward lootReward in m_lootRewards)
         {
             if (lootReward is LootContainer)
@@ -58,10 +58,10 @@ public class LootOpenUI : MonoBehaviour
                 LootContainer lootContainer = lootReward as LootContainer;
                 if (lootContainer == a_lootContainer)
                 {
-                    return num;
+                    return index;
                 }
             }
-            num++;
+            index++;
         }
         return -1;
     }

@@ -23,14 +23,14 @@ public class PlayerHandlePrecreateWindow : BaseWindow
     private void Init(System.Action a_callback)
     {
         m_callback = a_callback;
-        bool flag = false;
+        bool inBattle = false;
         if (!string.IsNullOrEmpty(Application.loadedLevelName) && Application.loadedLevelName.CompareTo(GlobalRules.BATTLE) == 0)
         {
             HudController.instance.HomeButtonActiveOnPush = false;
-            flag = true;
+            inBattle = true;
         }
         HudController.instance.PushNavigationFlow(this, OnBackButton, OnReturned, OnCanUseBack);
-        if (flag)
+        if (inBattle)
         {
             HudController.instance.ShowLeaveMapButton();
         }

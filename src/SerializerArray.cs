@@ -480,37 +480,36 @@ public class SerializerArray : Serializer
 				}
 				else
 				{
-					Type type2 = data.GetType();
-					Serializer.PropertyList orCreate = Serializer.PropertyList.GetOrCreate(type2);
+					Type dataType = data.GetType();
+					Serializer.PropertyList propertyList = Serializer.PropertyList.GetOrCreate(dataType);
 					cacheList.Add(((int)CacheType.Class).ToString());
-					cacheList.Add(GetSerializedName(type2, false));
+					cacheList.Add(GetSerializedName(dataType, false));
 					InvokeObjectFunction(data, "OnPreSave");
-					int count3 = cacheList.Count;
+					int countIndex = cacheList.Count;
 					cacheList.Add("??");
-					int num = 0;
-					if (orCreate != null)
+					int savedCount = 0;
+					if (propertyList != null)
 					{
-						for (int j = 0; j < orCreate.m_Properties.Length; j++)
+						for (int j = 0; j < propertyList.m_Properties.Length; j++)
 						{
-							Serializer.Property property = orCreate.m_Properties[j];
+							Serializer.Property property = propertyList.m_Properties[j];
 							if (property.m_eFlags == PropertyFlags.PF_SAVE)
 							{
 								FieldInfo pField = property.m_pField;
-								int count2 = cacheList.Count;
+								int nameIndex = cacheList.Count;
 								cacheList.Add(pField.Name);
-								bool flag = SaveProperty(pField.GetValue(data), cacheList, pField.FieldType);
-								if (flag)
+								if (SaveProperty(pField.GetValue(data), cacheList, pField.FieldType))
 								{
-									num++;
+									savedCount++;
 								}
-								else if (count2 < cacheList.Count)
+								else if (nameIndex < cacheList.Count)
 								{
-									cacheList.RemoveRange(count2, cacheList.Count - count2);
+									cacheList.RemoveRange(nameIndex, cacheList.Count - nameIndex);
 								}
 							}
 						}
 					}
-					cacheList[count3] = num.ToString();
+					cacheList[countIndex] = savedCount.ToString();
 					InvokeObjectFunction(data, "OnPostSave");
 				}
 			}

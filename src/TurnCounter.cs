@@ -85,7 +85,7 @@ public class TurnCounter : MonoBehaviour
 	public void AnimateRemainingTurns(bool a_skipAnimation = false)
 	{
 		// Set when this call has just shown the counter, so the old count is not animated out.
-		bool flag = false;
+		bool justShown = false;
 		if (base.gameObject.activeInHierarchy != this.m_visible)
 		{
 			this.SetActive(this.m_visible);
@@ -95,7 +95,7 @@ public class TurnCounter : MonoBehaviour
 				{
 					this.m_animator.SetTrigger(this.m_showTrigger);
 				}
-				flag = true;
+				justShown = true;
 			}
 		}
 		if (this.m_currentTurnText != null)
@@ -106,7 +106,7 @@ public class TurnCounter : MonoBehaviour
 				// 3 to 2 leaves "3" there and "2" in the current field.
 				this.m_previousTurnText.text = this.m_currentTurnText.text;
 				this.m_currentTurnText.text = this.m_remainingTurns.ToString();
-				if (a_skipAnimation || flag)
+				if (a_skipAnimation || justShown)
 				{
 					this.m_previousTurnText.text = string.Empty;
 				}
