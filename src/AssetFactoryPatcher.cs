@@ -559,7 +559,10 @@ public class AssetFactoryPatcher : AssetFactory
                 }
 
                 // Set as our currently used if we successfully loaded
-                Assets = assetManifest;
+                if (manifestBundle != null || request.HasResultObject)
+                {
+                    Assets = assetManifest;
+                }
             }
         }
     }
@@ -952,7 +955,7 @@ public class AssetFactoryPatcher : AssetFactory
                 LogWarning("Failed to find any remote versions, request text is \"{0}\"", request.Result.Object.ToString());
             }
 
-            if (!match) outOfDate = true;
+            if (completedCheck && !match) outOfDate = true;
         }
         else
         {

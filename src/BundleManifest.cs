@@ -794,7 +794,7 @@ public class BundleManifest
             yield return null;
         }
 
-        if (entry.m_loadedInMemory)
+        if (entry.m_loadedInMemory && !a_reloadBundle)
         {
             // already loaded
             yield break;
@@ -992,12 +992,9 @@ public class BundleManifest
         a_be.m_assetBundle = null;
 
         var unload = Resources.UnloadUnusedAssets();
-        // Polls the asynchronous unload once per step until Unity reports it done. Only then does
-        // the forced garbage collection run.
-        while (!unload.isDone)
-        {
-            yield return null;
-        }
+        // Hands the asynchronous unload on, so a coroutine waits for it. Unload() runs on without
+        // waiting, as its callers must still unload unused assets themselves.
+        yield return unload;
 
         System.GC.Collect();
     }

@@ -146,6 +146,7 @@ public class CinematicUI : MonoBehaviour, IPointerDownHandler
                 {
                     if( pData.m_pEncounterMap != null && TitleScreenUI.RestartInProgressEncounter() )
                     {
+                        m_loadingScene = true;
                         return;
                     }
 

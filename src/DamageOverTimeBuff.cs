@@ -63,7 +63,7 @@ public class DamageOverTimeBuff : Buff
 		a_fDamage *= a_pInstance.m_fScale;
 		Sprite reoccuringSprite = GetReoccuringSprite();
 		float damageTaken = ((reoccuringSprite == null) ? a_pInstance.m_pTarget.TakeDamage(a_fDamage, m_AttackType, (a_pInstance.m_pOrigin == null) ? null : a_pInstance.m_pOrigin.gameObject, AttackResult.HIT, null, null) : a_pInstance.m_pTarget.TakeDamage(a_fDamage, m_AttackType, (a_pInstance.m_pOrigin == null) ? null : a_pInstance.m_pOrigin.gameObject, AttackResult.HIT, reoccuringSprite));
-		if ((float)m_fLeechHealthAmount > 0f)
+		if ((float)m_fLeechHealthAmount > 0f && a_pInstance.m_pOrigin != null)
 		{
 			if (m_sName != null && !string.IsNullOrEmpty(m_sName.Text) && !string.IsNullOrEmpty(m_sName.Key) && m_sName.Key.CompareTo("??NO_LOCALIZATION_KEY??") != 0)
 			{
@@ -74,7 +74,7 @@ public class DamageOverTimeBuff : Buff
 				a_pInstance.m_pOrigin.HealDamage(damageTaken * (float)m_fLeechHealthAmount, m_bFloatText);
 			}
 		}
-		if ((float)m_fLeechShieldAmount > 0f)
+		if ((float)m_fLeechShieldAmount > 0f && a_pInstance.m_pOrigin != null)
 		{
 			if (m_sName != null && !string.IsNullOrEmpty(m_sName.Text) && !string.IsNullOrEmpty(m_sName.Key) && m_sName.Key.CompareTo("??NO_LOCALIZATION_KEY??") != 0)
 			{

@@ -291,6 +291,7 @@ public class InvasionEventEntry : MonoBehaviour
       bool success = m_invasion.GetInvasion(HandleGetInvasionCallback);
       if (!success) 
       { 
+        EnableWaitingForResponseIndicator(false);
         UIUtils.CreateNotificationWindow( GlobalRules.Instance().InvasionGlobalData.Messages.GetFailedDefaultText);
       }
     }

@@ -165,6 +165,9 @@ public class LoginManager : MonoSingleton
 
 	IEnumerator OnLoginCallbackCR(LoginDetails a_details)
 	{
+		// Yields first, so the handle is kept before the field is cleared and no exit leaves it set.
+		yield return null;
+		m_LoginCallbackCR = null;
 		AuthenProvider provider = a_details.Provider;
 		Logger.LogStatus("LoginManager", string.Format("OnLoginCallback() invoked. {0} {1} {2}", provider.ToString(), a_details.PendingData, a_details.Result.ToString()));
 		
@@ -210,7 +213,6 @@ public class LoginManager : MonoSingleton
 
 	    HasLoggedIn = true;
 
-	    m_LoginCallbackCR = null;
 	    StartCoroutine(PersistInitCR());
     }
 

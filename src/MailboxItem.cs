@@ -589,7 +589,7 @@ public class MailboxItem : MonoBehaviour
             }
         }
 
-        if (m_mailboxGift != null)
+        if (m_mailboxGift != null && m_mailboxGift.m_skus.Count > 0)
         {
             m_giftIcon = GetIconFromSKUs();
         }

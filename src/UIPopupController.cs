@@ -38,6 +38,8 @@ public class UIPopupController : MonoBehaviour
 	private int m_currentStep = 0;
 	private bool m_waitingToStart = false;
 	private bool m_requirementsMet = false;
+	// Set while a requirements check is pending; Start clears it once the player data has loaded.
+	private bool m_checkingRequirements = true;
 	private InstructionPopup m_popup;
 	private InstructionPopupParams m_currentParamStep;
 	private bool m_startConditionsMet = false;
@@ -97,6 +99,7 @@ public class UIPopupController : MonoBehaviour
 			yield return null;
 		}
 		ObjectsReadyForStart();
+		m_checkingRequirements = false;
 	}
 	
 	private bool IsCorrectMap()
@@ -158,6 +161,7 @@ public class UIPopupController : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.1f);
 		ObjectsReadyForStart();		
+		m_checkingRequirements = false;
 	}
 	
 	private void ObjectsReadyForStart()
@@ -178,8 +182,9 @@ public class UIPopupController : MonoBehaviour
 	
 	private void Update ()
 	{
-		if (m_requirementsMet == false)
+		if (m_requirementsMet == false && !m_checkingRequirements)
 		{
+			m_checkingRequirements = true;
 			StartCoroutine(UpdateRequirementsCR());
 		}
 		

@@ -72,7 +72,7 @@ public class WaveIndicator : MonoBehaviour
 
     public void MoveSpaceCat()
     {
-        if(Pips != null && CurrentWave-1 > 0 && CurrentWave-1 < Pips.Length && Pips[CurrentWave-1] != null)
+        if(Pips != null && CurrentWave-1 >= 0 && CurrentWave-1 < Pips.Length && Pips[CurrentWave-1] != null)
         {
             SpaceCatImage.gameObject.transform.position = Pips[CurrentWave-1].transform.position;
         }

@@ -584,8 +584,7 @@ namespace UnityEngine
 			Coroutine coroutine = new Coroutine(a_owner, a_routine);
 			s_coroutines.Add(coroutine);
 			Advance(coroutine);
-			// A coroutine that ends on its first step leaves nothing to wait on.
-			return coroutine.m_done ? null : coroutine;
+			return coroutine;
 		}
 
 		static void Advance(Coroutine a_coroutine)

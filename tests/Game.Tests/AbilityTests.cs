@@ -321,6 +321,12 @@ public class AbilityTests : SceneTest
 		Assert.Equal(6f, cat.CurrentShield);
 		Assert.Empty(cat.m_Debuffs);
 
+		// A leech without its caster still hurts its target.
+		dot.m_bApplyPowerScale = false;
+		dot.AddBuff(cat, null, 1f);
+		cat.OnTurnEnd();
+		Assert.Equal(73f, cat.CurrentHealth);
+
 		EnrageBuff enrage = BuffPrefab<EnrageBuff>(3);
 		enrage.m_PowerIncreaseScale = 0.1f;
 		enrage.AddBuff(enemy, enemy, 1f);

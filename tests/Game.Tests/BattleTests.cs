@@ -414,4 +414,23 @@ public class BattleTests : SceneTest, IDisposable
 		Assert.True(System.Threading.Tasks.Task.Run(hud.NavigateBackUntilEmpty).Wait(5000));
 		Assert.Equal(2, hud.NavigationStack.Count);
 	}
+
+	[Fact]
+	public void TheWaveIndicatorsCatMovesAPipEachWaveAndBackToTheFirstWhenTheWavesStartAgain()
+	{
+		WaveIndicator waves = new GameObject("Waves").AddComponent<WaveIndicator>();
+		waves.Pips = Enumerable.Range(0, 4).Select(a_i => new GameObject("Pip" + a_i)).ToArray();
+		for (int i = 0; i < 4; ++i)
+		{
+			waves.Pips[i].transform.position = new Vector3(i, 0f, 0f);
+		}
+		waves.XAnimation = new GameObject("X").AddComponent<Animator>();
+		waves.SpaceCatImage = new GameObject("Cat").AddComponent<Image>();
+
+		waves.AdvanceWave();
+		Frames(70);
+		Assert.Equal(1f, waves.SpaceCatImage.transform.position.x);
+		waves.ResetWaveCount();
+		Assert.Equal(0f, waves.SpaceCatImage.transform.position.x);
+	}
 }

@@ -308,6 +308,23 @@ public class InfraTests : SceneTest, IDisposable
 	}
 
 	[Fact]
+	public void AVersionsFileWithNoVersionLeavesTheClientCheckUndoneAndTheGameRunning()
+	{
+		string served = Path.Combine(Path.GetTempPath(), "cdn-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(served);
+		File.WriteAllText(Path.Combine(served, "versions.txt"), " :1\n");
+		WWW.ServedFolders["content.local"] = served;
+		typeof(AssetFactoryPatcher).GetField("sm_useCachedClientVersionUntil", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, DateTime.UtcNow);
+
+		(bool, bool)? result = null;
+		Runnable.Run(AssetFactoryPatcher.CheckClientVersion(true, (a_checked, a_outOfDate) => result = (a_checked, a_outOfDate)).GetEnumerator(), "test");
+		RunUntil(() => result != null);
+		Assert.Equal((false, false), result);
+		Assert.False(Application.isQuitRequested);
+		Directory.Delete(served, true);
+	}
+
+	[Fact]
 	public void JsonTypeBinderResolvesServerTypeNames()
 	{
 		JsonTypeAbstractorClient binder = new JsonTypeAbstractorClient();

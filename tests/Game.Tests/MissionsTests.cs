@@ -346,9 +346,10 @@ public class MissionsTests : SceneTest, IDisposable
 	{
 		m_player.m_chosenCharacter = true;
 		Write("Scenes", "{\"type\": \"RuntimeAnimatorController\", \"fields\": {\"loopingStates\": [\"Scene1\"]}}");
-		GameObject screen = Object.Instantiate(Prefab("Cinematic", "{\"components\": [{\"type\": \"Animator\", \"fields\": {\"runtimeAnimatorController\": {\"resource\": \"MissionsTests/Scenes\"}}}, {\"type\": \"CinematicUI\", \"fields\": {"
+		GameObject cinematic = Prefab("Cinematic", "{\"components\": [{\"type\": \"Animator\", \"fields\": {\"runtimeAnimatorController\": {\"resource\": \"MissionsTests/Scenes\"}}}, {\"type\": \"CinematicUI\", \"fields\": {"
 			+ "\"m_animator\": {\"ref\": \"\", \"type\": \"Animator\"}, \"m_nextButton\": {\"ref\": \"Next\", \"type\": \"Button\"}, \"m_skipButton\": {\"ref\": \"Skip\", \"type\": \"Button\"}}}],"
-			+ " \"children\": [{\"name\": \"Next\", \"components\": [{\"type\": \"Button\"}]}, {\"name\": \"Skip\", \"components\": [{\"type\": \"Button\"}]}]}"));
+			+ " \"children\": [{\"name\": \"Next\", \"components\": [{\"type\": \"Button\"}]}, {\"name\": \"Skip\", \"components\": [{\"type\": \"Button\"}]}]}");
+		GameObject screen = Object.Instantiate(cinematic);
 		Animator animator = screen.GetComponent<Animator>();
 		GameObject next = screen.transform.Find("Next").gameObject;
 		Frames(1);
@@ -363,6 +364,12 @@ public class MissionsTests : SceneTest, IDisposable
 		Frames(10);
 		Assert.True(m_player.m_seenCinematic);
 		Assert.Equal(new[] { GlobalRules.MAIN_DECK }, m_loadedScenes);
+
+		// With an encounter in progress, the end restarts it once.
+		m_player.m_pEncounterMap = new PersistManager.EncounterMap { m_nEncounterMapID = 1475126001 };
+		Object.Instantiate(cinematic).GetComponent<Animator>().Play("CinematicOver");
+		Frames(10);
+		Assert.Equal(new[] { GlobalRules.MAIN_DECK, GlobalRules.BATTLE }, m_loadedScenes);
 	}
 
 	/// <summary>A tutorial manager over one tutorial a condition, each with one step; their controllers in order.</summary>
@@ -565,9 +572,13 @@ public class MissionsTests : SceneTest, IDisposable
 		GameObject boss = Object.Instantiate(Prefab("Boss", "{\"components\": [{\"type\": \"Character\", \"fields\": {\"m_LevelTable\": {\"resource\": \"map/EnemyLevels\"}}}], \"children\": [{\"name\": \"Skeleton\", \"components\": [{\"type\": \"Animator\"}]}]}"));
 		UIPopupController tutorial = Object.Instantiate(Prefab("Tutorial", "{\"components\": [{\"type\": \"UIPopupController\", \"fields\": {\"m_requirements\": {\"m_requirements\": {\"m_list\": [{\"$type\": \"CompletedEncounterMapRequirement\", \"m_encounterMapID\": 5}]}},"
 			+ " \"m_startConditions\": {\"m_list\": [{\"$type\": \"CharacterHitCondition\", \"m_characterName\": \"Boss\"}]}}}]}")).GetComponent<UIPopupController>();
-		Frames(10);
+		CountedRequirement counted = new CountedRequirement();
+		tutorial.m_requirements.m_requirements.Insert(0, counted);
+		Frames(60);
 		m_player.m_completedEncounterMaps.Add(5);
 		Frames(30);
+		// Unmet requirements are checked again once a tenth of a second, not each frame.
+		Assert.InRange(counted.m_tests, 2, 11);
 
 		EventManager.NotifyEventAll(Events.EVENT_TAKE_DAMAGE, Participant(new UserData(boss)));
 		Frames(1);
@@ -662,5 +673,15 @@ public class MissionsTests : SceneTest, IDisposable
 		Frames(1);
 		Assert.Equal("FadeOutAllMusic", DarkTonic.MasterAudio.MasterAudio.Instance.FiredEvents.Last());
 	}
-}
 
+	class CountedRequirement : Requirement
+	{
+		public int m_tests;
+
+		public override bool TestRequirement(EventParticipant a_participant)
+		{
+			++m_tests;
+			return true;
+		}
+	}
+}

@@ -383,6 +383,11 @@ public class OnlineTests : SceneTest
 		settings.CreateInvasionListUI(canvas);
 		Frames(2);
 		InvasionEventEntry entry = Object.FindObjectOfType<InvasionEventEntry>();
+		// A request that can't be sent leaves the entry's buttons showing.
+		Application.internetReachability = NetworkReachability.NotReachable;
+		entry.HandleEventEntryButton();
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Assert.True(entry.transform.Find("Buttons").gameObject.activeSelf);
 		entry.HandleEventEntryButton();
 		Frames(2);
 		Assert.Single(Object.FindObjectsOfType<InvasionEnemyEntry>());
